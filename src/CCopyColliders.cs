@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+[ExecuteInEditMode]
+public class CCopyColliders : MonoBehaviour {
+
+    public Transform parent;
+    public List<Collider> colliders = new List<Collider>();
+    public bool ApplyCopy ;
+
+    void Update (){
+
+        if( ApplyCopy ) {
+            // The flag is cleared first, so each tick copies once.
+            ApplyCopy = false;
+
+            foreach( Collider c in parent.GetComponentsInChildren<Collider>() ) {
+                if( c.transform.parent != null ) {
+                    string name = c.transform.parent.name;
+                    Transform t = findRecursiveTransform( name, transform );
+                    if( t == null ) {
+                        Debug.Log("ERROR "+name);
+                        continue;
+                    }
+
+                    GameObject c0 = Instantiate( c.gameObject ) as GameObject;
+                    c0.name = c.name;
+                    c0.transform.parent = t;
+                    c0.transform.localPosition = c.transform.localPosition;
+                    c0.transform.localScale = c.transform.localScale;
+                    c0.transform.localRotation = c.transform.localRotation;
+                }
+            }
+        }
+
+    }
+
+    /// <summary>
+    /// Depth-first search by name, starting with trans itself. The first match wins, so duplicate
+    /// names resolve to the earliest one found.
+    /// </summary>
+    Transform findRecursiveTransform( string targetTransformName, Transform trans ) {
+        if( trans.name == targetTransformName )
+            return trans;
+
+        foreach( Transform t in trans ) {
+            if( t == trans ) {
+            }else {
+                Transform tt = findRecursiveTransform( targetTransformName, t );
+                if( tt != null ) {
+                    return tt;
+                }
+            }
+        }
+        return null;
+    }
+}

@@ -1,0 +1,188 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Pools 50 floating text meshes and plays hit particles through ParticleMan.
+/// </summary>
+public class DamageManager : MonoBehaviour {
+	
+	
+	
+	private static DamageManager _instance = null;
+	public static DamageManager instance { get { return _instance; } }
+
+	/// <summary>
+	/// The text meshes.
+	/// </summary>
+	private List<TextMesh> _textMeshes;
+	public List<GameObject> templateItems = new List<GameObject>();
+    public GameObject template;
+
+	private ParticleMan particleMan;
+	
+	public List<TextMesh> textMeshes { get { return _textMeshes; } }
+	
+	private void Awake() {
+		// Only the first instance is kept as the singleton, but every instance still initialises
+		// the particle pool.
+		if(_instance == null) {
+			_instance = this;
+		}
+		particleMan = ParticleMan.instance;
+		particleMan.InitParticlePool();
+	}
+
+	private IEnumerator Start() {
+		_textMeshes = new List<TextMesh>();
+		_textMeshes.Add(template.GetComponent<TextMesh>());
+		// Template plus 49 clones gives a pool of 50 meshes.
+		for(int i = 0; i < 49; i++){
+			GameObject g = GameObject.Instantiate(template) as GameObject;
+			g.transform.parent = transform;
+			g.transform.position = template.transform.position;
+			g.transform.localRotation = Quaternion.identity;
+			_textMeshes.Add(g.GetComponent<TextMesh>());
+		}
+		yield return new WaitForEndOfFrame();
+		for(int i = 0; i < _textMeshes.Count; i++) {
+			StaticUtilities.SetGameObjectActive(_textMeshes[i], false);
+		}
+	}
+
+	public void ShowDamamge(float f, Vector3 p, Color cx, bool isCrit,bool shake = false) {
+		ShowDamamge(f, p, Quaternion.identity, cx, isCrit, shake);
+	}
+
+	public void ShowDamamge(float f, Vector3 p, Quaternion q, Color cx, bool isCrit,bool special = false) {
+		int dmg = Mathf.RoundToInt(f);
+		string s = "AS";
+		string particleName = "Normal";
+		// Rounded damage at or below zero, e.g. 0.4 rounding to 0, shows as blocked; the hit
+		// particle at the end still plays as well.
+		if(dmg <= 0){
+			s = "Blocked!";
+			particleMan.PlayParticle("Blocked", p, q);
+		}
+		else {
+			if(isCrit){
+				s = "CRITICAL!\n"+dmg;
+				// Only yellow critical numbers add to the battle's critical bonus.
+				if(cx == Color.yellow) {
+					CBattleManager.GetInstance().criticalBonus += 1;
+				}
+				particleName = "Crit";
+			}
+			else {
+				s = dmg.ToString();
+				// Random.Range's int maximum is exclusive, so this gives 70% "Normal1" or
+				// "Normal2", otherwise "Blood".
+				particleName = Random.value > 0.3f ? "Normal" + Random.Range(1, 3) : "Blood";
+
+			}
+		}
+		// A special hit replaces whichever particle was picked above, blocked hits included.
+		particleName = special ? "SpecialHit" : particleName;
+		particleMan.PlayParticle(particleName, p, q);
+		TextMesh tm = SetUpTextMesh(p, cx, s,special);
+		StartCoroutine("FadeDynamicTextCoroutine",tm);
+	}
+	
+	public void PlayParticle(string name, Transform t) {
+		particleMan.PlayParticle(name, t.position, t.rotation, t);
+	}
+
+	public ParticleSystem GetParticle(string name) {
+		return particleMan.LookForParticle(name);
+	}
+
+	
+
+	public void ShowCashAmount(float f, Vector3 p, Color cx, bool isCrit, bool special) {
+		int dmg = Mathf.RoundToInt(f);
+		string s = "AS";
+		s = "+ $" + dmg.ToString();
+		// Below 50 gives "Normal1", 50 to 99 gives "Normal2", 100 and up gives "Critical".
+		if(dmg < 50)
+			particleMan.PlayParticle("Normal1", p);
+		else if(dmg < 100)
+			particleMan.PlayParticle("Normal2", p);
+		else
+			particleMan.PlayParticle("Critical", p);
+		TextMesh tm = SetUpTextMesh(p, cx, s, special);
+
+		StartCoroutine("FadeDynamicTextCoroutine",tm);
+	}
+
+	public void ShowExerciseDamage(float f, Vector3 p, Color cx, bool isCrit, bool special) {
+		int dmg = Mathf.RoundToInt(f);
+		string s = "AS";
+		if(dmg <= 0){
+			s = "MISS!";
+		}
+		else if(dmg == 1) {
+            s = string.Empty;
+            particleMan.PlayParticle("Block", p);
+        }
+		else {
+			if(isCrit){
+				s = "CRITICAL!";
+				particleMan.PlayParticle("Critical", p);
+			}
+			else {
+
+				s = string.Empty;
+				string particleName = Random.value > 0.3f ? "Normal" + Random.Range(1, 3) : "Blood";
+				particleMan.PlayParticle(particleName, p);
+			}
+		}
+		TextMesh tm = SetUpTextMesh(p, cx, s, special);
+		StartCoroutine("FadeDynamicTextCoroutine",tm);
+	}
+	
+	/// <summary>
+	/// Takes the front mesh of the pool and moves it to the end; it is unparented so it stays where
+	/// the hit was until the fade puts it back.
+	/// </summary>
+	private TextMesh SetUpTextMesh(Vector3 p, Color cx, string s, bool special) {
+		TextMesh tm = textMeshes[0];
+		GameObject tmG = tm.gameObject;
+		StaticUtilities.Swap<TextMesh>(textMeshes,0,textMeshes.Count-1);
+		tmG.transform.parent = null;
+		tm.text = s;
+		tm.color = cx;
+		tm.transform.position = p + (Vector3.up * 0.2f);
+		// A reused mesh may still have a punch or move running from its last use.
+		iTween.Stop(tmG);
+		iTween.PunchScale(tmG, Vector3.one, special ? 0.8f : 0.3f);
+		return tm;
+	}
+	
+	/// <summary>
+	/// Holds for 0.3 s, then rises 0.2 units over 0.4 s while alpha drops from 1 to 0, then returns
+	/// to the pool hidden.
+	/// </summary>
+	private IEnumerator FadeDynamicTextCoroutine(TextMesh tm) {
+		GameObject tmG = tm.gameObject;
+		tmG.transform.localScale = Vector3.one;
+		tmG.SetActive(true);
+		for(float t = 0f, dur = 0.3f; t < dur; t += Time.deltaTime) {
+			yield return new WaitForEndOfFrame();
+		}
+		iTween.MoveTo(tmG, tm.transform.position + (Vector3.up * 0.2f), 0.4f);
+		for(float t = 0f, dur = 0.4f; t < dur; t += Time.deltaTime) {
+			float tF = (1f - (t/dur)) ;
+			Color tmc = tm.color;
+			tmc.a = tF;
+			tm.color = tmc;
+			yield return new WaitForEndOfFrame();
+		}
+		// The loop can end with alpha still above 0, so it is set to 0 here.
+		Color newTmc = tm.color;
+		newTmc.a = 0;
+		
+		tm.color= newTmc;
+		tm.transform.parent = transform;
+		tmG.SetActive(false);
+	}
+}
