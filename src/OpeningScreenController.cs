@@ -15,8 +15,8 @@ public class OpeningScreenController : MonoBehaviour {
 	public UI2DSprite loadPercent;
 
     /// <summary>
-    /// StartGame runs only while this is false and then sets it to true, so the start sequence runs
-    /// at most once.
+    /// True while loading; cleared when the shade has faded. StartGame runs only while this is false
+    /// and then sets it to true, so the start sequence runs at most once.
     /// </summary>
     bool tapped = true;
 
@@ -103,5 +103,7 @@ public class OpeningScreenController : MonoBehaviour {
 			loadPercent.alpha -= deltaTime;
             yield return new WaitForEndOfFrame();
         }
+        // Taps and Skip start the game once the loading shade has faded.
+        tapped = false;
     }
 }
