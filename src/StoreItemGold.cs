@@ -1,0 +1,29 @@
+using UnityEngine;
+
+// A gold pack of the store's gold tab, bought with real money through billing
+// (StorePopupController.BuyGold). While a promotion runs it shows its sale bonus, which the store
+// adds to the gold billing pays.
+public class StoreItemGold : StoreItem {
+
+	public int value;
+	public string localMarketPrice;
+	public string iapID;
+	public int saleBonus;
+	public GameObject saleBadge;
+
+	bool _isOnSale;
+
+	public bool isOnSale {
+		get { return _isOnSale; }
+	}
+
+	void OnClick () {
+		StorePopupController.instance.BuyGold(this);
+	}
+
+	public void EnableSale (bool enabled) {
+		_isOnSale = enabled;
+		StaticUtilities.SetGameObjectActive(saleBadge, enabled);
+		valueLabel.text = enabled ? value.ToString("n0") + " + " + saleBonus.ToString("n0") : value.ToString("n0");
+	}
+}
