@@ -925,8 +925,7 @@ public class GenericPopupManager : MonoBehaviour
   }
   
   /// <summary>
-  /// Unlike HidePopupUnanimated, this leaves onPopupClosed set, so a later animated close with no
-  /// new assignment fires it again.
+  /// The close callback is cleared before it runs, so it fires once and may show the next popup.
   /// </summary>
   public void OnPopupClosed()
   {  
@@ -936,7 +935,9 @@ public class GenericPopupManager : MonoBehaviour
     this.PopupPanel.gameObject.SetActive(false);
     
     if(this.onPopupClosed != null) {
-      this.onPopupClosed();
+      System.Action onClosed = this.onPopupClosed;
+      this.onPopupClosed = null;
+      onClosed();
     }
   }
 

@@ -70,26 +70,12 @@ public class MainMenuButtonScript:MonoBehaviour {
 		yield break;
 	}
 
-	void OnItemPurchased(Product product) {
-		pdataController.gold += product.productAmount;
-		UnityStoreKit.OnPurchaseSuccess -= OnItemPurchased;
-	}
-
-	void BuyCashWithGold(){
-		int cashAmount = System.Convert.ToInt32( System.Text.RegularExpressions.Regex.Replace (transform.GetChild (0).name, "[^0-9]", string.Empty));
-		int goldAmount = System.Convert.ToInt32( System.Text.RegularExpressions.Regex.Replace (transform.GetChild (2).name, "[^0-9]", string.Empty));
-		if (pdataController.gold >= goldAmount){
-			pdataController.gold -= goldAmount;
-			pdataController.cash += cashAmount;
-		}
-	}
-
 	void OnClick () {
+		// The store credits the purchase (StorePopupController.OnItemPurchased), once.
 		if (buttonID == Buttons.BUY_GOLD) {
-			UnityStoreKit.OnPurchaseSuccess += OnItemPurchased;
-			UnityStoreKit.Instance.Buy (transform.GetChild (0).name);
+			StorePopupController.instance.BuyGold(GetComponent<StoreItemGold>());
 		} else if (buttonID == Buttons.BUY_BUCKS) {
-			BuyCashWithGold();
+			StorePopupController.instance.BuyCashWithGold(GetComponent<StoreItemCash>());
 		} else if(buttonID == Buttons.SETTINGS){
 			AudioManager.instance.play_sfx("Audio/SFX/Button1", Vector3.zero, 1f);
 			MainMenuManager.instance.ShowSettingsPopUp();

@@ -530,9 +530,8 @@ public class MainMenuManager : MonoBehaviour
 				// depends on where it stands, not who it is.
 				AnimationClip clip = this.actionClips[(int)MainMenuCharacterAnimationListingData.instance.GetCharacterAnimationType(text, num)];
 				this.mainMenuCharacters.Add(new MainMenuManager.MainMenuCharacter(cdata.characterName, gameObject, clip, cdata));
-				// Indexed by j, so this only hits the right entry while no earlier member was
-				// skipped for a null model; after a skip, j runs ahead of the list.
-				this.mainMenuCharacters[j].animation.Play();
+				// The entry just added, which lags j after a member skipped for a null model.
+				this.mainMenuCharacters[this.mainMenuCharacters.Count - 1].animation.Play();
 			}
 		}
 		// Removes the points just used from the cached list, so anything that reads

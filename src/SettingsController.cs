@@ -21,6 +21,7 @@ public class SettingsController : MonoBehaviour
 	
 	bool isBGMOn;
 	bool isSFXOn;
+	bool isVibrationOn;
 	int sensitivityValue;
 	
 	private PlayerDataController _pdataController;
@@ -42,8 +43,9 @@ public class SettingsController : MonoBehaviour
 		sfxOn.SetActive(isSFXOn);
 		sfxOff.SetActive(!isSFXOn);
 		
-		vibrationOn.SetActive(pdataController.vibrationState);
-		vibrationOff.SetActive(!pdataController.vibrationState);
+		isVibrationOn = pdataController.vibrationState;
+		vibrationOn.SetActive(isVibrationOn);
+		vibrationOff.SetActive(!isVibrationOn);
 
 		sensitivityValue = pdataController.sensitivity;
 		// Sensitivity 3 maps to slider value 0.5.
@@ -54,6 +56,7 @@ public class SettingsController : MonoBehaviour
 	{
 		pdataController.bgmState = isBGMOn;
 		pdataController.sfxState = isSFXOn;
+		pdataController.vibrationState = isVibrationOn;
 		pdataController.sensitivity = sensitivityValue;
 	}
 	
@@ -101,11 +104,9 @@ public class SettingsController : MonoBehaviour
 		AudioManager.instance.play_sfx("Audio/SFX/Button1", Vector3.zero, 1.0f);
 	}
 	
-	/// <summary>
-	/// Only the icons change here; vibrationState is not written by this class.
-	/// </summary>
 	public void OnClickVibrationOn()
 	{
+		isVibrationOn = false;
 		vibrationOn.SetActive(false);
 		vibrationOff.SetActive(true);
 		
@@ -114,6 +115,7 @@ public class SettingsController : MonoBehaviour
 	
 	public void OnClickVibrationOff()
 	{
+		isVibrationOn = true;
 		vibrationOn.SetActive(true);
 		vibrationOff.SetActive(false);
 		
