@@ -1,5 +1,4 @@
 using UnityEngine;
-using DynamicText;
 
 /// <summary>
 /// One upgrade row: partition progress (slider plus "current/max" labels), price, current stat
