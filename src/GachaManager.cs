@@ -58,13 +58,9 @@ public class GachaManager : MonoBehaviour
 
     public Vector3 defaultCardPos;
 
-    /// <summary>
-    /// The affordability check compares against a literal 5 while the deduction uses gachaGoldCost,
-    /// so the two only agree when gachaGoldCost is 5.
-    /// </summary>
     bool CheckIfCanApplyReward()
     {
-        if (playerDataController.gold >= 5)
+        if (playerDataController.gold >= gachaGoldCost)
         {
             return true;
         }
@@ -77,7 +73,7 @@ public class GachaManager : MonoBehaviour
 
     public void OnClickGacha()
     {
-        genericPopup.ShowGamblePopup("gamble for 5 gold and get a chance to win\n" +
+        genericPopup.ShowGamblePopup("gamble for " + gachaGoldCost + " gold and get a chance to win\n" +
         "gold, cash, random stat, or a character", OnClickOpenGacha, OnClickConfirmationPopupClosed);
 
         AudioManager.instance.play_sfx("Audio/SFX2.0/Gamble", Vector3.zero, 1f);

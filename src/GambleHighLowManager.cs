@@ -434,6 +434,7 @@ public class GambleHighLowManager : MonoBehaviour
     public void OnClickQuitGamble()
     {
         string content;
+        willQuitGamble = false;
 
         // Checked first, so the mid-bet warning wins over the winnings prompt.
         if (isBetting)

@@ -532,12 +532,15 @@ public class TeamManager : MonoBehaviour {
 
 	public void OnClickDeletePopupOK()
 	{
-		//move character back
-		lastSelectedMember.transform.position = lastSelectedMember.defaultPos;
+		//move character back (DeleteMember also shows this popup when nothing is selected)
+		if(lastSelectedMember != null)
+		{
+			lastSelectedMember.transform.position = lastSelectedMember.defaultPos;
 
-		// The button goes back into the lineup only if it still has a slot.
-		if(lastSelectedMember.slot != null)
-			lastSelectedMember.AddToLineup();
+			// The button goes back into the lineup only if it still has a slot.
+			if(lastSelectedMember.slot != null)
+				lastSelectedMember.AddToLineup();
+		}
 
 		CheckSlots();
 		GenericPopupManager.instance.HidePopup();
