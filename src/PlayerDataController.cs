@@ -249,6 +249,13 @@ public class PlayerDataController {
 	public int stageLevel { get { return saveData.GetInt(STAGE_LEVEL, 0); } set { saveData.SetInt(STAGE_LEVEL, value); } }
 	public int latestMapPointIndex { get { return saveData.GetInt(LATEST_MAP_POINT_INDEX, -1); } set { saveData.SetInt(LATEST_MAP_POINT_INDEX, value); } }
 	public bool isNewDistrict { get { return saveData.GetBool(IS_NEW_DISTRICT, false); } set { saveData.SetBool(IS_NEW_DISTRICT, value); } }
+	// The stage being fought is past the cleared ones: stage number stageLevel + 1 is the next.
+	public bool isLatestStage {
+		get {
+			Stage stage = StageListingData.instance.GetCurrentStage();
+			return stage != null && stage.trueStageIndex > stageLevel;
+		}
+	}
 
 	public DateTime dailyMatchTime {
 		get {
