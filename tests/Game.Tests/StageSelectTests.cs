@@ -14,7 +14,7 @@ public class StageSelectTests : GameTest {
 		StageListingData.instance = null;
 		Host.RegisterScene("StageSelect", BuildMap);
 		Host.RegisterScene("MainMenu");
-		for (int i = 1; i <= 8; ++i) Host.RegisterScene("Stage" + i);
+		for (int i = 0; i <= 8; ++i) Host.RegisterScene(i == 0 ? "Stage0-Recruitment" : "Stage" + i);
 		pdc.gangIndex = 3;
 		pdc.isTutorial = false;
 		pdc.isStage0 = false;
@@ -132,6 +132,18 @@ public class StageSelectTests : GameTest {
 		Assert.Equal(2250, pdc.currentFightReward);
 		Assert.Equal(4700, pdc.cash);
 		Assert.True(pdc.isLatestStage);
+	}
+
+	[Fact]
+	public void BeforeTheFirstDistrictTheTargetIsTheRecruitment() {
+		pdc.isStage0 = true;
+		OpenMap(0);
+		Select("Mission:Target");
+		Tap("Proceed");
+		RunUntil(() => Application.loadedLevelName != "StageSelect");
+		Assert.Equal("Stage0-Recruitment", Application.loadedLevelName);
+		Assert.Same(StageListingData.instance.GetStage(0), StageListingData.instance.GetCurrentStage());
+		Assert.Equal(500, pdc.currentFightReward);
 	}
 
 	[Fact]
