@@ -89,6 +89,8 @@ public class VersusIntro : MonoBehaviour
     void Start()
     {
         GameObject foregroundCameraUIGO = GameObject.Find("Main Camera");
+        foregroundCameraUI = foregroundCameraUIGO.GetComponent<Camera>();
+        vsParticle = (Instantiate(vsParticlePrefab) as GameObject).GetComponent<ParticleSystem>();
     }
 
     // Update is called once per frame
