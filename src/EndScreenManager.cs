@@ -439,10 +439,8 @@ public class EndScreenManager : MonoBehaviour {
 		// exp to be added in frame
 		if (pdataController.didLevelUp && LevelUpScript.instance != null) {
 			for (int i = currentXPToBar; i < expPoints.Count; i++) {
-				// i and expPoints.Count are both ints, so i / expPoints.Count is integer division
-				// and is 0 for every i in range; each step waits 0 seconds and the bar fills
-				// within a frame per point.
-				yield return new WaitForSeconds((float)(i / expPoints.Count));
+				// Each point waits longer than the one before: i / Count of a second.
+				yield return new WaitForSeconds((float)i / expPoints.Count);
 				expPoints[i].SetActive(true);
 			}
 
@@ -455,7 +453,7 @@ public class EndScreenManager : MonoBehaviour {
 
 			currentXPToBar = Mathf.Clamp(Mathf.RoundToInt(pdataController.currentExpRatio * expPoints.Count), 0, expPoints.Count);
 			for (int i = 0; i < currentXPToBar; i++) {
-				yield return new WaitForSeconds((float)(i / expPoints.Count));
+				yield return new WaitForSeconds((float)i / expPoints.Count);
 				expPoints[i].SetActive(true);
 			}
 		} else {
@@ -464,7 +462,7 @@ public class EndScreenManager : MonoBehaviour {
 			int oldXPToBar = currentXPToBar;
 			currentXPToBar = Mathf.Clamp(Mathf.RoundToInt(pdataController.currentExpRatio * expPoints.Count), 0, expPoints.Count);
 			for (int i = oldXPToBar; i < currentXPToBar; i++) {
-				yield return new WaitForSeconds((float)(i / expPoints.Count));
+				yield return new WaitForSeconds((float)i / expPoints.Count);
 				expPoints[i].SetActive(true);
 			}
 		}
