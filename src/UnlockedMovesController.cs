@@ -13,6 +13,7 @@ public class UnlockedMovesController : MonoBehaviour {
 	private Light[] _sceneLights;
 	private bool _isTest = false;
 	private List<CPController> _players;
+	private List<CPController> _unlockedPlayers;
 	private bool _onUnlockedCheckpoint = false;
 	private int _unlockedCheckpointIndex = 0;
 
@@ -111,7 +112,7 @@ public class UnlockedMovesController : MonoBehaviour {
 	protected CPController player{
 		get{
 
-			return players[_unlockedCheckpointIndex];
+			return _unlockedPlayers[_unlockedCheckpointIndex];
 		}
 	}
 
@@ -287,7 +288,7 @@ public class UnlockedMovesController : MonoBehaviour {
 		// A Dictionary enumerates Keys and Values in matching order, so ads[i] belongs to
 		// tplayers[i].
 		List<AttackData> ads = new List<AttackData>(unlockedMovesMap.Values);
-		List<CPController> tplayers = new List<CPController>(unlockedMovesMap.Keys);
+		List<CPController> tplayers = _unlockedPlayers = new List<CPController>(unlockedMovesMap.Keys);
 
 		tplayers[0].SetSpecialAttackElementsLayer(25);
 		cbattleManager.activePlayer.SetSpecialAttackElementsLayer(25);
