@@ -3,13 +3,13 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: stat upgrades, edit team, reserve troops.
-public class TroopsTests : GameTest {
+// The main menu's popup, header and menu manager, and builders of the troop screens' widgets.
+public abstract class MainMenuScreenTest : GameTest {
 	protected PlayerDataController pdc { get { return PlayerDataController.instance; } }
 	protected GenericPopupManager popup;
 	protected MainMenuManager menu;
 
-	public TroopsTests() {
+	protected MainMenuScreenTest() {
 		popup = Popup<GenericPopupManager>();
 		Header();
 		// The main menu's scene part is not needed here: its manager only answers these screens.
@@ -64,6 +64,10 @@ public class TroopsTests : GameTest {
 		return cdata;
 	}
 
+}
+
+// Issue 7: stat upgrades, edit team, reserve troops.
+public class TroopsTests : MainMenuScreenTest {
 	// The upgrade popup: six rows, each with the children StatsUpgradeElement looks up.
 	StatsUpgradeController Upgrades() {
 		var c = Built<StatsUpgradeController>("Upgrades");
