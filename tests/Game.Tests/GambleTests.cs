@@ -62,7 +62,8 @@ public class GambleTests : MainMenuScreenTest {
 		}
 		menu.playerPositions = new Transform[8];
 		for (int i = 0; i < 8; i++) menu.playerPositions[i] = new GameObject("Point" + i).transform;
-		menu.actionClips = new[] { new AnimationClip() };
+		menu.actionClips = new AnimationClip[System.Enum.GetValues(typeof(MainMenuManager.CharacterAnimationType)).Length];
+		for (int i = 0; i < menu.actionClips.Length; i++) menu.actionClips[i] = new AnimationClip();
 		Gacha(5);
 
 		Open();
