@@ -34,8 +34,9 @@ public abstract class MainMenuSceneTest : GameTest {
 			p.transform.localPosition = new Vector3(i * 2f - 7f, 0f, 0f);
 		}
 		Host.RegisterResource("Prefabs/MainMenuScenes/MainMenuScene_Alex", scene);
-		foreach (string model in CharacterListingData.instance.characterMap.Keys)
-			Host.RegisterResource("Prefabs/MainMenuCharacters/MainMenu_" + model, Touchable("MainMenu_" + model, "Player").gameObject);
+		foreach (string leader in CharacterListingData.instance.characterMap.Keys)
+			foreach (string model in new[] { leader, leader + "Minion1", leader + "Minion2", leader + "Minion3" })
+				Host.RegisterResource("Prefabs/MainMenuCharacters/MainMenu_" + model, Touchable("MainMenu_" + model, "Player").gameObject);
 		foreach (string unlockable in new[] { "Jukebox", "PoolTable" }) {
 			var prefab = Touchable(unlockable, "MainMenuUnlockable");
 			prefab.gameObject.AddComponent<MainMenuUnlockable>();
@@ -160,11 +161,12 @@ public abstract class MainMenuSceneTest : GameTest {
 		Host.Run(0.3f);
 	}
 
-	// The Yes (or No) of the popup on show, then frames until it has closed.
+	// The Yes (or No) of the popup on show, then frames past its close.
 	protected void Answer(bool yes) {
-		RunUntil(() => !popups.isShown || popups.PopupPanel.localScale == Vector3.one);
+		Assert.True(popups.isShown);
+		Host.Run(0.2f);
 		if (yes) popups.OnClickYes(); else popups.OnClickNo();
-		RunUntil(() => !popups.isShown);
+		Host.Run(0.3f);
 	}
 
 	protected static PlayerDataController Reloaded() {
