@@ -254,6 +254,31 @@ public class MainMenuTests : MainMenuSceneTest {
 	}
 
 	[Fact]
+	public void TheUpgradeScreenPopsItsCategoriesInAndOut() {
+		GameObject[] categories = null;
+		extra = root => {
+			var upgrades = Child<UpgradesScreenManager>(mm.upgradesPanel, "UpgradesScreen");
+			upgrades.upgradeCategories = categories = new[] { Child(root, "Attack", false), Child(root, "Defence", false) };
+			foreach (var slider in new[] { "attackSlider", "defenseSlider", "healthSlider", "staminaSlider", "loyaltySlider", "braverySlider" }) {
+				var s = Child<UISliderController>(root, slider);
+				s.slider = Child<UISlider>(s.gameObject, "Slider");
+				typeof(MainMenuManager).GetField(slider).SetValue(mm, s);
+			}
+		};
+		EnterMainMenu();
+		mm.ShowUpgradeScreenCoroutine();
+		Host.Run(1f);
+		Assert.True(mm.upgradesPanel.activeSelf);
+		Assert.False(mm.scenePrefab.activeSelf);
+		Assert.All(categories, c => Assert.True(c.activeSelf && c.transform.localScale == Vector3.one));
+		mm.ShowMainMenuCoroutine();
+		Host.Run(1f);
+		Assert.False(mm.upgradesPanel.activeSelf);
+		Assert.True(mm.scenePrefab.activeSelf);
+		Assert.All(categories, c => Assert.False(c.activeSelf));
+	}
+
+	[Fact]
 	public void EscapeAsksBeforeQuitting() {
 		EnterMainMenu();
 		Host.PressKey(KeyCode.Escape);
