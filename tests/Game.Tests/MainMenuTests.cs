@@ -34,8 +34,9 @@ public abstract class MainMenuSceneTest : GameTest {
 			p.transform.localPosition = new Vector3(i * 2f - 7f, 0f, 0f);
 		}
 		Host.RegisterResource("Prefabs/MainMenuScenes/MainMenuScene_Alex", scene);
-		foreach (string model in CharacterListingData.instance.characterMap.Keys)
-			Host.RegisterResource("Prefabs/MainMenuCharacters/MainMenu_" + model, Touchable("MainMenu_" + model, "Player").gameObject);
+		foreach (string leader in CharacterListingData.instance.characterMap.Keys)
+			foreach (string model in new[] { leader, leader + "Minion1", leader + "Minion2", leader + "Minion3" })
+				Host.RegisterResource("Prefabs/MainMenuCharacters/MainMenu_" + model, Touchable("MainMenu_" + model, "Player").gameObject);
 		foreach (string unlockable in new[] { "Jukebox", "PoolTable" }) {
 			var prefab = Touchable(unlockable, "MainMenuUnlockable");
 			prefab.gameObject.AddComponent<MainMenuUnlockable>();
@@ -160,11 +161,12 @@ public abstract class MainMenuSceneTest : GameTest {
 		Host.Run(0.3f);
 	}
 
-	// The Yes (or No) of the popup on show, then frames until it has closed.
+	// The Yes (or No) of the popup on show, then frames past its close.
 	protected void Answer(bool yes) {
-		RunUntil(() => !popups.isShown || popups.PopupPanel.localScale == Vector3.one);
+		Assert.True(popups.isShown);
+		Host.Run(0.2f);
 		if (yes) popups.OnClickYes(); else popups.OnClickNo();
-		RunUntil(() => !popups.isShown);
+		Host.Run(0.3f);
 	}
 
 	protected static PlayerDataController Reloaded() {
@@ -249,6 +251,31 @@ public class MainMenuTests : MainMenuSceneTest {
 		Assert.False(mm.fightButton.isEnabled);
 		RunUntil(() => Application.loadedLevelName != "MainMenu");
 		Assert.Equal("StageSelect", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheUpgradeScreenPopsItsCategoriesInAndOut() {
+		GameObject[] categories = null;
+		extra = root => {
+			var upgrades = Child<UpgradesScreenManager>(mm.upgradesPanel, "UpgradesScreen");
+			upgrades.upgradeCategories = categories = new[] { Child(root, "Attack", false), Child(root, "Defence", false) };
+			foreach (var slider in new[] { "attackSlider", "defenseSlider", "healthSlider", "staminaSlider", "loyaltySlider", "braverySlider" }) {
+				var s = Child<UISliderController>(root, slider);
+				s.slider = Child<UISlider>(s.gameObject, "Slider");
+				typeof(MainMenuManager).GetField(slider).SetValue(mm, s);
+			}
+		};
+		EnterMainMenu();
+		mm.ShowUpgradeScreenCoroutine();
+		Host.Run(1f);
+		Assert.True(mm.upgradesPanel.activeSelf);
+		Assert.False(mm.scenePrefab.activeSelf);
+		Assert.All(categories, c => Assert.True(c.activeSelf && c.transform.localScale == Vector3.one));
+		mm.ShowMainMenuCoroutine();
+		Host.Run(1f);
+		Assert.False(mm.upgradesPanel.activeSelf);
+		Assert.True(mm.scenePrefab.activeSelf);
+		Assert.All(categories, c => Assert.False(c.activeSelf));
 	}
 
 	[Fact]
