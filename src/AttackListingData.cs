@@ -12,7 +12,7 @@ public class AttackListingData {
 
 	public enum AttackNature
 	{
-		Punch, Kick
+		Normal, Ground
 	};
 
 	/// <summary>

@@ -602,8 +602,10 @@ public class CBattleManager : MonoBehaviour {
         // Waves start even for match types that spawn no enemies here, so long as a current stage
         // exists.
         if (stage!=null ) {
-            // 웨이브 시작.
-            spawnManager.Run();
+            // 웨이브 시작: the dialog and the versus intro come first, and OnFinishVersusIntro runs
+            // the waves.
+            StartCoroutine(StartDialog());
+            StartCoroutine(IsStageFinishedCoroutine());
         }
 
         // Play BGM.

@@ -225,7 +225,7 @@ public class CPController : CBaseCharacterController
 		MyCamera.instance.playerController = this;
 		base.Start();
         UpdateAura();
-		CTouchManager.instance.playerController = this;
+		TouchManager.instance.playerController = this;
 		JoyStickController.instance.SetPlayerController(this);
 		AIBaseSensor a=flinchAISensor;
 		sweepRadius=10f;
@@ -722,7 +722,7 @@ public class CPController : CBaseCharacterController
     {
         base.StopSpecialAttackPattern();
 		StopCoroutine("SpecialAttackPatternCoroutine");
-		StopCoroutine("attac");
+		StopCoroutine("SpecialAttackCoroutine");
 		StopCoroutine("PreAttackGoToTargetCoroutine");
 		DisableAllAttackCollision();
 	}

@@ -12,7 +12,7 @@ public class CUnlockedMovesCharacterController : CBaseCharacterController {
 	
 	protected override void Update(){}
 
-	public void SetUnlockedAnimation(AttackData ad) {
+	public override void SetUnlockedAnimation(AttackData ad) {
 		// Stopping by name only works because the loop is started by the same string name, so a
 		// new move replaces the running preview instead of looping beside it.
 		StopCoroutine("SetUnlockedAnimationCoroutine");

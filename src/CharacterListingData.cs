@@ -204,6 +204,23 @@ public class CharacterListingData {
 		return go;
 	}
 
+	// A minion of the model's gang, from the stage catalogue's minion prefabs ("Enemy_<model>Minion<n>").
+	public CAIEnemy InstantiateGameSceneEnemy (string modelName, int minionIndex) {
+		return InstantiateGameSceneEnemy(StageListingData.instance.MinionPrefabPrefix + "Enemy_" + modelName + MINION_SUFFIX + minionIndex, modelName + MINION_SUFFIX + minionIndex, false);
+	}
+
+	// The model's gang leader, from the stage catalogue's leader prefabs ("Enemy_<model>").
+	public CAIEnemy InstantiateGameSceneEnemy (string modelName) {
+		return InstantiateGameSceneEnemy(StageListingData.instance.LeaderPrefabPrefix + "Enemy_" + modelName, modelName, true);
+	}
+
+	static CAIEnemy InstantiateGameSceneEnemy (string path, string name, bool isLeader) {
+		GameObject go = InstantiatePrefab(path, name);
+		CAIEnemy enemy = go != null ? go.GetComponent<CAIEnemy>() : null;
+		if (enemy != null) enemy.isLeader = isLeader;
+		return enemy;
+	}
+
 	static GameObject InstantiatePrefab (string path, string name) {
 		UnityEngine.Object prefab = Resources.Load(path);
 		if (prefab == null) return null;

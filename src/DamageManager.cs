@@ -19,7 +19,7 @@ public class DamageManager : MonoBehaviour {
 	public List<GameObject> templateItems = new List<GameObject>();
     public GameObject template;
 
-	private ParticleMan particleMan;
+	private ParticleMan.ParticleMan particleMan;
 	
 	public List<TextMesh> textMeshes { get { return _textMeshes; } }
 	
@@ -29,7 +29,7 @@ public class DamageManager : MonoBehaviour {
 		if(_instance == null) {
 			_instance = this;
 		}
-		particleMan = ParticleMan.instance;
+		particleMan = ParticleMan.ParticleMan.instance;
 		particleMan.InitParticlePool();
 	}
 
@@ -114,7 +114,7 @@ public class DamageManager : MonoBehaviour {
 		StartCoroutine("FadeDynamicTextCoroutine",tm);
 	}
 
-	public void ShowExerciseDamage(float f, Vector3 p, Color cx, bool isCrit, bool special) {
+	public void ShowExerciseDamage(float f, Vector3 p, Color cx, bool isCrit = false, bool special = false) {
 		int dmg = Mathf.RoundToInt(f);
 		string s = "AS";
 		if(dmg <= 0){

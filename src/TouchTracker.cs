@@ -44,7 +44,7 @@ public class TouchTracker {
 			if(timePolled > 0.3f)
 			{
 				touchBinding = BIND_TOUCH.ATTACK;
-				CTouchManager.instance.DoActionNow(this);
+				TouchManager.instance.DoActionNow(this);
 				touchWillProcessed = true;
 			}
 			else if(dif.sqrMagnitude > 2000f)

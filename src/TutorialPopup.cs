@@ -148,9 +148,10 @@ public class TutorialPopup : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// iTween passes ints here because the from and to values are ints.
+	/// iTween passes floats here; the label shows whole percents.
 	/// </summary>
-	void _UpdateAttackCount(int value) {
+	void _UpdateAttackCount(float count) {
+		int value = (int)count;
 		attackCountLabel.text = value + "%";
 		if (value == 100) {
 			attackCountLabel.color = Color.green;
@@ -212,7 +213,8 @@ public class TutorialPopup : MonoBehaviour {
 		iTween.ValueTo(gameObject, iTween.Hash("from", comboAttackCountOld, "to", comboAttackCount, "time", 0.5f, "easetype", iTween.EaseType.linear, "onupdate", "_UpdateComboCount"));
 	}
 
-	void _UpdateComboCount(int value) {
+	void _UpdateComboCount(float count) {
+		int value = (int)count;
 		comboAttackCountLabel.text = value + "%";
 		if (value == 100) {
 			comboAttackCountLabel.color = Color.green;
