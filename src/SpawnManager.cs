@@ -101,6 +101,13 @@ public class SpawnManager : MonoBehaviour
 		for(float t = 0f; t < entranceDuration; t += Time.deltaTime)
 			yield return null;
 		isSomethingHappening = isEntranceTime = false;
+		// The HUD the versus intro hid comes back with the fight.
+		if(LifeDisplay.instance != null)
+			LifeDisplay.instance.gameObject.SetActive(true);
+		if(PauseManager.instance != null && PauseManager.instance.pauseButton != null)
+			PauseManager.instance.pauseButton.SetActive(true);
+		if(JoyStickController.instance != null)
+			JoyStickController.instance.EnableAll(true);
 		if(cbattleManager.activePlayer != null)
 			cbattleManager.activePlayer.SetControllersEnabled(true);
 

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// A stage scene: the battle manager, its HUD prefab, the camera rig, the dialog and versus intro,
+// the end screen, and the fighters' prefabs.
+public class BattleTests : GameTest {
+	protected string model;
+	protected bool withTutorial;
+
+	public BattleTests() {
+		AttackListingData.instance = null;
+		StageListingData.instance = null;
+		var pdc = PlayerDataController.instance;
+		pdc.gangIndex = 0;
+		pdc.AddMember(CharacterListingData.instance.CreateCharacter(1, null, "Tyler"));
+		pdc.isTutorial = pdc.isStage0 = false;
+		StageListingData.instance.SetCurrentStage(1);
+		model = StageListingData.instance.GetCurrentStage().modelName;
+		Fighter<CPController>("Prefabs/Characters/Player_Alex");
+		Fighter<CPController>("Prefabs/Characters/Player_Tyler");
+		for (int i = 1; i <= 2; i++) Fighter<CAIEnemy>("Prefabs/Characters/Minions/Enemy_" + model + "Minion" + i);
+		Host.RegisterResource("Prefabs/UI/Game Scene UI", GameSceneUI());
+		Host.RegisterScene("Stage1", BuildScene);
+	}
+
+	protected static void Set(object o, string field, object value) {
+		for (Type t = o.GetType(); t != null; t = t.BaseType) {
+			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null) { f.SetValue(o, value); return; }
+		}
+		throw new ArgumentException(field);
+	}
+
+	static void Fighter<T>(string path) where T : CBaseCharacterController {
+		var go = Host.Prefab(path.Split('/').Last());
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<MeshRenderer>();
+		Child<Animator>(go, "Model");
+		foreach (eAttackLimb limb in Enum.GetValues(typeof(eAttackLimb))) {
+			var l = Child<AttackLimb>(go, limb.ToString());
+			l.type = limb;
+			l.gameObject.AddComponent<SphereCollider>();
+		}
+		go.AddComponent<RagdollManager>();
+		go.AddComponent<T>();
+		if (typeof(T) == typeof(CPController)) go.AddComponent<CJoystickController>();
+		Host.RegisterResource(path, go);
+	}
+
+	static GameObject GameSceneUI() {
+		var ui = Host.Prefab("Game Scene UI");
+		Child(ui, "PauseButton");
+		var life = Child<LifeDisplay>(ui, "LifeDisplay");
+		life.playerStats = Child(life.gameObject, "PlayerStats");
+		life.playerNameLabel = Child<UILabel>(life.playerStats, "Name");
+		life.playerHealthSlider = Child<UISlider>(life.playerStats, "HP");
+		for (int i = 0; i < 2; i++) {
+			var stats = Child(life.gameObject, "EnemyStats" + i);
+			life.enemyStatsList.Add(stats);
+			life.enemyHealthSliders.Add(Child<UISlider>(stats, "HP"));
+		}
+		var joy = Child<JoyStickController>(ui, "JoyStick");
+		joy.joyStick = Child<UI2DSprite>(joy.gameObject, "Stick").transform;
+		joy.joyStickMarker = Child(joy.gameObject, "Marker").transform;
+		foreach (var b in new[] { "attackButton", "guardButton", "specialButton", "switchButton" }) Set(joy, b, Child(joy.gameObject, b));
+		var special = Child<SpecialController>(ui, "Special");
+		special.gameObject.AddComponent<BoxCollider>();
+		Set(special, "_gaugeColors", new List<Color> { Color.yellow, Color.cyan, Color.red });
+		Set(special, "_gaugeLerpColors", new List<Color> { Color.yellow, Color.cyan, Color.red });
+		Set(special, "_gauge", Child<UISprite>(special.gameObject, "Gauge"));
+		Set(special, "_button", Child<UIButton>(special.gameObject, "Button"));
+		Set(special, "_circle", Child<UI2DSprite>(special.gameObject, "Circle"));
+		Set(special, "_line", Child<UISprite>(special.gameObject, "Line"));
+		Set(special, "_icon", Child<UISprite>(special.gameObject, "Icon"));
+		var burn = Child(special.gameObject, "Burn");
+		Set(special, "_burnEffect", burn.transform);
+		Set(special, "_burnEffectParticle", Child<ParticleSystem>(burn, "Particle"));
+		Set(special, "_specialGlowEffect", Child<ParticleSystem>(special.gameObject, "Glow"));
+		var team = Child<TeamMemberSwitchController>(ui, "Team");
+		var icons = new List<TeamMemberIcon>();
+		for (int i = 0; i < 3; i++) {
+			var icon = Child<TeamMemberIcon>(team.gameObject, "Member" + i);
+			icon.gameObject.AddComponent<BoxCollider>();
+			Set(icon, "memberIcon", Child<UI2DSprite>(icon.gameObject, "Icon"));
+			Set(icon, "memberName", Child<UILabel>(icon.gameObject, "Name"));
+			foreach (var s in new[] { "healthSlider", "staminaSlider" }) {
+				var slider = Child<CUISlider>(icon.gameObject, s);
+				slider.foregroundWidget = Child<UISprite>(slider.gameObject, "Fill");
+				Child<UISprite>(slider.gameObject, "Fill2");
+				Set(icon, s, slider);
+			}
+			Set(icon, "cooldownSlider", Child<UISlider>(icon.gameObject, "Cooldown"));
+			Set(icon, "_cooldownLabel", Child<UILabel>(icon.gameObject, "CooldownLabel"));
+			icon.gameObject.SetActive(false);
+			icons.Add(icon);
+		}
+		Set(team, "teamMembersIcon", icons);
+		var tap = Child<TapToStandUp>(ui, "TapToStandUp");
+		tap.tapLabel = Child<UILabel>(tap.gameObject, "Label");
+		tap.fingerTap1 = Child(tap.gameObject, "Finger1");
+		tap.fingerTap2 = Child(tap.gameObject, "Finger2");
+		tap.interval = 0.5f;
+		var timer = Child<TimerScript>(ui, "Timer");
+		timer.timerLabel = Child<UILabel>(timer.gameObject, "Label");
+		var damage = Child<DamageManager>(ui, "DamageManager");
+		damage.template = Child<TextMesh>(damage.gameObject, "Text").gameObject;
+		return ui;
+	}
+
+	protected virtual void BuildScene() {
+		Child<Camera>(new GameObject("Scene"), "NGUICamera");
+		var rig = new GameObject("Car Camera Rig");
+		var cam = Child<Camera>(rig, "Main Camera");
+		cam.tag = "MainCamera";
+		cam.gameObject.AddComponent<MyCamera>();
+		rig.AddComponent<FixCameraFollow>();
+		new GameObject("PlayerTransform");
+		new GameObject("TargetMarker").AddComponent<MeshRenderer>();
+		new GameObject("SpecialAttackBackground");
+		new GameObject("RadialBlurAlt").AddComponent<UI2DSprite>();
+		new GameObject("BurnEffectContainer");
+		new GameObject("TouchManager").AddComponent<TouchManager>();
+		var manager = new GameObject("BattleManager");
+		Child(manager, "StartingPosition");
+		manager.AddComponent<CBattleManager>();
+		manager.AddComponent<SpawnManager>().entranceDuration = 0.5f;
+		Child<SpawnPoint>(manager, "SpawnPoint").transform.position = new Vector3(0f, 0f, 4f);
+
+		var dialog = new GameObject("Dialog").AddComponent<DialogManager>();
+		dialog.root = Child<UISprite>(dialog.gameObject, "Root");
+		dialog.bottomAnchor = Child(dialog.gameObject, "Bottom");
+		dialog.playerSprite = Child<UI2DSprite>(dialog.gameObject, "Player");
+		dialog.enemySprite = Child<UI2DSprite>(dialog.gameObject, "Enemy");
+		dialog.clanLogo = Child<UI2DSprite>(dialog.gameObject, "Logo");
+		dialog.name = Child<UILabel>(dialog.gameObject, "Name");
+		dialog.dialog = Child<UILabel>(dialog.gameObject, "Line");
+		dialog.dialogCollider = dialog.gameObject.AddComponent<BoxCollider>();
+		var vs = new GameObject("VersusIntro").AddComponent<VersusIntro>();
+		Set(vs, "root", Child(vs.gameObject, "Root", false));
+		Set(vs, "playerContainer", Child(vs.gameObject, "Players").transform);
+		Set(vs, "enemyContainer", Child(vs.gameObject, "Enemies").transform);
+		Set(vs, "team", Enumerable.Range(0, 3).Select(i => Child<UI2DSprite>(vs.gameObject, "Team" + i)).ToList());
+		Set(vs, "enemyTeam", Enumerable.Range(0, 3).Select(i => Child<UI2DSprite>(vs.gameObject, "Enemy" + i)).ToList());
+		Set(vs, "vsLabel", new List<UILabel> { Child<UILabel>(vs.gameObject, "VS") });
+		Set(vs, "vsLabelSingle", Child<UILabel>(vs.gameObject, "VSSingle"));
+
+		var end = new GameObject("EndScreen").AddComponent<EndScreenManager>();
+		foreach (var f in new[] { "endScreen", "endScreenStatLabels", "loseLabel", "winLabel", "expFrame", "continueButton", "continueButtonLabel", "rematchProceedReturnButton", "rematchButton", "quitButton", "nextButton", "pauseButton", "bloodSplat", "levelLabel" })
+			Set(end, f, Child(end.gameObject, f, false));
+		end.levelLabel.AddComponent<UILabel>();
+		for (int i = 0; i < 5; i++) end.values.Add(Child<UILabel>(end.gameObject, "Value" + i));
+		new GameObject("StatsPopup").AddComponent<EndScreenStatsPopupManager>();
+	}
+
+	// Loads the stage and clicks through the intro dialog until the waves run.
+	protected CBattleManager StartFight() {
+		Application.LoadLevel("Stage1");
+		RunUntil(() => DialogManager.instance.root.gameObject.activeSelf);
+		RunUntil(() => {
+			Host.Run(0.5f);
+			if (!DialogManager.instance.didFinishIntroDialog) DialogManager.instance.OnClickDialog();
+			return DialogManager.instance.didFinishIntroDialog;
+		}, 30f);
+		return CBattleManager.GetInstance();
+	}
+
+	static List<CAIEnemy> Spawned(CBattleManager battle) {
+		return battle.GetEnemies().Cast<CAIEnemy>().Where(e => e.gameObject.activeInHierarchy).ToList();
+	}
+
+	[Fact]
+	public void MainTargetStageSpawnsTheTeamAndTheStageEnemies() {
+		var battle = StartFight();
+		RunUntil(() => Spawned(battle).Count == 2, 20f);
+		Assert.Equal(new[] { "Alex", "Tyler" }, battle.GetFieldMembers().Select(m => m.cdata.modelName));
+		Assert.True(battle.activePlayer.gameObject.activeSelf);
+		Assert.False(battle.GetFieldMembers()[1].gameObject.activeSelf);
+		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(model + "Minion", e.cdata.modelName));
+		Assert.Equal("Alex Delarge", LifeDisplay.instance.playerNameLabel.text);
+	}
+}
