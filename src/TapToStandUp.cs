@@ -1,5 +1,4 @@
 using UnityEngine;
-using DynamicText;
 public class TapToStandUp : MonoBehaviour {
 
 	public UILabel tapLabel;
