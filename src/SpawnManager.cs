@@ -100,6 +100,8 @@ public class SpawnManager : MonoBehaviour
 		}
 		for(float t = 0f; t < entranceDuration; t += Time.deltaTime)
 			yield return null;
+		if(stageEntrance != null)
+			stageEntrance.StartTransitionOut();
 		isSomethingHappening = isEntranceTime = false;
 		// The HUD the versus intro hid comes back with the fight.
 		if(LifeDisplay.instance != null)
@@ -127,6 +129,18 @@ public class SpawnManager : MonoBehaviour
 					isSomethingHappening = false;
 				}
 				SpawnEnemy(enemy);
+				if(enemy.isLeader && cinematicBackground != null)
+				{
+					// The letterboxed camera turns to the leader, then back to the player.
+					isSomethingHappening = true;
+					cinematicBackground.StartTransitionIn(enemy.transform);
+					while(cinematicBackground.isTransitioning)
+						yield return null;
+					cinematicBackground.StartTransitionOut(target);
+					while(cinematicBackground.isTransitioning)
+						yield return null;
+					isSomethingHappening = false;
+				}
 			}
 			yield return null;
 		}
