@@ -317,6 +317,9 @@ public class CBaseCharacterController : MonoBehaviour
 	{
 		this.cdata = cdata;
 		_level = cdata.level;
+		// Only the moves unlocked by this fighter's level go into its attack queues.
+		attackListingData.UpdateValues(_level);
+		ResetAttackTypeMap();
 		ApplyStatsMultiplier(1f);
 	}
 
