@@ -16,6 +16,7 @@ public class BattleEndingTests : GameTest {
 	EndScreenManager end;
 	EndScreenStatsPopupManager recruit;
 	TroopsLevelUpScript troops;
+	LevelUpScript levelUp;
 	GenericPopupManager popups;
 	readonly List<string> scenesLoaded = new List<string>();
 
@@ -151,7 +152,8 @@ public class BattleEndingTests : GameTest {
 		end.nextButton.name = "ContinueButton";
 		end.continueButton.name = "ContinueButton";
 		end.rematchButton.name = "RetryButton";
-		foreach (GameObject g in new[] { end.nextButton, end.continueButton, end.rematchButton })
+		end.quitButton.name = "ReturnButton";
+		foreach (GameObject g in new[] { end.nextButton, end.continueButton, end.rematchButton, end.quitButton })
 			g.AddComponent<EndScreenButtonScript>();
 		recruit = Fill(Child<EndScreenStatsPopupManager>(root, "Recruit"));
 		for (int i = 0; i < 6; i++) recruit.statLabels.Add(Child<UILabel>(root, "Stat" + i));
@@ -160,7 +162,7 @@ public class BattleEndingTests : GameTest {
 		recruit.proceedButton.AddComponent<EndScreenButtonScript>();
 		recruit.endScreenStatsPopup.SetActive(false);
 		recruit.proceedButton.SetActive(false);
-		var levelUp = Fill(Child<LevelUpScript>(root, "LevelUp"));
+		levelUp = Fill(Child<LevelUpScript>(root, "LevelUp"));
 		levelUp.gameObject.AddComponent<BoxCollider>();
 		for (int i = 0; i < 6; i++) {
 			levelUp.StatLabels.Add(Child<UILabel>(root, "S" + i));
@@ -459,5 +461,40 @@ public class BattleEndingTests : GameTest {
 		Host.SetMousePosition(new Vector3(200f, 0f, 0f));
 		Host.Tick();
 		Assert.NotEqual(before, shown.eulerAngles.y);
+	}
+
+	[Fact]
+	public void UserLevelUpShowsTheLevelThenTheStatsThenTheTroops() {
+		pdc.userExp = 99f;
+		Fight(2);
+		Win();
+		RunUntil(() => end.nextButton.activeSelf, 30f);
+		Assert.Equal(2, pdc.userLevel);
+		Tap(end.nextButton);
+		RunUntil(() => levelUp.GetComponent<BoxCollider>().enabled);
+		Assert.Equal("2", levelUp.CurrentLevelLabel.text);
+		levelUp.OnClick();
+		RunUntil(() => levelUp.GetComponent<BoxCollider>().enabled);
+		var attack = CharacterListingData.instance.statDefaultsMap[CharacterData.StatType.Attack];
+		Assert.Equal(Mathf.RoundToInt(attack.GetUpgradeStatValue(2) * 2).ToString(), levelUp.ToLabels[0].text);
+		Assert.Equal(Mathf.RoundToInt(attack.GetUpgradeStatValue(1)).ToString(), levelUp.FromLabels[0].text);
+		levelUp.OnClick();
+		RunUntil(() => troops.continueButton.activeSelf);
+	}
+
+	[Fact]
+	public void LossPaysATenthShowsRematchAndQuitAndReturnsAfterTheLoseConversation() {
+		int cash = pdc.cash;
+		Fight(2);
+		PastIntro();
+		var enemy = spawn.activeEnemies[0];
+		enemy.lastOnTriggerObjectHit = enemy.gameObject;	// as its landed hits set it
+		while (battle.activePlayer.isAlive) battle.activePlayer.SendMessage("OnHit", enemy);
+		RunUntil(() => end.quitButton.activeSelf, 30f);
+		Assert.True(end.loseLabel.activeSelf && end.rematchButton.activeSelf);
+		Assert.Equal(cash + Mathf.RoundToInt(pdc.currentFightReward * 0.1f + battle.criticalBonus * 10f), pdc.cash);
+		Tap(end.quitButton);
+		Assert.Equal(Lines(Expected(Conversation.ConversationType.ENDING_LOSE), pdc.GetMember(0).userName), TapThrough(() => dialog.didFinishEndingDialog));
+		RunUntil(() => Application.loadedLevelName == "StageSelect");
 	}
 }
