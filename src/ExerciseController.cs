@@ -181,5 +181,6 @@ public class ExerciseController : MonoBehaviour
 
         dummy.GetComponentInChildren<SkinnedMeshRenderer>().gameObject.layer = (LayerMask.NameToLayer("IKCharacter"));
         dummy.transform.position = spawnPoint.position;
+        hitTransform = dummy.transform;
     }
 }

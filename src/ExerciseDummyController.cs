@@ -414,12 +414,12 @@ public class ExerciseDummyController : MonoBehaviour
 
 		ResetAnimatorTriggers();
 
-		// This turning loop never yields, so all of the turning happens within one frame. Each
-		// pass slerps by fixedDeltaTime*20 (0.4 at 0.02), so the loop converges to within 5
-		// degrees.
-		while(Vector3.Angle(transform.forward, targetPosition - transform.position) > 5)
+		// Turns a step a frame until it faces the target on the ground plane, as LookAt turns it.
+		// Each pass slerps by fixedDeltaTime*20 (0.4 at 0.02) to within 5 degrees.
+		while(Vector3.Angle(transform.forward, Vector3.Scale(targetPosition - transform.position, new Vector3(1, 0, 1))) > 5)
 		{
 			LookToUpdate(targetPosition);
+			yield return new WaitForEndOfFrame();
 		}
 
 		IKAnimator.SetTrigger("Move");

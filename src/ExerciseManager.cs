@@ -125,8 +125,7 @@ public class ExerciseManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only slots 0 to 6 are refreshed here, so an eighth slot never shows a countdown or clears on
-    /// its own.
+    /// Refreshes the countdown of each of the eight slots, and clears a slot whose cooldown is over.
     /// </summary>
     public void UpdateTimers() {
         TimeSpan exercise0 = exerciseCooldownList[0] - DateTime.Now;
@@ -136,6 +135,7 @@ public class ExerciseManager : MonoBehaviour {
         TimeSpan exercise4 = exerciseCooldownList[4] - DateTime.Now;
         TimeSpan exercise5 = exerciseCooldownList[5] - DateTime.Now;
         TimeSpan exercise6 = exerciseCooldownList[6] - DateTime.Now;
+        TimeSpan exercise7 = exerciseCooldownList[7] - DateTime.Now;
 
         // While a completion is animating its flag is false, so this goes to the else branch and
         // runs RemoveCooldown, which saves progress every fixed step.
@@ -210,6 +210,16 @@ public class ExerciseManager : MonoBehaviour {
             exerciseLabels[6].color = Color.white;
             repLabels[6].color = Color.white;
             RemoveCooldown(6);
+        }
+        if (exercise7.TotalSeconds > 0 && updateTimerFlags[7]) {
+            exerciseLabels[7].color = cooldownColor;
+            repLabels[7].color = cooldownColor;
+            exerciseLabels[7].text = "Cooldown:";
+            repLabels[7].text = String.Format("{0:D2}:{1:D2}", exercise7.Minutes, exercise7.Seconds);
+        } else {
+            exerciseLabels[7].color = Color.white;
+            repLabels[7].color = Color.white;
+            RemoveCooldown(7);
         }
     }
 
