@@ -341,21 +341,27 @@ namespace UnityEngine {
 
 		internal static void Reset() {
 			prefs = new Dictionary<string, object>();
+			dirty = true;
 			if (File.Exists(FilePath)) File.Delete(FilePath);
 		}
 		// Drops what is in memory so the next read comes from the saved file, as after a restart.
 		internal static void Reload() { prefs = null; }
 
-		public static void SetInt(string key, int value) { Prefs()[key] = value; }
-		public static void SetFloat(string key, float value) { Prefs()[key] = value; }
-		public static void SetString(string key, string value) { Prefs()[key] = value ?? ""; }
+		// The file is rewritten on Save only after a change (the game saves on every set, some scripts every frame).
+		static bool dirty = true;
+		static void Set(string key, object value) { if (!Prefs().TryGetValue(key, out var old) || !old.Equals(value)) { prefs[key] = value; dirty = true; } }
+		public static void SetInt(string key, int value) { Set(key, value); }
+		public static void SetFloat(string key, float value) { Set(key, value); }
+		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue = 0) { return Prefs().TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0f) { return Prefs().TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { return Prefs().TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
 		public static bool HasKey(string key) { return Prefs().ContainsKey(key); }
-		public static void DeleteKey(string key) { Prefs().Remove(key); }
-		public static void DeleteAll() { Prefs().Clear(); }
+		public static void DeleteKey(string key) { dirty |= Prefs().Remove(key); }
+		public static void DeleteAll() { Prefs().Clear(); dirty = true; }
 		public static void Save() {
+			if (!dirty) return;
+			dirty = false;
 			Directory.CreateDirectory(Application.persistentDataPath);
 			var inv = System.Globalization.CultureInfo.InvariantCulture;
 			File.WriteAllLines(FilePath, Prefs().Select(p =>

@@ -84,6 +84,11 @@ namespace UnityEngine {
 						for (int i = 0; i < copy.Count; i++)
 							if (copy[i] is Object e && map.TryGetValue(e, out var me)) copy[i] = me;
 						f.SetValue(target, copy);
+					} else if (v is Array plainArray) {
+						f.SetValue(target, plainArray.Clone());
+					} else if (v is IDictionary || (v is IList && v.GetType().IsGenericType)) {
+						// Other containers are the copy's own too, as Unity's serialization or the field initializer makes them.
+						f.SetValue(target, Activator.CreateInstance(v.GetType(), v));
 					}
 				}
 			}
