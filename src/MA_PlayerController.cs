@@ -62,8 +62,8 @@ public class MA_PlayerController : MonoBehaviour
             dir = 0;
         }
 
-        // Only leaves NONE; any other state is left as is.
-        if (mag < 1.5f && _currentState == AvatarState.NONE)
+        // Only leaves MOVING, the state it starts in; any other state is left as is.
+        if (mag < 1.5f && _currentState == AvatarState.MOVING)
         {
             _currentState = AvatarState.PREPARE_STANCE;
         }
