@@ -123,9 +123,13 @@ public class CBaseCharacterController : MonoBehaviour
 	public int expectedAnimationHash = -1;
 	protected int _lastAnimationHash = -1;
 	protected AttackData _currentAttackData;
+	private int _currentAttackHash;
 	private bool _didHitThisAttack;
-	/// <summary>The share of an attack state at which its hit lands.</summary>
-	public float hitMoment = 0.4f;
+	/// <summary>
+	/// The share of an attack state at which its hit lands: early, as a combo's next swing may
+	/// start 0.35 s in.
+	/// </summary>
+	public float hitMoment = 0.25f;
 
 	public int jabIndex = -1, idleJabIndex = -1, finalIndex = -1, idleFinalIndex = -1, groundIndex = -1, tauntIndex = -1;
 	public float targetBattleRatio, battleIdleRatio, idleRatio, direction, targetWalkSpeed, sweepRadius = 10f;
@@ -374,8 +378,12 @@ public class CBaseCharacterController : MonoBehaviour
 
 	protected virtual void Update()
 	{
+		// A fallen fighter walks nowhere: a move asked of it, as when it is switched out, is done.
 		if(!isAlive)
+		{
+			moveTo = false;
 			return;
+		}
 
 		if(!_persistentBlock && _onBlock && !isBlockAvailable(true))
 			_onBlock = false;
@@ -433,7 +441,8 @@ public class CBaseCharacterController : MonoBehaviour
 		int state = currentAnimatorStateInfoNameHash;
 		float normalizedTime = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
 
-		if(_currentAttackData != null && state == _lastAnimationHash)
+		// An attack plays to its end even when the pattern that started it has stopped.
+		if(_currentAttackData != null && state == _currentAttackHash)
 		{
 			if(!_didHitThisAttack && normalizedTime >= hitMoment)
 			{
@@ -558,7 +567,7 @@ public class CBaseCharacterController : MonoBehaviour
 			limb.Enable(true);
 		AddStamina(-ad.staminaVal);
 		animator.Play(ad.animationName, 0, 0f);
-		_lastAnimationHash = Animator.StringToHash("Base Layer." + ad.animationName);
+		_currentAttackHash = _lastAnimationHash = Animator.StringToHash("Base Layer." + ad.animationName);
 		_attackAnimationCount++;
 		if(Time.time - _lastAttackStartTime < 1.5f)
 			_comboAttackCount++;

@@ -183,4 +183,104 @@ public class BattleTests : GameTest {
 		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(model + "Minion", e.cdata.modelName));
 		Assert.Equal("Alex Delarge", LifeDisplay.instance.playerNameLabel.text);
 	}
+
+	// Both sides at arm's length, the enemies standing still unless the test lets them act.
+	protected (CPController player, CAIEnemy enemy) FaceOff(CBattleManager battle, bool enemiesAct = false) {
+		RunUntil(() => Spawned(battle).Count == 2, 20f);
+		var player = battle.activePlayer;
+		var enemy = Spawned(battle)[0];
+		foreach (var e in Spawned(battle)) {
+			e.enabled = enemiesAct;
+			e.position = player.position + player.forward * (e == enemy ? 1f : 6f);
+		}
+		enemy.LookAt(player.position);
+		return (player, enemy);
+	}
+
+	static float HitTaken(CBaseCharacterController target, Action act) {
+		float before = target.currentHealth;
+		act();
+		RunUntil(() => target.currentHealth < before);
+		return before - target.currentHealth;
+	}
+
+	[Fact]
+	public void AttackTakesTheComputedDamageAndABlockTakesLess() {
+		PlayerDataController.instance.GetMainMember.SetBaseStat(CharacterData.StatType.Bravery, 0f);
+		var (player, enemy) = FaceOff(StartFight());
+		float hit = HitTaken(enemy, () => JoyStickController.instance.AttackPress());
+		Assert.Equal(CBaseCharacterController.ComputeDamage(player.attack, player.lastAttackData.attackMultiplier, enemy.defence, false, false), hit, 3);
+		Assert.True(player.currentSpecialAttackGaugeValue > 0f);
+		RunUntil(() => !player.onAttackPattern);
+		enemy.onBlock = true;
+		float blocked = HitTaken(enemy, () => JoyStickController.instance.AttackPress());
+		Assert.Equal(CBaseCharacterController.ComputeDamage(player.attack, player.lastAttackData.attackMultiplier, enemy.defence, true, false), blocked, 3);
+		Assert.True(blocked < hit);
+	}
+
+	[Fact]
+	public void EnemyAIAttacksThePlayer() {
+		var (player, enemy) = FaceOff(StartFight(), true);
+		float before = player.currentHealth;
+		RunUntil(() => player.currentHealth < before, 20f);
+		Assert.Contains(player.transform, Spawned(CBattleManager.GetInstance()).Select(e => e.targetCharacter));
+		Assert.True(player.currentSpecialAttackGaugeValue > 0f);
+	}
+
+	[Fact]
+	public void KillingEveryEnemyWinsTheStage() {
+		var battle = StartFight();
+		var (player, _) = FaceOff(battle);
+		foreach (var e in battle.GetEnemies()) e.ApplyStatsMultiplier(0.0001f);
+		RunUntil(() => {
+			var left = Spawned(battle).Where(e => e.isAlive).ToList();
+			if (left.Count > 0 && !player.onAttackPattern) {
+				left[0].position = player.position + player.forward;
+				JoyStickController.instance.AttackPress();
+			}
+			return battle.spawnManager.isStageFinished;
+		}, 30f);
+		RunUntil(() => EndScreenManager.instance.didWin);
+		Assert.Equal(2, battle.enemiesDefeated);
+		Assert.All(battle.GetEnemies(), e => Assert.False(e.isAlive));
+	}
+
+	[Fact]
+	public void LosingTheWholeTeamLosesTheStage() {
+		var battle = StartFight();
+		var (player, _) = FaceOff(battle, true);
+		foreach (var m in battle.GetFieldMembers()) m.ApplyStatsMultiplier(0.0001f);
+		RunUntil(() => battle.activePlayer != player && battle.activePlayer.gameObject.activeSelf, 30f);
+		Assert.False(player.isAlive);
+		RunUntil(() => EndScreenManager.instance.endScreen.activeSelf, 40f);
+		Assert.False(EndScreenManager.instance.didWin);
+		Assert.All(battle.GetFieldMembers(), m => Assert.False(m.isAlive));
+	}
+
+	[Fact]
+	public void ChallengeTimerRunningOutLosesTheStage() {
+		PlayerDataController.instance.matchType = PlayerDataController.MatchType.Challenge;
+		var battle = StartFight();
+		Assert.True(TimerScript.instance.gameObject.activeSelf);
+		Assert.Empty(battle.GetEnemies());
+		TimerScript.instance.time = 1f;
+		RunUntil(() => EndScreenManager.instance.endScreen.activeSelf, 10f);
+		Assert.False(EndScreenManager.instance.didWin);
+		Assert.False(battle.activeTime);
+		Assert.Equal("00 : 00 : 00", TimerScript.instance.timerLabel.text);
+	}
+
+	[Fact]
+	public void SwitchBringsTheBenchedFighterAndTheEnemiesRetarget() {
+		var battle = StartFight();
+		var (alex, _) = FaceOff(battle, true);
+		var tyler = (CPController)battle.GetFieldMembers()[1];
+		Host.Run(1f);
+		JoyStickController.instance.SwitchDown();
+		RunUntil(() => battle.activePlayer == tyler && !TeamMemberSwitchController.instance.isSwitching, 20f);
+		Assert.False(alex.gameObject.activeSelf);
+		Assert.True(tyler.gameObject.activeSelf);
+		Assert.All(Spawned(battle), e => Assert.Equal(tyler.transform, e.targetCharacter));
+		Assert.Equal("Tyler", LifeDisplay.instance.playerNameLabel.text);
+	}
 }
