@@ -24,6 +24,10 @@ public class BattleTests : GameTest {
 		Fighter<CPController>("Prefabs/Characters/Player_Tyler");
 		for (int i = 1; i <= 2; i++) Fighter<CAIEnemy>("Prefabs/Characters/Minions/Enemy_" + model + "Minion" + i);
 		Host.RegisterResource("Prefabs/UI/Game Scene UI", GameSceneUI());
+		typeof(ParticleMan.ParticleMan).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		var whirl = Host.Prefab("Special");
+		whirl.AddComponent<ParticleSystem>();
+		Host.RegisterResource("Zenrodor_Particles/Particles/Special", whirl);
 		Host.RegisterScene("Stage1", BuildScene);
 	}
 
@@ -282,5 +286,38 @@ public class BattleTests : GameTest {
 		Assert.True(tyler.gameObject.activeSelf);
 		Assert.All(Spawned(battle), e => Assert.Equal(tyler.transform, e.targetCharacter));
 		Assert.Equal("Tyler", LifeDisplay.instance.playerNameLabel.text);
+	}
+
+	[Fact]
+	public void SpecialAttackSpendsAGaugeUnitPerHit() {
+		var battle = StartFight();
+		var (player, enemy) = FaceOff(battle);
+		battle.currentSpecialAttackGaugeValue = 2f;
+		Assert.True(player.canSpecialAttack);
+		float hit = HitTaken(enemy, () => JoyStickController.instance.SpecialDown());
+		Assert.Contains(player.lastAttackData.attackType, new[] { "Final", "IdleFinal" });
+		RunUntil(() => !player.onSpecialAttackPattern);
+		Assert.Equal(1, Mathf.FloorToInt(battle.currentSpecialAttackGaugeValue));
+		Assert.True(hit > 0f);
+	}
+
+	[Fact]
+	public void DamageIsAttackTimesMultiplierLessDefenceBlockedLessCriticalMore() {
+		Assert.Equal(95f, CBaseCharacterController.ComputeDamage(14f, 1.5f, 10f, false, false));
+		Assert.Equal(19f, CBaseCharacterController.ComputeDamage(14f, 1.5f, 10f, true, false), 3);
+		Assert.Equal(142.5f, CBaseCharacterController.ComputeDamage(14f, 1.5f, 10f, false, true));
+		Assert.Equal(1f, CBaseCharacterController.ComputeDamage(1f, 1f, 50f, false, false));
+	}
+
+	[Fact]
+	public void AttackQueuesFilterByNatureAndFallBackWhenNoneMatch() {
+		var fighter = new GameObject("Fighter").AddComponent<CAIEnemy>();
+		fighter.ResetAttackTypeMapQueue(AttackListingData.AttackNature.Ground, "Final", "Jab");
+		var finals = fighter.attackTypeMapC["Final"];
+		Assert.NotNull(finals.queueAttackNatures);
+		Assert.All(Enumerable.Range(0, finals.queuedAttackData.Count).Select(_ => finals.GetRandomAttack()), a => Assert.Equal("Ground", a.attackNature));
+		var jabs = fighter.attackTypeMapC["Jab"];
+		Assert.Null(jabs.queueAttackNatures);
+		Assert.Equal(jabs.unlockedDatas.Count, jabs.queuedAttackData.Count);
 	}
 }
