@@ -7,11 +7,10 @@ using Xunit;
 
 // A stage scene: the battle manager, its HUD prefab, the camera rig, the dialog and versus intro,
 // the end screen, and the fighters' prefabs.
-public class BattleTests : GameTest {
+public abstract class BattleScene : GameTest {
 	protected string model;
-	protected bool withTutorial;
 
-	public BattleTests() {
+	protected BattleScene() {
 		AttackListingData.instance = null;
 		StageListingData.instance = null;
 		var pdc = PlayerDataController.instance;
@@ -173,19 +172,8 @@ public class BattleTests : GameTest {
 		return CBattleManager.GetInstance();
 	}
 
-	static List<CAIEnemy> Spawned(CBattleManager battle) {
+	protected static List<CAIEnemy> Spawned(CBattleManager battle) {
 		return battle.GetEnemies().Cast<CAIEnemy>().Where(e => e.gameObject.activeInHierarchy).ToList();
-	}
-
-	[Fact]
-	public void MainTargetStageSpawnsTheTeamAndTheStageEnemies() {
-		var battle = StartFight();
-		RunUntil(() => Spawned(battle).Count == 2, 20f);
-		Assert.Equal(new[] { "Alex", "Tyler" }, battle.GetFieldMembers().Select(m => m.cdata.modelName));
-		Assert.True(battle.activePlayer.gameObject.activeSelf);
-		Assert.False(battle.GetFieldMembers()[1].gameObject.activeSelf);
-		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(model + "Minion", e.cdata.modelName));
-		Assert.Equal("Alex Delarge", LifeDisplay.instance.playerNameLabel.text);
 	}
 
 	// Both sides at arm's length, the enemies standing still unless the test lets them act.
@@ -201,11 +189,25 @@ public class BattleTests : GameTest {
 		return (player, enemy);
 	}
 
-	static float HitTaken(CBaseCharacterController target, Action act) {
+	protected static float HitTaken(CBaseCharacterController target, Action act) {
 		float before = target.currentHealth;
 		act();
 		RunUntil(() => target.currentHealth < before);
 		return before - target.currentHealth;
+	}
+
+}
+
+public class BattleTests : BattleScene {
+	[Fact]
+	public void MainTargetStageSpawnsTheTeamAndTheStageEnemies() {
+		var battle = StartFight();
+		RunUntil(() => Spawned(battle).Count == 2, 20f);
+		Assert.Equal(new[] { "Alex", "Tyler" }, battle.GetFieldMembers().Select(m => m.cdata.modelName));
+		Assert.True(battle.activePlayer.gameObject.activeSelf);
+		Assert.False(battle.GetFieldMembers()[1].gameObject.activeSelf);
+		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(model + "Minion", e.cdata.modelName));
+		Assert.Equal("Alex Delarge", LifeDisplay.instance.playerNameLabel.text);
 	}
 
 	[Fact]
