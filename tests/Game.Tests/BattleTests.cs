@@ -151,6 +151,9 @@ public abstract class BattleScene : GameTest {
 		Set(vs, "enemyTeam", Enumerable.Range(0, 3).Select(i => Child<UI2DSprite>(vs.gameObject, "Enemy" + i)).ToList());
 		Set(vs, "vsLabel", new List<UILabel> { Child<UILabel>(vs.gameObject, "VS") });
 		Set(vs, "vsLabelSingle", Child<UILabel>(vs.gameObject, "VSSingle"));
+		var vsParticle = Host.Prefab("VSParticle");
+		vsParticle.AddComponent<ParticleSystem>();
+		Set(vs, "vsParticlePrefab", vsParticle);
 
 		var end = new GameObject("EndScreen").AddComponent<EndScreenManager>();
 		foreach (var f in new[] { "endScreen", "endScreenStatLabels", "loseLabel", "winLabel", "expFrame", "continueButton", "continueButtonLabel", "rematchProceedReturnButton", "rematchButton", "quitButton", "nextButton", "pauseButton", "bloodSplat", "levelLabel" })
