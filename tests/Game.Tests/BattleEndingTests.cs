@@ -335,9 +335,11 @@ public class BattleEndingTests : GameTest {
 		Host.Run(2f);
 		Assert.Equal(intro.dialogs[1].dialog, dialog.dialog.text);
 		Assert.Equal(pdc.GetMember(0).userName, dialog.name.text);
+		Assert.Equal(0.15f, battle.gameAmbience.relativeVolume);
 		dialog.OnClickSkip();
 		Assert.True(dialog.didFinishIntroDialog);
 		Host.Run(2f);
+		Assert.Equal(1f, battle.gameAmbience.relativeVolume);
 		Assert.Equal(intro.dialogs[1].dialog, dialog.dialog.text);
 		RunUntil(() => versus.Root.activeSelf);
 	}
