@@ -225,7 +225,7 @@ namespace UnityEngine {
 		public Collider otherCollider { get; internal set; }
 	}
 
-	// No dynamics here, so no collision is ever reported; the type is for the game's handlers.
+	// No dynamics here: a collision is reported only when a test calls Host.Collide.
 	public class Collision {
 		public Vector3 relativeVelocity { get; internal set; }
 		public Vector3 impulse { get; internal set; }
@@ -372,6 +372,12 @@ namespace UnityEngine {
 			Physics.Step();
 			foreach (var go in SceneObjects())
 				foreach (var c in go.components.ToArray()) if (c is ITimed t && !c.destroyed) t.Step(Time.fixedDeltaTime);
+		}
+		// No dynamics here, so a test reports the collision the physics would have found: both
+		// objects get OnCollisionEnter with the other's collider.
+		public static void Collide(Collider a, Collider b, Vector3 relativeVelocity) {
+			a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b, relativeVelocity = relativeVelocity }, SendMessageOptions.DontRequireReceiver);
+			b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a, relativeVelocity = relativeVelocity }, SendMessageOptions.DontRequireReceiver);
 		}
 		static partial void ResetExtra() {
 			Physics.Reset(); LightmapSettings.Reset(); AudioListener.Reset(); Camera.current = null;

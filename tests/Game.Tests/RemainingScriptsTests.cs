@@ -1,3 +1,4 @@
+using System.Reflection;
 using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
@@ -40,7 +41,53 @@ public class RemainingScriptsTests : GameTest {
 		var original = skin.material.shader;
 		glitched.AddComponent<GlitchViaMaterial>();
 		glitched.SetActive(true);
+		new GameObject("Camera").AddComponent<Camera>().tag = "MainCamera";
+		new GameObject("Ground").AddComponent<BoxCollider>().size = new Vector3(100, 1, 100);
+		var fighter = new GameObject("Fighter");
+		Child(fighter, "mixamorig:Hips").transform.position = new Vector3(1, 2, -1);
+		var bar = Child<SpriteRenderer>(fighter, "StatusBar");
+		var hp = Child<SpriteRenderer>(bar.gameObject, "HP");
+		bar.gameObject.AddComponent<StatusBarDisplay>().hpBar = hp;
+		var dust = Child<ParticleGroundLocator>(fighter, "Dust");
+		var fx = Child(root, "Particles", false);
+		var hit = Child<ParticleEmitter>(fx, "_hit");
+		var sweat = Child<ParticleSystem>(fx, "_sweat");
+		fx.AddComponent<ParticleManager>();
+		fx.SetActive(true);
+		typeof(ParticleMan.ParticleMan).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		var spark = Host.Prefab("Spark");
+		spark.AddComponent<ParticleSystem>();
+		Host.RegisterResource("Zenrodor_Particles/Particles/Spark", spark);
+		Child<ParticleMan.ParticlePool>(root, "Pool").transform.position = Vector3.up;
+		Host.PressKey(KeyCode.A);
+		new GameObject("PlayerTransform").transform.position = new Vector3(10, 0, -5);
+		var fan = new GameObject("Fan");
+		fan.transform.position = new Vector3(5, 3, 0);
+		Child<MeshRenderer>(fan, "Body");
+		fan.AddComponent<Animation>().AddClip(new AnimationClip(), "idle");
+		fan.AddComponent<AudienceScript>();
+		var mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.up }, triangles = new[] { 0, 1, 2 } };
+		var rocks = new GameObject("Rocks");
+		var stone = new Material(Shader.Find("Diffuse"));
+		for (int i = 0; i < 2; i++) {
+			var rock = Child<MeshFilter>(rocks, "Rock");
+			rock.sharedMesh = mesh;
+			rock.transform.position = Vector3.right * 2 * i;
+			rock.gameObject.AddComponent<MeshRenderer>().sharedMaterial = stone;
+		}
+		rocks.AddComponent<CombineChildren>();
+		var water = new GameObject("Water");
+		var reflection = water.AddComponent<PlanarReflection>();
+		var tile = Child<WaterTile>(water, "Tile");
 		Host.Run(0.3f);
+		Assert.Equal(11, hp.sortingOrder);
+		Assert.Equal(new Vector3(0, 0.5f, 0), dust.transform.position);
+		ParticleManager.instance.PlayAt("_hit", Vector3.one);
+		ParticleManager.instance.Play(Vector3.up);
+		Assert.True(hit.particleCount > 0 && sweat.isPlaying);
+		Assert.Single(GameObject.Find("Particle Pool").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying && p.transform.position == Vector3.up);
+		Assert.Equal(new Vector3(3, 0, 0), rocks.GetComponent<MeshFilter>().sharedMesh.vertices[4]);
+		Assert.Same(reflection, tile.reflection);
 		Assert.InRange(glowSprite.width, 101, 163);
 		Assert.True(blinkSprite.alpha < 1f);
 		Host.Run(0.5f);
@@ -59,6 +106,16 @@ public class RemainingScriptsTests : GameTest {
 		Assert.False(toggle.otherItems[0].activeSelf);
 		Host.Run(0.3f);
 		Assert.True(score == null);
+		Assert.True(Vector3.Angle(fan.transform.forward, new Vector3(1, 0, -1)) < 1f);
+		var dojo = new GameObject("Dojo");
+		var floor = Child<MeshRenderer>(dojo, "Floor");
+		floor.lightmapIndex = 0;
+		LightmapSettings.lightmaps = new[] { new LightmapData() };
+		var link = dojo.AddComponent<LightmapLink>();
+		link.SaveInfo(dojo.transform);
+		floor.lightmapIndex = -1;
+		link.BindInfo();
+		Assert.Equal(0, floor.lightmapIndex);
 	}
 
 	[Fact]
@@ -96,6 +153,18 @@ public class RemainingScriptsTests : GameTest {
 		Assert.Equal(new[] { 1, 2 }, jab.cameraSequence.ConvertAll(c => c.id));
 		Assert.Same(lookAt[1], jab.cameraSequence[1].targetLookAt);
 		Assert.Equal(new Vector3(1.5f, 1.8f, -2f), jab.cameraSequence[1].targetPosition);
+
+		var dynamic = Child(player, "Dynamic", false).AddComponent<DynamicCamera>();
+		dynamic.cOffset = 5f;
+		dynamic.gameObject.SetActive(true);
+		var holder = new GameObject("Holder").AddComponent<CameraHolderController>();
+		foreach (var (phase, x) in new[] { (TouchPhase.Began, 600f), (TouchPhase.Moved, 700f), (TouchPhase.Stationary, 700f) }) {
+			Host.SetTouches(new Touch { phase = phase, position = new Vector2(x, 300) });
+			Host.Tick();
+			holder.GetInput();
+		}
+		Assert.Equal(2f, dynamic.cOffset);
+		Assert.Equal(4f, holder.transform.eulerAngles.y, 3);
 	}
 
 	[Fact]
@@ -128,8 +197,95 @@ public class RemainingScriptsTests : GameTest {
 		spine.layer = LayerMask.NameToLayer("RagdollLayer");
 		spine.AddComponent<BoxCollider>();
 		spine.AddComponent<Rigidbody>();
+		var brawler = new GameObject("Brawler");
+		brawler.transform.position = new Vector3(20, 0, 0);
+		brawler.AddComponent<Animator>();
+		var ai = brawler.AddComponent<AIController>();
+		ai.target = target.transform;
+		ai.cs = new Collider[0];
+		new GameObject("Surround").AddComponent<AITest>().target = target.transform;
+		var sparrer = new GameObject("Sparrer").AddComponent<Animator>();
+		sparrer.transform.position = new Vector3(-10, 0, 10);
+		sparrer.gameObject.AddComponent<AITesticles>().target = fighter.transform;
+		var spawner = new GameObject("Spawner").AddComponent<AgentSpawner>();
+		spawner.agentPrefab = Host.Prefab("Agent");
+		spawner.spawnInterval = 1f;
+		Child(spawner.gameObject, "Point").transform.position = new Vector3(-20, 0, 0);
+		var boxer = new GameObject("Boxer").AddComponent<Animator>();
+		boxer.gameObject.AddComponent<CharScript>();
+		var dummy = new GameObject("Dummy").AddComponent<Animator>();
+		dummy.gameObject.AddComponent<RagdollScript>();
+		var limb = Child<Rigidbody>(dummy.gameObject, "Limb");
+		var stairs = new GameObject("Stairs").AddComponent<StairDismount>();
+		stairs.scoreTextTemplate = Host.Prefab("Score");
+		stairs.scoreTextTemplate.AddComponent<TextMesh>();
+		var arm = Child<BoxCollider>(new GameObject("Doll"), "Arm");
+		arm.gameObject.AddComponent<RagdollPartScript>().mainScript = stairs;
+		var grunt = new GameObject("Grunt");
+		grunt.transform.position = new Vector3(7, 8, 9);
+		grunt.AddComponent<BoxCollider>();
+		grunt.AddComponent<Nothing>();
+		var stats = grunt.AddComponent<EnemyParameters>();
+		var fps = new GameObject("FPS").AddComponent<FPSDisplay>();
+		new GameObject("Coroutines").AddComponent<CoroutineInstance>();
+		var text = new GameObject("Link").AddComponent<DynamicText>();
+		text.SetText("www.example.com");
+		text.transform.position = new Vector3(3, 1, 0);
+		text.gameObject.AddComponent<BoxCollider>();
+		text.gameObject.AddComponent<ClickableURL>().url = "";
+		var source = new GameObject("Source");
+		var hand = Child<SphereCollider>(Child<Rigidbody>(source, "Arm").gameObject, "Hand");
+		hand.radius = 0.2f;
+		hand.gameObject.AddComponent<CharacterJoint>();
+		var copied = new GameObject("Copied").AddComponent<CopyRagdollSettings>();
+		Child(Child(copied.gameObject, "Arm"), "Hand");
+		copied.ragdollToCopy = source.transform;
+		copied.ApplyCopy = copied.copyJoint = copied.copyCollider = copied.copyRigid = true;
+		var colliders = new GameObject("Colliders").AddComponent<CCopyColliders>();
+		Child(colliders.gameObject, "Arm");
+		colliders.parent = source.transform;
+		colliders.ApplyCopy = true;
+		var bare = new GameObject("Bare");
+		Child<BoxCollider>(bare, "Box");
+		bare.AddComponent<RecursiveDeleteCollider>();
+		var ui = new GameObject("UICamera").AddComponent<Camera>();
+		ui.tag = "UICamera";
+		ui.orthographic = true;
+		var pad = new GameObject("Pad");
+		foreach (var ring in new[] { "controller_inner", "controller_center", "controller_outer" }) {
+			Child<SpriteRenderer>(pad, ring).gameObject.AddComponent<CircleCollider2D>();
+		}
+		Child(pad, "marker");
+		var hero = new GameObject("Hero").AddComponent<Animator>();
+		var jp = hero.gameObject.AddComponent<JPlayerController>();
+		jp.hitCollision = new Collider[0];
+		pad.AddComponent<LeftPadController>().jplayerController = jp;
+		new GameObject("Touches").AddComponent<TouchManager>();
+		new GameObject("PadDriver").AddComponent<PadDriver>();
 
-		Host.Run(3f);
+		Host.HoldKey(KeyCode.D);
+		for (int i = 0; i < 20; i++) {
+			Host.SetTouches(new Touch { position = new Vector2(200, i == 0 ? 200 : 280), phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved });
+			Host.Tick();
+		}
+		Assert.Equal(1f, hero.GetFloat("speed"));
+		Host.Click(cam.WorldToScreenPoint(text.transform.position));
+		Host.Run(3.5f);
+		Assert.True(Vector3.Angle(brawler.transform.forward, new Vector3(-15, 0, 5)) < 1f);
+		Assert.True(Vector3.Distance(GameObject.Find("Target(Clone)").transform.position, new Vector3(7, 0, 5)) < 0.5f);
+		Assert.Equal(1, sparrer.GetInteger("direction"));
+		Assert.Equal(new Vector3(-20, 0, 0), spawner.transform.GetChild(1).position);
+		Assert.Equal(90f, boxer.transform.eulerAngles.y, 1);
+		Assert.True(limb.isKinematic);
+		Assert.Equal(11f, stats.health);
+		Assert.Contains(grunt.transform.position.ToString(), Host.log);
+		Assert.Equal(new[] { "www.example.com" }, Host.openedUrls);
+		Host.Collide(arm, grunt.GetComponent<Collider>(), new Vector3(0, -6.6f, 0));
+		Assert.Equal(700, stairs.score);
+		Assert.Same(copied.transform.Find("Arm").GetComponent<Rigidbody>(), copied.transform.Find("Arm/Hand").GetComponent<CharacterJoint>().connectedBody);
+		Assert.Equal(0.2f, colliders.transform.Find("Arm/Hand").GetComponent<SphereCollider>().radius);
+		Assert.Empty(bare.GetComponentsInChildren<Collider>());
+		Assert.Equal("Jollie", MissionDataManager.instance.GetMission(MissionType.CHALLENGE, 0).name);
 		Assert.True(Vector3.Distance(walker.transform.position, target.transform.position) < 0.1f);
 		Assert.Equal(3f, fighter.GetComponent<Animator>().GetFloat("distance"), 3);
 		Assert.False(ragdoll.ragdolled);
@@ -145,6 +301,20 @@ public class RemainingScriptsTests : GameTest {
 		Assert.True(body.GetComponent<Animator>().enabled);
 		Assert.True(spine.GetComponent<Rigidbody>().isKinematic);
 		Assert.False(body.GetComponent<Rigidbody>().isKinematic);
+
+		Host.HoldKey(KeyCode.Space);
+		Host.Tick(2);
+		Assert.False(limb.isKinematic || dummy.enabled);
+		Assert.Equal(1f, boxer.GetFloat("MoveTilt"));
+		Assert.Equal("Coroutines", CoroutineInstance.instance.name);
+		Host.RegisterScene("Next");
+		Application.LoadLevel("Next");
+		Assert.True(fps != null && CoroutineInstance.instance == null);
+	}
+
+	// The pad is driven from outside each frame, after the touch manager has read the fingers.
+	class PadDriver : MonoBehaviour {
+		void Update() { LeftPadController.instance.SelfUpdate(); }
 	}
 
 	[Fact]
