@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Follows every finger with a TouchTracker and keeps the latest tracker of each binding; an
-/// action touch that ends or is classified becomes an action of the player on the field.
+/// action touch that ends or is classified becomes an action of the player on the field. It drives
+/// the left pad each frame.
 /// </summary>
 public class TouchManager : MonoBehaviour
 {
@@ -57,6 +58,9 @@ public class TouchManager : MonoBehaviour
 				gone.Add(fingerId);
 		for(int a=0;a<gone.Count;a++)
 			EndTouch(_trackers[gone[a]]);
+		// The left pad reads the bindings once they are current.
+		if(LeftPadController.instance != null)
+			LeftPadController.instance.SelfUpdate();
 	}
 
 	private void EndTouch(TouchTracker tracker)

@@ -261,7 +261,6 @@ public class RemainingScriptsTests : GameTest {
 		jp.hitCollision = new Collider[0];
 		pad.AddComponent<LeftPadController>().jplayerController = jp;
 		new GameObject("Touches").AddComponent<TouchManager>();
-		new GameObject("PadDriver").AddComponent<PadDriver>();
 
 		Host.HoldKey(KeyCode.D);
 		for (int i = 0; i < 20; i++) {
@@ -313,10 +312,6 @@ public class RemainingScriptsTests : GameTest {
 	}
 
 	// The pad is driven from outside each frame, after the touch manager has read the fingers.
-	class PadDriver : MonoBehaviour {
-		void Update() { LeftPadController.instance.SelfUpdate(); }
-	}
-
 	[Fact]
 	public void IKComponentsStartTheirSolversOnTheirObject() {
 		var body = new GameObject("Body");
