@@ -193,15 +193,6 @@ public class BattleEndingTests : GameTest {
 		return c;
 	}
 
-	static FieldInfo Field(object o, string name) {
-		for (Type t = o.GetType(); t != null; t = t.BaseType) {
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) return f;
-		}
-		throw new ArgumentException(name);
-	}
-	static T Get<T>(object o, string name) { return (T)Field(o, name).GetValue(o); }
-	static void Set(object o, string name, object value) { Field(o, name).SetValue(o, value); }
 
 	// Starts the fight on the given stage number.
 	void Fight(int stageNumber) {

@@ -23,19 +23,10 @@ public abstract class BattleScene : GameTest {
 		Fighter<CPController>("Prefabs/Characters/Player_Tyler");
 		for (int i = 1; i <= 2; i++) Fighter<CAIEnemy>("Prefabs/Characters/Minions/Enemy_" + model + "Minion" + i);
 		Host.RegisterResource("Prefabs/UI/Game Scene UI", GameSceneUI());
-		typeof(ParticleMan.ParticleMan).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		var whirl = Host.Prefab("Special");
 		whirl.AddComponent<ParticleSystem>();
 		Host.RegisterResource("Zenrodor_Particles/Particles/Special", whirl);
 		Host.RegisterScene("Stage1", BuildScene);
-	}
-
-	protected static void Set(object o, string field, object value) {
-		for (Type t = o.GetType(); t != null; t = t.BaseType) {
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) { f.SetValue(o, value); return; }
-		}
-		throw new ArgumentException(field);
 	}
 
 	static void Fighter<T>(string path) where T : CBaseCharacterController {

@@ -14,8 +14,6 @@ public class ExerciseTests : GameTest {
 
 	public ExerciseTests() {
 		AdManager.ResetForTest();
-		// ParticleMan keeps the particle prefabs of an earlier test's scene; a fresh one loads none.
-		typeof(ParticleMan.ParticleMan).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		var member = CharacterListingData.instance.CreateCharacter(0, PlayerDataController.instance.GetRandomUID(), "Rocky");
 		PlayerDataController.instance.AddMember(member);
 		startCash = PlayerDataController.instance.cash;

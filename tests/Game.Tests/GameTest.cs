@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,20 @@ public abstract class GameTest : IDisposable {
 		PlayerDataController.instance = null;
 		CharacterListingData.instance = null;
 		NameListingData.instance = null;
+		// ParticleMan keeps the particle prefabs of an earlier test's scene; a fresh one loads none.
+		typeof(ParticleMan.ParticleMan).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
+
+	// Inspector fields, set and read as the editor would, on any access level.
+	protected static FieldInfo Field(object o, string name) {
+		for (Type t = o.GetType(); t != null; t = t.BaseType) {
+			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f != null) return f;
+		}
+		throw new ArgumentException(name);
+	}
+	protected static T Get<T>(object o, string name) { return (T)Field(o, name).GetValue(o); }
+	protected static T Set<T>(T o, string name, object value) { Field(o, name).SetValue(o, value); return o; }
 
 	protected static GameObject Child(GameObject parent, string name, bool active = true) {
 		var go = new GameObject(name);

@@ -132,15 +132,6 @@ public abstract class MainMenuSceneTest : GameTest {
 		return c;
 	}
 
-	static FieldInfo Field(object o, string name) {
-		for (Type t = o.GetType(); t != null; t = t.BaseType) {
-			var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) return f;
-		}
-		throw new ArgumentException(name);
-	}
-	protected static T Get<T>(object o, string name) { return (T)Field(o, name).GetValue(o); }
-	protected static T Set<T>(T o, string name, object value) { Field(o, name).SetValue(o, value); return o; }
 
 	// Loads the HQ and runs its opening sequence until the scene takes taps.
 	protected void EnterMainMenu() {

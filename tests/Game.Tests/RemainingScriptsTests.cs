@@ -54,7 +54,6 @@ public class RemainingScriptsTests : GameTest {
 		var sweat = Child<ParticleSystem>(fx, "_sweat");
 		fx.AddComponent<ParticleManager>();
 		fx.SetActive(true);
-		typeof(ParticleMan.ParticleMan).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		var spark = Host.Prefab("Spark");
 		spark.AddComponent<ParticleSystem>();
 		Host.RegisterResource("Zenrodor_Particles/Particles/Spark", spark);
