@@ -11,9 +11,6 @@ namespace UnityEngine {
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimationBlendMode { Blend, Additive }
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
-	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
 	public enum HumanBodyBones {
 		Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
@@ -30,7 +27,6 @@ namespace UnityEngine {
 	public class AnimationClip : Object {
 		public AnimationClip() { }
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 30f;
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; }
 		public bool isLooping { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong; } }
@@ -74,8 +70,6 @@ namespace UnityEngine {
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 		public Avatar avatar { get; set; }
 		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public AnimatorUpdateMode updateMode { get; set; }
 		public bool isHuman { get { return avatar == null || avatar.isHuman; } }
 		public bool hasRootMotion { get { return applyRootMotion; } }
 		public bool isInitialized { get { return true; } }
@@ -214,7 +208,6 @@ namespace UnityEngine {
 		public float weight { get; set; }
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip != null && clip.length > 0f ? clip.length : 1f; } }
 		public float speed { get { return _speed; } set { Settle(); _speed = value; } }
 		public float normalizedSpeed { get { return speed / length; } set { speed = value * length; } }
@@ -246,9 +239,7 @@ namespace UnityEngine {
 	public sealed class Animation : Behaviour, IEnumerable, ITimed {
 		List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 		public Bounds localBounds { get; set; }
 
 		internal override void ResetEngineState() { states = states.Select(s => s.CopyFor(this)).ToList(); }
@@ -324,8 +315,6 @@ namespace UnityEngine {
 		public Keyframe[] keys { get { return list.ToArray(); } set { list = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToList(); } }
 		public Keyframe this[int index] { get { return list[index]; } }
 		public int length { get { return list.Count; } }
-		public WrapMode preWrapMode { get; set; }
-		public WrapMode postWrapMode { get; set; }
 		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 		public int AddKey(Keyframe key) { list.Add(key); list = list.OrderBy(k => k.time).ToList(); return list.IndexOf(key); }
 		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) {

@@ -7,7 +7,6 @@ using System.Linq;
 
 namespace UnityEngine {
 
-	public enum AudioRolloffMode { Logarithmic, Linear, Custom }
 	public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 
 	public sealed class AudioClip : Object {
@@ -40,16 +39,9 @@ namespace UnityEngine {
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public float spatialBlend { get; set; }
-		public float panStereo { get; set; }
-		public int priority { get; set; } = 128;
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
-		public float dopplerLevel { get; set; } = 1f;
 		public float spread { get; set; }
-		public AudioRolloffMode rolloffMode { get; set; }
-		public bool ignoreListenerVolume { get; set; }
-		public bool ignoreListenerPause { get; set; }
-		public bool bypassEffects { get; set; }
 
 		void Settle() {
 			float now = Time.unscaledTime;
@@ -77,7 +69,6 @@ namespace UnityEngine {
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f) { }
 	}
 
-	public enum ParticleSystemSimulationSpace { Local, World }
 
 	public sealed class ParticleSystem : Component {
 		bool playing, paused;
@@ -87,17 +78,10 @@ namespace UnityEngine {
 		public float playbackSpeed { get; set; } = 1f;
 		public bool playOnAwake { get; set; } = true;
 		public bool enableEmission { get; set; } = true;
-		public float emissionRate { get; set; } = 10f;
 		public Color startColor { get; set; } = Color.white;
-		public float startSize { get; set; } = 1f;
 		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
 		public float startDelay { get; set; }
-		public float startRotation { get; set; }
-		public float gravityModifier { get; set; }
 		public int maxParticles { get; set; } = 1000;
-		public uint randomSeed { get; set; }
-		public ParticleSystemSimulationSpace simulationSpace { get; set; }
 		public int particleCount { get; private set; }
 
 		// Without particles, a system plays for its duration and one lifetime more, or on while looping.
@@ -142,13 +126,8 @@ namespace UnityEngine {
 	public class ParticleEmitter : Component {
 		public bool enabled { get; set; } = true;
 		public bool emit { get; set; } = true;
-		public float minSize { get; set; } = 0.1f;
-		public float maxSize { get; set; } = 0.1f;
-		public float minEnergy { get; set; } = 3f;
-		public float maxEnergy { get; set; } = 3f;
 		public float minEmission { get; set; } = 50f;
 		public float maxEmission { get; set; } = 50f;
-		public bool useWorldSpace { get; set; } = true;
 		public int particleCount { get; private set; }
 		public void Emit() { Emit((int)((minEmission + maxEmission) * 0.5f)); }
 		public void Emit(int count) { if (enabled) particleCount += count; }

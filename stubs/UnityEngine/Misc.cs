@@ -21,7 +21,6 @@ namespace UnityEngine {
 		public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
 		public string text { get; set; } = "";
 		public Texture image { get; set; }
-		public string tooltip { get; set; } = "";
 		public static GUIContent none { get { return new GUIContent(); } }
 	}
 
@@ -56,7 +55,6 @@ namespace UnityEngine {
 	public static class GUI {
 		public static Color color { get; set; } = Color.white;
 		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static int depth { get; set; }
 		public static bool enabled { get; set; } = true;
 		public static void Label(Rect position, string text) { }
@@ -87,13 +85,10 @@ namespace UnityEngine {
 	public sealed class NavMeshAgent : Behaviour, ITimed {
 		Vector3 _destination;
 		public float speed { get; set; } = 3.5f;
-		public float angularSpeed { get; set; } = 120f;
 		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public float baseOffset { get; set; }
-		public bool autoBraking { get; set; } = true;
 		public bool updatePosition { get; set; } = true;
 		public bool updateRotation { get; set; } = true;
 		public bool isStopped { get; set; }

@@ -76,7 +76,6 @@ namespace UnityEngine {
 
 		internal sealed class Invocation { public string method; public float at; public float repeat; }
 
-		public bool useGUILayout { get; set; } = true;
 
 		internal override void ResetEngineState() {
 			awoken = false; started = false;

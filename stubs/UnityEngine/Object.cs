@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine {
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
 
 	public class Object {
 		static int nextId = 1;
@@ -18,7 +17,6 @@ namespace UnityEngine {
 		string _name = "";
 
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
@@ -160,7 +158,6 @@ namespace UnityEngine {
 		public Transform transform { get { return _transform; } }
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public bool activeSelf { get { return _activeSelf; } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public bool activeInHierarchy {

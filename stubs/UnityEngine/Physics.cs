@@ -10,19 +10,10 @@ namespace UnityEngine {
 
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
 	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-	public enum PhysicMaterialCombine { Average, Minimum = 2, Multiply = 1, Maximum = 3 }
-	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-	public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic }
-	[Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
 	public class PhysicMaterial : Object {
 		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
-		public float dynamicFriction { get; set; } = 0.6f;
-		public float staticFriction { get; set; } = 0.6f;
-		public float bounciness { get; set; }
-		public PhysicMaterialCombine frictionCombine { get; set; }
-		public PhysicMaterialCombine bounceCombine { get; set; }
 	}
 
 	public class Collider : Component {
@@ -30,7 +21,6 @@ namespace UnityEngine {
 		public bool isTrigger { get; set; }
 		public PhysicMaterial sharedMaterial { get; set; }
 		public PhysicMaterial material { get { return sharedMaterial ?? (sharedMaterial = new PhysicMaterial()); } set { sharedMaterial = value; } }
-		public float contactOffset { get; set; } = 0.01f;
 		public Rigidbody attachedRigidbody {
 			get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; }
 		}
@@ -100,18 +90,6 @@ namespace UnityEngine {
 		}
 	}
 
-	public class MeshCollider : Collider {
-		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
-		public override Bounds bounds {
-			get {
-				if (sharedMesh == null) return base.bounds;
-				var b = sharedMesh.bounds;
-				return Geometry.WorldBounds(transform, b.center, b.size);
-			}
-		}
-	}
-
 	public class Collider2D : Behaviour {
 		public bool isTrigger { get; set; }
 		public Vector2 offset { get; set; }
@@ -135,19 +113,10 @@ namespace UnityEngine {
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
-		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
-		public bool detectCollisions { get; set; } = true;
-		public bool freezeRotation { get; set; }
 		public Vector3 velocity { get; set; }
 		public Vector3 angularVelocity { get; set; }
-		public float maxAngularVelocity { get; set; } = 7f;
 		public float maxDepenetrationVelocity { get; set; } = 1e32f;
-		public float sleepThreshold { get; set; } = 0.005f;
-		public int solverIterations { get; set; } = 6;
-		public RigidbodyInterpolation interpolation { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
-		public RigidbodyConstraints constraints { get; set; }
 		public Vector3 centerOfMass { get { return _centerOfMass ?? Vector3.zero; } set { _centerOfMass = value; } }
 		public void ResetCenterOfMass() { _centerOfMass = null; }
 		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
@@ -182,19 +151,12 @@ namespace UnityEngine {
 	public class Joint : Component {
 		public Rigidbody connectedBody { get; set; }
 		public Vector3 anchor { get; set; }
-		public Vector3 connectedAnchor { get; set; }
 		public Vector3 axis { get; set; } = Vector3.right;
-		public bool autoConfigureConnectedAnchor { get; set; } = true;
-		public float breakForce { get; set; } = float.PositiveInfinity;
-		public float breakTorque { get; set; } = float.PositiveInfinity;
-		public bool enableCollision { get; set; }
 		public bool enablePreprocessing { get; set; } = true;
 	}
 
 	public struct SoftJointLimit {
 		public float limit { get; set; }
-		public float bounciness { get; set; }
-		public float contactDistance { get; set; }
 		public float spring { get; set; }
 		public float damper { get; set; }
 	}
@@ -214,15 +176,6 @@ namespace UnityEngine {
 		public SoftJointLimit swing1Limit { get; set; } = new SoftJointLimit { limit = 40f };
 		public SoftJointLimit swing2Limit { get; set; } = new SoftJointLimit { limit = 40f };
 		public bool enableProjection { get; set; }
-		public float projectionDistance { get; set; } = 0.1f;
-		public float projectionAngle { get; set; } = 180f;
-	}
-
-	public struct ContactPoint {
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	// No dynamics here: a collision is reported only when a test calls Host.Collide.
@@ -233,7 +186,6 @@ namespace UnityEngine {
 		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 		public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider?.transform; } }
 		public GameObject gameObject { get { return collider?.gameObject; } }
-		public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
 	}
 
 	public struct RaycastHit {

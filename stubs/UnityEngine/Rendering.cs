@@ -7,7 +7,6 @@ using System.Linq;
 
 namespace UnityEngine {
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public sealed class Camera : Behaviour {
 		public float fieldOfView { get; set; } = 60f;
@@ -16,12 +15,9 @@ namespace UnityEngine {
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-		public RenderTexture targetTexture { get; set; }
-		public bool useOcclusionCulling { get; set; } = true;
 		float _aspect = -1f;
 		public float aspect { get { return _aspect > 0f ? _aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } set { _aspect = value; } }
 		public void ResetAspect() { _aspect = -1f; }
@@ -87,10 +83,6 @@ namespace UnityEngine {
 		public void Render() { }
 	}
 
-	public sealed class RenderTexture : Texture {
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-	}
-
 	public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
 	public enum SkinQuality { Auto = 0, Bone1 = 1, Bone2 = 2, Bone4 = 4 }
 
@@ -104,7 +96,6 @@ namespace UnityEngine {
 		public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
 		public bool castShadows { get { return shadowCastingMode != ShadowCastingMode.Off; } set { shadowCastingMode = value ? ShadowCastingMode.On : ShadowCastingMode.Off; } }
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
 		public int sortingOrder { get; set; }
 		public int lightmapIndex { get; set; } = -1;
 		public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);
@@ -147,10 +138,8 @@ namespace UnityEngine {
 
 	public class SkinnedMeshRenderer : Renderer {
 		public Mesh sharedMesh { get; set; }
-		public Transform rootBone { get; set; }
 		public Transform[] bones { get; set; } = new Transform[0];
 		public SkinQuality quality { get; set; }
-		public bool updateWhenOffscreen { get; set; }
 		public Bounds localBounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
 		public override Bounds bounds { get { return Geometry.WorldBounds(transform, localBounds.center, localBounds.size); } }
 	}
@@ -158,8 +147,6 @@ namespace UnityEngine {
 	public sealed class SpriteRenderer : Renderer {
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public override Bounds bounds {
 			get {
 				if (sprite == null) return new Bounds(transform.position, Vector3.zero);
@@ -195,8 +182,6 @@ namespace UnityEngine {
 			return id;
 		}
 		public bool isSupported { get { return true; } }
-		public int maximumLOD { get; set; } = -1;
-		public static int globalMaximumLOD { get; set; } = int.MaxValue;
 	}
 
 	// Named values kept for Material and MaterialPropertyBlock.
@@ -276,16 +261,13 @@ namespace UnityEngine {
 		public void CopyPropertiesFromMaterial(Material m) { props = m.Props.Copy(); owner = GetInstanceID(); }
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
 	public enum TextureWrapMode { Repeat, Clamp }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object {
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 	}
 
 	public sealed class Texture2D : Texture {
@@ -386,9 +368,6 @@ namespace UnityEngine {
 		public Color color { get; set; } = Color.white;
 		public int fontSize { get; set; }
 		public FontStyle fontStyle { get; set; }
-		public float characterSize { get; set; } = 1f;
-		public float lineSpacing { get; set; } = 1f;
-		public float offsetZ { get; set; }
 		public TextAnchor anchor { get; set; }
 		public TextAlignment alignment { get; set; }
 		public Font font { get; set; }
@@ -396,7 +375,6 @@ namespace UnityEngine {
 	}
 
 	public enum LightType { Spot, Directional, Point, Area }
-	public enum LightShadows { None, Hard, Soft }
 
 	public sealed class Light : Behaviour {
 		public LightType type { get; set; } = LightType.Point;
@@ -405,9 +383,6 @@ namespace UnityEngine {
 		public float range { get; set; } = 10f;
 		public float spotAngle { get; set; } = 30f;
 		public int cullingMask { get; set; } = -1;
-		public LightShadows shadows { get; set; }
-		public float shadowStrength { get; set; } = 1f;
-		public Texture cookie { get; set; }
 	}
 
 	public sealed class LightmapData {
