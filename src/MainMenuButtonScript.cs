@@ -71,12 +71,8 @@ public class MainMenuButtonScript:MonoBehaviour {
 	}
 
 	void OnClick () {
-		// The store credits the purchase (StorePopupController.OnItemPurchased), once.
-		if (buttonID == Buttons.BUY_GOLD) {
-			StorePopupController.instance.BuyGold(GetComponent<StoreItemGold>());
-		} else if (buttonID == Buttons.BUY_BUCKS) {
-			StorePopupController.instance.BuyCashWithGold(GetComponent<StoreItemCash>());
-		} else if(buttonID == Buttons.SETTINGS){
+		// BUY_GOLD and BUY_BUCKS packs buy through their StoreItemGold/StoreItemCash's own OnClick.
+		if(buttonID == Buttons.SETTINGS){
 			AudioManager.instance.play_sfx("Audio/SFX/Button1", Vector3.zero, 1f);
 			MainMenuManager.instance.ShowSettingsPopUp();
 			MainMenuManager.instance.canSetFocus = false;

@@ -15,9 +15,10 @@ public class StoreSettingsTests : MainMenuSceneTest {
 	[Fact]
 	public void AGoldPurchaseLeftUnpaidAddsNothingAndAPaidOneAddsTheItemsGoldOnce() {
 		OpenStore();
-		// A BUY_GOLD button on the gold item reaches the same store.
+		// A pack that carries a BUY_GOLD button too shows one confirmation a tap.
 		goldItem.gameObject.AddComponent<MainMenuButtonScript>().buttonID = MainMenuButtonScript.Buttons.BUY_GOLD;
 		goldItem.SendMessage("OnClick");
+		Assert.Single(popups.PopupPanel.GetComponents<iTween>());
 		Answer(true);
 		Assert.Equal(new[] { "gold2" }, UnityStoreKit.Instance.requestedPurchases);
 		Assert.Equal(20, Reloaded().gold);
@@ -41,17 +42,20 @@ public class StoreSettingsTests : MainMenuSceneTest {
 		StoreItemCash cash = null;
 		extra = root => {
 			cash = Child<StoreItemCash>(mm.storePopUp, "Cash1");
-			cash.goldCost = 15;
+			cash.goldCost = 10;
 			cash.cashAmount = 100000;
+			// A pack that carries a BUY_BUCKS button too trades once a tap.
+			cash.gameObject.AddComponent<MainMenuButtonScript>().buttonID = MainMenuButtonScript.Buttons.BUY_BUCKS;
 		};
 		EnterMainMenu();
 		Press(MainMenuButtonScript.Buttons.CASH);
 		Host.Run(0.3f);
 		Assert.True(mm.bucksPanel.activeSelf);
 		cash.SendMessage("OnClick");
-		Assert.Equal((105000, 5), (Reloaded().cash, PlayerDataController.instance.gold));
+		Assert.Equal((105000, 10), (Reloaded().cash, PlayerDataController.instance.gold));
 		cash.SendMessage("OnClick");
-		Assert.Equal((105000, 5), (Reloaded().cash, PlayerDataController.instance.gold));
+		cash.SendMessage("OnClick");
+		Assert.Equal((205000, 0), (Reloaded().cash, PlayerDataController.instance.gold));
 		Assert.Equal("insufficient gold", popups.HeaderText.text);
 	}
 
