@@ -53,7 +53,7 @@ public class GambleHighLowManager : MonoBehaviour
 
         AudioManager.instance.play_sfx("Audio/SFX2.0/Gamble", Vector3.zero, 1.0f);
 
-        mainMenuShade = GameObject.Find("GachaManager/CenterAnchor/Background");
+        if (mainMenuShade == null) mainMenuShade = GameObject.Find("GachaManager/CenterAnchor/Background");
         mainMenuShade.gameObject.SetActive(true);
 
         nguiRoot.SetActive(true);

@@ -159,7 +159,7 @@ public class GambleTests : MainMenuScreenTest {
 	}
 
 	[Fact]
-	public void DecliningTheQuitPopupAfterAnEarlierQuitKeepsTheTable() {
+	public void TheTableOpensAgainAfterAQuitAndDecliningTheQuitKeepsIt() {
 		Table();
 		table.OnClickQuitGamble();
 		Assert.Equal(Color.yellow, tablePopup.HeaderText.color);
@@ -167,10 +167,11 @@ public class GambleTests : MainMenuScreenTest {
 		Host.Run(0.5f);
 		Assert.False(table.nguiRoot.activeSelf);
 		Assert.False(popup.isShown);
+		Assert.False(shade.activeSelf);
 
-		// Show finds the menu's shade by path, so it has to be showing (Hide turned it off).
-		shade.SetActive(true);
+		// The next visit opens the table and its shade again.
 		table.Show();
+		Assert.True(shade.activeSelf && table.nguiRoot.activeSelf);
 		table.OnClickQuitGamble();
 		tablePopup.OnClickNo();
 		Host.Run(0.5f);
