@@ -401,7 +401,9 @@ public class EndScreenManager : MonoBehaviour {
 		
 		AdManager.Instance.OnAdClosed -= ContinueToStageSelect;
 		AdManager.Instance.OnAdShowFailed -= ContinueToStageSelect;
-		TransitionManager.instance.TransitionTo("mainmenu");
+		// The tutorial fight's end screens leave through EndTutorial, which returns to the main menu.
+		if (pdataController.isTutorial) TutorialManager.instance.EndTutorial();
+		else TransitionManager.instance.TransitionTo("mainmenu");
 	}
 
 	public void StartStageSelectTransition() {
@@ -412,7 +414,8 @@ public class EndScreenManager : MonoBehaviour {
 	private void ContinueToStageSelect() {
 		AdManager.Instance.OnAdClosed -= ContinueToStageSelect;
 		AdManager.Instance.OnAdShowFailed -= ContinueToStageSelect;
-		TransitionManager.instance.TransitionTo("stageselect");
+		if (pdataController.isTutorial) TutorialManager.instance.EndTutorial();
+		else TransitionManager.instance.TransitionTo("stageselect");
 	}
 
 	private IEnumerator ShowExpBar() {

@@ -267,8 +267,10 @@ public class LevelUpScript : MonoBehaviour
 		}
 	}
 	void ReturnToStageSelect() {
-		// postStage0 sends the player to the main menu instead of stage selection.
-		if (CBattleManager.GetInstance().postStage0){
+		// postStage0 sends the player to the main menu instead of stage selection; the tutorial
+		// fight ends the tutorial, which returns there too.
+		if (pDataController.isTutorial) TutorialManager.instance.EndTutorial();
+		else if (CBattleManager.GetInstance().postStage0){
 			TransitionManager.instance.TransitionTo("MainMenu");
 		} else {
 			TransitionManager.instance.TransitionTo("StageSelect");

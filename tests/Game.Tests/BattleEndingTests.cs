@@ -7,20 +7,20 @@ using Xunit;
 
 // A stage scene with the battle's conversations, versus intro, banners and end screens, the team's
 // and the stage's fighters registered as prefabs; the fight runs through CBattleManager.
-public class BattleEndingTests : GameTest {
-	PlayerDataController pdc { get { return PlayerDataController.instance; } }
-	CBattleManager battle { get { return CBattleManager.GetInstance(); } }
-	DialogManager dialog;
-	VersusIntro versus;
-	SpawnManager spawn;
-	EndScreenManager end;
-	EndScreenStatsPopupManager recruit;
-	TroopsLevelUpScript troops;
-	LevelUpScript levelUp;
-	GenericPopupManager popups;
-	readonly List<string> scenesLoaded = new List<string>();
+public abstract class EndingScene : GameTest {
+	protected PlayerDataController pdc { get { return PlayerDataController.instance; } }
+	protected CBattleManager battle { get { return CBattleManager.GetInstance(); } }
+	protected DialogManager dialog;
+	protected VersusIntro versus;
+	protected SpawnManager spawn;
+	protected EndScreenManager end;
+	protected EndScreenStatsPopupManager recruit;
+	protected TroopsLevelUpScript troops;
+	protected LevelUpScript levelUp;
+	protected GenericPopupManager popups;
+	protected readonly List<string> scenesLoaded = new List<string>();
 
-	public BattleEndingTests() {
+	protected EndingScene() {
 		AdManager.ResetForTest();
 		AttackListingData.instance = null;
 		StageListingData.instance = null;
@@ -75,7 +75,7 @@ public class BattleEndingTests : GameTest {
 		return go;
 	}
 
-	void BuildStage() {
+	protected virtual void BuildStage() {
 		if (!Application.loadedLevelName.StartsWith("Stage") || Application.loadedLevelName == "StageSelect") return;
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
@@ -175,7 +175,7 @@ public class BattleEndingTests : GameTest {
 	}
 
 	// Public and serialized fields left empty get blank objects of their type, as a scene holds.
-	static T Fill<T>(T c, int depth = 2) where T : Component {
+	protected static T Fill<T>(T c, int depth = 2) where T : Component {
 		for (Type t = c.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 				if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(c) != null) continue;
@@ -195,7 +195,7 @@ public class BattleEndingTests : GameTest {
 
 
 	// Starts the fight on the given stage number.
-	void Fight(int stageNumber) {
+	protected void Fight(int stageNumber) {
 		pdc.matchType = PlayerDataController.MatchType.MainTarget;
 		Stage stage = StageListingData.instance.SetCurrentStage(stageNumber);
 		pdc.currentFightReward = (int)stage.reward;
@@ -203,14 +203,14 @@ public class BattleEndingTests : GameTest {
 		Host.Tick();
 	}
 
-	Conversation Expected(Conversation.ConversationType type) {
+	protected Conversation Expected(Conversation.ConversationType type) {
 		Stage stage = StageListingData.instance.GetCurrentStage();
 		return DialogListingData.instance.GetConversation(stage.name, stage.areaIndex, type);
 	}
 
 	// Taps each line out (a tap during typing shows the whole line, the next moves on) and
 	// returns the lines shown.
-	List<string> TapThrough(Func<bool> finished) {
+	protected List<string> TapThrough(Func<bool> finished) {
 		var shown = new List<string>();
 		RunUntil(() => dialog.dialog.text.Length > 0);
 		while (!finished()) {
@@ -223,19 +223,19 @@ public class BattleEndingTests : GameTest {
 		return shown;
 	}
 
-	static List<string> Lines(Conversation c, string playerName) {
+	protected static List<string> Lines(Conversation c, string playerName) {
 		return c.dialogs.Select(d => (d.name == "Player" ? playerName : d.name) + ": " + d.dialog).ToList();
 	}
 
 	// The fight after the versus intro: the waves run.
-	void PastIntro() {
+	protected void PastIntro() {
 		RunUntil(() => dialog.root.gameObject.activeSelf);
 		dialog.OnClickSkip();
 		RunUntil(() => spawn.activeEnemies.Count > 0);
 	}
 
 	// The player attacks, then each enemy takes hits until it falls.
-	void Win() {
+	protected void Win() {
 		PastIntro();
 		JoyStickController.instance.AttackPress();
 		Host.Run(1f);
@@ -246,11 +246,13 @@ public class BattleEndingTests : GameTest {
 		}
 	}
 
-	static void Tap(GameObject button) {
+	protected static void Tap(GameObject button) {
 		button.SendMessage("OnClick");
 		Host.Tick();
 	}
+}
 
+public class BattleEndingTests : EndingScene {
 	[Fact]
 	public void PlainStageRunsIntroConversationThenVersusIntroThenWaves() {
 		Fight(2);

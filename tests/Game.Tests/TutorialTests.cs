@@ -4,11 +4,11 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The first fight on a new save: the tutorial pages, counters and the finish that starts the waves.
-public class TutorialTests : BattleScene {
+// The first fight on a new save, the recruitment stage: the tutorial pages, counters and the finish
+// that starts the waves, then the end screens that end the tutorial.
+public class TutorialTests : EndingScene {
 	public TutorialTests() {
-		PlayerDataController.instance.isTutorial = true;
-		Host.RegisterScene("MainMenu");
+		pdc.isTutorial = pdc.isStage0 = true;
 	}
 
 	// Gives every public widget, object and collider field of a component a child of its own.
@@ -23,12 +23,13 @@ public class TutorialTests : BattleScene {
 		return component;
 	}
 
-	protected override void BuildScene() {
-		base.BuildScene();
+	// Only the recruitment stage holds the tutorial's popup.
+	protected override void BuildStage() {
+		base.BuildStage();
+		if (Application.loadedLevelName != "Stage0-Recruitment") return;
 		new GameObject("Tutorial").AddComponent<TutorialManager>();
 		var popup = Widgets(new GameObject("TutorialPopup").AddComponent<TutorialPopup>());
 		foreach (var page in new[] { popup.hpSpecialTutorial, popup.controlsTutorial, popup.comboTutorial }) page.SetActive(false);
-		Widgets(new GameObject("GenericPopup").AddComponent<GenericPopupManager>());
 	}
 
 	static void ClickAfterASecond(Action click) {
@@ -39,7 +40,8 @@ public class TutorialTests : BattleScene {
 
 	[Fact]
 	public void TutorialFightTeachesTheControlsThenStartsTheWavesAndEndsInTheMainMenu() {
-		var battle = StartFight();
+		Fight(0);
+		TapThrough(() => dialog.didFinishIntroDialog);
 		var popup = TutorialPopup.instance;
 		RunUntil(() => popup.hpSpecialTutorial.activeSelf);
 		Assert.True(popup.hpMeter.activeSelf);
@@ -82,9 +84,30 @@ public class TutorialTests : BattleScene {
 		GenericPopupManager.instance.OnClickOK();
 		RunUntil(() => battle.GetEnemies().Any(e => e.gameObject.activeSelf), 10f);
 
-		TutorialManager.instance.EndTutorial();
+		// The fight won, its end screens lead through the recruit, the user's and the troop's
+		// level-ups and the new move to the main menu, the tutorial over.
+		Win();
+		RunUntil(() => recruit.proceedButton.activeSelf);
+		Tap(recruit.proceedButton);
+		RunUntil(() => end.continueButton.activeSelf, 30f);
+		Tap(end.continueButton);
+		RunUntil(() => levelUp.GetComponent<BoxCollider>().enabled);
+		levelUp.OnClick();
+		RunUntil(() => levelUp.GetComponent<BoxCollider>().enabled);
+		levelUp.OnClick();
+		RunUntil(() => troops.continueButton.activeSelf);
+		troops.OnClickContinue();
+		RunUntil(() => battle.activePlayer.onUnlockedAnimation);
+		battle.unlockedMovesController.OnClickOk();
+		RunUntil(() => dialog.dialog.text == "");
+		TapThrough(() => dialog.didFinishEndingDialog);
 		RunUntil(() => Application.loadedLevelName == "MainMenu");
 		PlayerDataController.instance = null;
-		Assert.False(PlayerDataController.instance.isTutorial);
+		Assert.False(pdc.isTutorial);
+
+		// The next fight is a plain one.
+		Fight(1);
+		PastIntro();
+		Assert.False(TutorialManager.instance.isControlTutorialOngoing);
 	}
 }
