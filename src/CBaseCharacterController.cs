@@ -126,10 +126,10 @@ public class CBaseCharacterController : MonoBehaviour
 	private int _currentAttackHash;
 	private bool _didHitThisAttack;
 	/// <summary>
-	/// The share of an attack state at which its hit lands: early, as a combo's next swing may
-	/// start 0.35 s in.
+	/// The share of an attack state at which its hit lands (0.1 s into a one-second state), before
+	/// a held combo's next swing starts about 0.15 s in (CPController.AttackCoroutine).
 	/// </summary>
-	public float hitMoment = 0.25f;
+	public float hitMoment = 0.1f;
 
 	public int jabIndex = -1, idleJabIndex = -1, finalIndex = -1, idleFinalIndex = -1, groundIndex = -1, tauntIndex = -1;
 	public float targetBattleRatio, battleIdleRatio, idleRatio, direction, targetWalkSpeed, sweepRadius = 10f;

@@ -602,6 +602,7 @@ public class CBattleManager : MonoBehaviour {
         // Waves start even for match types that spawn no enemies here, so long as a current stage
         // exists.
         if (stage!=null ) {
+            gameAmbience.Play(stage);
             // 웨이브 시작: the dialog and the versus intro come first, and OnFinishVersusIntro runs
             // the waves.
             StartCoroutine(StartDialog());

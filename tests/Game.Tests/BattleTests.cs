@@ -202,6 +202,9 @@ public class BattleTests : BattleScene {
 		Assert.False(battle.GetFieldMembers()[1].gameObject.activeSelf);
 		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(model + "Minion", e.cdata.modelName));
 		Assert.Equal("Alex Delarge", LifeDisplay.instance.playerNameLabel.text);
+		// The stage's ambience (scene type and place; stage 1 has no crowd) plays from the start.
+		var playing = battle.gameAmbience.GetComponents<AudioSource>().Where(s => s.isPlaying).Select(s => s.clip.name);
+		Assert.Equal(new[] { "Scene_RoomNight", "Place_Underground" }, playing);
 	}
 
 	[Fact]
@@ -216,6 +219,21 @@ public class BattleTests : BattleScene {
 		float blocked = HitTaken(enemy, () => JoyStickController.instance.AttackPress());
 		Assert.Equal(CBaseCharacterController.ComputeDamage(player.attack, player.lastAttackData.attackMultiplier, enemy.defence, true, false), blocked, 3);
 		Assert.True(blocked < hit);
+
+		// Held through a combo, every swing lands its hit once.
+		RunUntil(() => !player.onAttackPattern);
+		enemy.onBlock = false;
+		int swings = player.attackAnimationCount, hits = 0, frames = 0;
+		float health = enemy.currentHealth;
+		RunUntil(() => {
+			if (enemy.currentHealth < health) hits++;
+			health = enemy.currentHealth;
+			if (++frames < 40) JoyStickController.instance.AttackPress();
+			return frames > 40 && !player.onAttackPattern;
+		});
+		swings = player.attackAnimationCount - swings;
+		Assert.True(swings >= 3);
+		Assert.Equal(swings, hits);
 	}
 
 	[Fact]
