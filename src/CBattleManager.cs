@@ -537,12 +537,14 @@ public class CBattleManager : MonoBehaviour {
 
         }
 
-        if (playerDataController.matchType == PlayerDataController.MatchType.MainTarget)
+        // Challenge and Daily fights field the opponent the map chose (enemyBossIndex).
+        bool isMapOpponent = playerDataController.matchType == PlayerDataController.MatchType.Challenge || playerDataController.matchType == PlayerDataController.MatchType.DailyQuest;
+        if (playerDataController.matchType == PlayerDataController.MatchType.MainTarget || isMapOpponent)
         {
             yield return new WaitForEndOfFrame();
 
             int stageNum = stage.trueStageIndex;
-            string modelName = stage.modelName;
+            string modelName = isMapOpponent ? characterListingData.GetCharacterByIndex(playerDataController.enemyBossIndex).modelName : stage.modelName;
 
             // Draws model indices from 0 to 13 while excluding 11, 12, the player's gang and the
             // area's arrangement. This needs stage.area of 1 or more.
@@ -551,7 +553,8 @@ public class CBattleManager : MonoBehaviour {
             List<CAIEnemy> enemies = new List<CAIEnemy>();
             // A leader stage counts the leader inside enemyCount, so it spawns one minion fewer.
             // The indicator count above adds one instead, so the two differ by 2 on leader stages.
-            int minionCount = stage.enemyCount + (stage.isLeader ? -1 : 0);
+            // A Challenge fields as many as its map point shows: active members + 2.
+            int minionCount = (playerDataController.matchType == PlayerDataController.MatchType.Challenge ? playerDataController.GetActiveMembersCount + 2 : stage.enemyCount) + (stage.isLeader ? -1 : 0);
             for (int i = 0; i < minionCount; i++)
             {
                 // Minions are 1 to 3 levels below the stage index, with a floor of 1. For example,
@@ -559,7 +562,7 @@ public class CBattleManager : MonoBehaviour {
                 // itself is never picked.
                 int enemyLevel = Mathf.Max(UnityEngine.Random.Range(stageNum - 3, stageNum), 1);
 
-                string tmodelName = stage.modelName;
+                string tmodelName = modelName;
                 // Alternates the minion variants 1, 2, 1, 2 and so on.
                 int minionIndex = i % 2 + 1;
 

@@ -194,9 +194,9 @@ public abstract class EndingScene : GameTest {
 	}
 
 
-	// Starts the fight on the given stage number.
-	protected void Fight(int stageNumber) {
-		pdc.matchType = PlayerDataController.MatchType.MainTarget;
+	// Starts the fight on the given stage number, as the map sets it up.
+	protected void Fight(int stageNumber, PlayerDataController.MatchType matchType = PlayerDataController.MatchType.MainTarget) {
+		pdc.matchType = matchType;
 		Stage stage = StageListingData.instance.SetCurrentStage(stageNumber);
 		pdc.currentFightReward = (int)stage.reward;
 		Application.LoadLevel(stage.sceneName);
@@ -386,6 +386,36 @@ public class BattleEndingTests : EndingScene {
 		Assert.Equal(recruited.userName, pdc.GetMember(1).userName);
 		Assert.False(pdc.isStage0);
 		RunUntil(() => end.continueButton.activeSelf);
+	}
+
+	[Fact]
+	public void AChallengeFieldsTheChosenOpponentAndIsLostOnTheClockThenReturnLeaves() {
+		pdc.enemyBossIndex = 5;
+		Fight(1, PlayerDataController.MatchType.Challenge);
+		PastIntro();
+		Assert.True(TimerScript.instance.gameObject.activeSelf);
+		string opponent = CharacterListingData.instance.GetCharacterByIndex(5).modelName;
+		Assert.Equal(pdc.GetActiveMembersCount + 2, battle.GetEnemies().Count);
+		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(opponent + "Minion", e.cdata.modelName));
+		TimerScript.instance.time = 1f;
+		RunUntil(() => end.quitButton.activeSelf, 30f);
+		Assert.False(end.didWin || end.rematchButton.activeSelf);
+		Assert.Equal("00 : 00 : 00", TimerScript.instance.timerLabel.text);
+		Tap(end.quitButton);
+		TapThrough(() => dialog.didFinishEndingDialog);
+		RunUntil(() => Application.loadedLevelName == "StageSelect");
+	}
+
+	[Fact]
+	public void ADailyFightFieldsTheStagesCountOfTheOpponentAndIsWonByDefeatingThem() {
+		pdc.enemyBossIndex = pdc.gangIndex;
+		Fight(1, PlayerDataController.MatchType.DailyQuest);
+		Win();
+		string opponent = CharacterListingData.instance.GetCharacterByIndex(pdc.gangIndex).modelName;
+		Assert.Equal(StageListingData.instance.GetStage(1).enemyCount, battle.GetEnemies().Count);
+		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(opponent + "Minion", e.cdata.modelName));
+		RunUntil(() => end.nextButton.activeSelf, 30f);
+		Assert.True(end.didWin);
 	}
 
 	[Fact]

@@ -276,19 +276,6 @@ public class BattleTests : BattleScene {
 	}
 
 	[Fact]
-	public void ChallengeTimerRunningOutLosesTheStage() {
-		PlayerDataController.instance.matchType = PlayerDataController.MatchType.Challenge;
-		var battle = StartFight();
-		Assert.True(TimerScript.instance.gameObject.activeSelf);
-		Assert.Empty(battle.GetEnemies());
-		TimerScript.instance.time = 1f;
-		RunUntil(() => EndScreenManager.instance.endScreen.activeSelf, 10f);
-		Assert.False(EndScreenManager.instance.didWin);
-		Assert.False(battle.activeTime);
-		Assert.Equal("00 : 00 : 00", TimerScript.instance.timerLabel.text);
-	}
-
-	[Fact]
 	public void SwitchBringsTheBenchedFighterAndTheEnemiesRetarget() {
 		var battle = StartFight();
 		var (alex, _) = FaceOff(battle, true);
