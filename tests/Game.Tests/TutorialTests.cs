@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,24 +10,12 @@ public class TutorialTests : EndingScene {
 		pdc.isTutorial = pdc.isStage0 = true;
 	}
 
-	// Gives every public widget, object and collider field of a component a child of its own.
-	static T Widgets<T>(T component) where T : Component {
-		foreach (var f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance)) {
-			if (f.GetValue(component) != null && !(f.GetValue(component) is UnityEngine.Object o && o == null)) continue;
-			if (f.FieldType == typeof(GameObject)) f.SetValue(component, Child(component.gameObject, f.Name));
-			else if (f.FieldType == typeof(Transform)) f.SetValue(component, Child(component.gameObject, f.Name).transform);
-			else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-				f.SetValue(component, Child(component.gameObject, f.Name).AddComponent(f.FieldType));
-		}
-		return component;
-	}
-
 	// Only the recruitment stage holds the tutorial's popup.
 	protected override void BuildStage() {
 		base.BuildStage();
 		if (Application.loadedLevelName != "Stage0-Recruitment") return;
 		new GameObject("Tutorial").AddComponent<TutorialManager>();
-		var popup = Widgets(new GameObject("TutorialPopup").AddComponent<TutorialPopup>());
+		var popup = Fill(new GameObject("TutorialPopup").AddComponent<TutorialPopup>());
 		foreach (var page in new[] { popup.hpSpecialTutorial, popup.controlsTutorial, popup.comboTutorial }) page.SetActive(false);
 	}
 
