@@ -401,9 +401,13 @@ public class EndScreenManager : MonoBehaviour {
 		
 		AdManager.Instance.OnAdClosed -= ContinueToStageSelect;
 		AdManager.Instance.OnAdShowFailed -= ContinueToStageSelect;
-		// The tutorial fight's end screens leave through EndTutorial, which returns to the main menu.
+		LeaveFightTo("mainmenu");
+	}
+
+	// The tutorial fight's end screens leave through EndTutorial, which returns to the main menu.
+	public void LeaveFightTo(string sceneName) {
 		if (pdataController.isTutorial) TutorialManager.instance.EndTutorial();
-		else TransitionManager.instance.TransitionTo("mainmenu");
+		else TransitionManager.instance.TransitionTo(sceneName);
 	}
 
 	public void StartStageSelectTransition() {
@@ -414,8 +418,7 @@ public class EndScreenManager : MonoBehaviour {
 	private void ContinueToStageSelect() {
 		AdManager.Instance.OnAdClosed -= ContinueToStageSelect;
 		AdManager.Instance.OnAdShowFailed -= ContinueToStageSelect;
-		if (pdataController.isTutorial) TutorialManager.instance.EndTutorial();
-		else TransitionManager.instance.TransitionTo("stageselect");
+		LeaveFightTo("stageselect");
 	}
 
 	private IEnumerator ShowExpBar() {

@@ -267,13 +267,11 @@ public class LevelUpScript : MonoBehaviour
 		}
 	}
 	void ReturnToStageSelect() {
-		// postStage0 sends the player to the main menu instead of stage selection; the tutorial
-		// fight ends the tutorial, which returns there too.
-		if (pDataController.isTutorial) TutorialManager.instance.EndTutorial();
-		else if (CBattleManager.GetInstance().postStage0){
-			TransitionManager.instance.TransitionTo("MainMenu");
+		// postStage0 sends the player to the main menu instead of stage selection.
+		if (CBattleManager.GetInstance().postStage0){
+			EndScreenManager.instance.LeaveFightTo("MainMenu");
 		} else {
-			TransitionManager.instance.TransitionTo("StageSelect");
+			EndScreenManager.instance.LeaveFightTo("StageSelect");
 		}
 	}
 	
