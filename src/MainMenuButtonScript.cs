@@ -70,6 +70,20 @@ public class MainMenuButtonScript:MonoBehaviour {
 		yield break;
 	}
 
+	void OnItemPurchased(Product product) {
+		pdataController.gold += product.productAmount;
+		UnityStoreKit.OnPurchaseSuccess -= OnItemPurchased;
+	}
+
+	void BuyCashWithGold(){
+		int cashAmount = System.Convert.ToInt32( System.Text.RegularExpressions.Regex.Replace (transform.GetChild (0).name, "[^0-9]", string.Empty));
+		int goldAmount = System.Convert.ToInt32( System.Text.RegularExpressions.Regex.Replace (transform.GetChild (2).name, "[^0-9]", string.Empty));
+		if (pdataController.gold >= goldAmount){
+			pdataController.gold -= goldAmount;
+			pdataController.cash += cashAmount;
+		}
+	}
+
 	void OnClick () {
 		// BUY_GOLD and BUY_BUCKS packs buy through their StoreItemGold/StoreItemCash's own OnClick.
 		if(buttonID == Buttons.SETTINGS){
