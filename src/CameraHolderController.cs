@@ -46,6 +46,8 @@ public class CameraHolderController : MonoBehaviour {
 			if (touch.phase == TouchPhase.Began) {
 			
 				startPosition = touch.position;
+				// Until the finger rests, a reversal is measured from where the drag began.
+				stationaryPosition = touch.position;
 				direction = 0;
 			
 			}
@@ -88,11 +90,10 @@ public class CameraHolderController : MonoBehaviour {
 
 void Rotate(float d){
  	
- 	// Speed is capped at 150 degrees per second, scaled by the fixed timestep rather than the
- 	// frame time.
+ 	// Speed is capped at 150 degrees per second, scaled by the frame time.
  	d = Mathf.Clamp(d, -150, 150);
 		Vector3 temp = this.transform.rotation.eulerAngles;
-		temp.y += d*Time.fixedDeltaTime;
+		temp.y += d*Time.deltaTime;
 		this.transform.rotation = Quaternion.Euler(temp);
  }
 	

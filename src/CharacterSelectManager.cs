@@ -70,6 +70,7 @@ public class CharacterSelectManager : MonoBehaviour {
 			if (touch.phase == TouchPhase.Began) {
 			
 			startPosition = touch.position;
+				stationaryPosition = touch.position;
 				direction = 0;
 			
 			}
@@ -122,7 +123,7 @@ public class CharacterSelectManager : MonoBehaviour {
  	d = Mathf.Clamp(d, -150, 150);
 		Vector3 temp = characterList[i].transform.rotation.eulerAngles;
 		// Subtracted, so models turn opposite to the camera holder for the same drag.
-		temp.y -= d*Time.fixedDeltaTime;
+		temp.y -= d*Time.deltaTime;
 			characterList[i].transform.rotation = Quaternion.Euler(temp);
 		}
  }

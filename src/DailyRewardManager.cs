@@ -47,6 +47,8 @@ public class DailyRewardManager : MonoBehaviour
 	{
 		if(Application.loadedLevelName == "MainMenu")
 			InitTimer();
+		else
+			statBonusStart = GetStatBonusStart();
 
 		if(CheckIfStatBonusInEffect())
 		{
@@ -86,6 +88,8 @@ public class DailyRewardManager : MonoBehaviour
 
 	void Update()
 	{
+#if UNITY_EDITOR
+		// Editor-only test keys: open, hide and reset the login reward.
 		if(Input.GetKeyDown(KeyCode.D))
 		{
 			if(Application.loadedLevelName == "MainMenu")
@@ -103,6 +107,7 @@ public class DailyRewardManager : MonoBehaviour
 			if(Application.loadedLevelName == "MainMenu")
 				ResetDailyLoginData();
 		}
+#endif
 	}
 
 	/// <summary>
@@ -219,6 +224,8 @@ public class DailyRewardManager : MonoBehaviour
 		// The reward is applied before the counter moves on, so the reward's popup reads the
 		// current day as daysLoggedIn + 1.
 		rewards[daysLoggedIn].ApplyReward();
+		// Its claim button goes off at once, so a second tap during the hide claims nothing.
+		rewards[daysLoggedIn].SetCollected();
 
 		HideDailyReward();
 

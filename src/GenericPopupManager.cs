@@ -253,7 +253,7 @@ public class GenericPopupManager : MonoBehaviour
   public void ShowPopupWithHeader(string header, string body, Color headerColor, float time = 0.3f)
   {
     // Uses fixed header and body font sizes of 60 and 40, with OK as the only button.
-    this.ShowPopupWithHeader(header, body, headerColor, 60, 40, 0.3f);
+    this.ShowPopupWithHeader(header, body, headerColor, 60, 40, time);
   }
   
   public void ShowPopupWithHeader(string header, string body, Color headerColor, 
@@ -420,7 +420,7 @@ public class GenericPopupManager : MonoBehaviour
     this.onPopupOpen = OnPopupOpen;
     this.onPopupClosed = OnPopupClosed;
     
-    this.ShowPopupWithImage(spritePath, pos, msg1, msg2, OnClickYes, OnClickNo, 0.3f);
+    this.ShowPopupWithImage(spritePath, pos, msg1, msg2, OnClickYes, OnClickNo, time);
 	}
   
   public void ShowPopupWithImage(string spritePath, GenericPopupManager.SpritePos pos, string msg1, string msg2, 
@@ -576,9 +576,8 @@ public class GenericPopupManager : MonoBehaviour
 		this.Center.height = this.Text.height;
 		this.AdjustBorders();
 
-		// Raises the text 30 units from its current position. Repeated calls therefore keep moving
-		// it upward.
-		this.Text.transform.localPosition = new Vector3(0, this.Text.transform.localPosition.y + 30f, 0);
+		// The text sits 30 units above the panel's centre, however often the popup is shown.
+		this.Text.transform.localPosition = new Vector3(0, 30f, 0);
 		this.OKButton.transform.localPosition = new Vector3(0f, this.BottomCorner.transform.localPosition.y, 0);
 		this.YesButton.transform.localPosition = new Vector3(this.YesButton.transform.localPosition.x, BottomCorner.transform.localPosition.y, 0);
 		this.NoButton.transform.localPosition = new Vector3(this.NoButton.transform.localPosition.x, BottomCorner.transform.localPosition.y, 0);

@@ -38,7 +38,8 @@ public class HeaderScript : MonoBehaviour
     
     void OnDestroy()
     {
-        instance = null;
+        if(instance == this)
+            instance = null;
     }
 
     void OnEnable()

@@ -80,11 +80,14 @@ public class HourlyFreeCash : MonoBehaviour
             }
         }
 
+#if UNITY_EDITOR
+        // Editor-only test key: collect now.
         if (Input.GetKeyDown(KeyCode.E))
         {
             canCollectCash = true;
             OnClickFreeCash();
         }
+#endif
     }
 
     void InitTimer()

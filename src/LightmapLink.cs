@@ -100,9 +100,11 @@ public class LightmapLink : MonoBehaviour
     private bool IsDataUnique(LightmapInfo info)
     {
 		string temp = info.lightmapNear2D_Path;
+		if (temp == string.Empty || temp == " " || temp == null)
+			return false;
 		
 		foreach (string path in dataPathList) {
-			if (path == temp || temp == string.Empty || temp == " " || temp == null)
+			if (path == temp)
 				return false;
 		}		
 		return true;

@@ -429,6 +429,8 @@ public class MainMenuManager : MonoBehaviour
 		{
 			GenericPopupManager.instance.ShowExitInGamePopup("ARE YOU SURE YOU WANT TO QUIT?", new Action(this.OnConfirmExitGameYes), null, null);
 		}
+#if UNITY_EDITOR
+		// Editor-only test keys: fourteen random members, a character level and a user level.
 		if (Input.GetKeyDown(KeyCode.A))
 		{
 			for (int i = 0; i < 14; i++)
@@ -453,6 +455,7 @@ public class MainMenuManager : MonoBehaviour
 			this.playerDataController.userLevel++;
 			this.playerDataController.userExp = this.playerDataController.currentLevelRequiredExp - 1f;
 		}
+#endif
 		this.PinchZoom();
 		this.ChangeFocus();
 	}
@@ -997,14 +1000,15 @@ public class MainMenuManager : MonoBehaviour
 
 	private IEnumerator MakeOpaque(UI2DSprite sprite)
 	{
-		while (sprite.alpha < 1f)
+		while (sprite.alpha < 0.99f)
 		{
 			// Easing toward 1 by a fraction of the gap each frame, e.g. alpha 0.25 at 60 fps rises
-			// about 0.03 on the first frame. Float rounding is what finally lets it reach 1 and
-			// end the loop.
+			// about 0.03 on the first frame. The easing never quite reaches 1, so it snaps there
+			// from 0.99.
 			sprite.alpha = Mathf.Lerp(sprite.alpha, 1f, Time.deltaTime * 2.5f);
 			yield return new WaitForEndOfFrame();
 		}
+		sprite.alpha = 1f;
 		yield break;
 	}
 

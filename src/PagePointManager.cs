@@ -32,7 +32,7 @@ public class PagePointManager : MonoBehaviour
 			matches[i].transform.localPosition = matchPoints[rand].localPosition;
 			matchPoints.Remove(matchPoints[rand]);
 
-			target.transform.localRotation = Quaternion.identity;
+			matches[i].transform.localRotation = Quaternion.identity;
 		}
 	}
 	

@@ -90,11 +90,12 @@ public class StageSelectCharacter : MonoBehaviour {
 
 	int temp = -1;
 	/// <summary>
-	/// Runs once per instance. During stage 0 it exits early, so temp stays at -1.
+	/// Runs once per instance. During stage 0 it exits early with temp at the point's own character.
 	/// </summary>
 	void InitializePointDetails(){
 		isInitialized = true;
 		if (pdataController.isStage0) {
+			temp = characterIndex;
 			return;
 		}
 		// Match and Challenge points pick a random opponent other than the player's gang index.

@@ -314,5 +314,11 @@ public class GenericPopupRulesTests : MainMenuSceneTest {
 		Host.Run(0.2f);
 		Assert.False(popups.isShown);
 		Assert.Equal((1, 0, 1), (yes, no, closed));
+
+		// The plain message sits at the same height each time it shows.
+		popups.ShowPopup("first");
+		float y = popups.Text.transform.localPosition.y;
+		popups.ShowPopup("second");
+		Assert.Equal(y, popups.Text.transform.localPosition.y);
 	}
 }

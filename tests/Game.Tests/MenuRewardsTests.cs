@@ -62,7 +62,13 @@ public class MenuRewardsTests : MainMenuSceneTest {
 		Assert.True(daily.isShown);
 		Host.Run(1f);
 		Assert.Equal("CLAIM", Label(rewards[0]));
-		Claim();
+		// Two quick taps on the claim button claim once.
+		var claim = Get<Collider>(rewards[0], "rewardCollectedCollider").gameObject.AddComponent<UIButton>();
+		claim.onClick.Add(new EventDelegate(daily, "OnClickClaim"));
+		claim.SendMessage("OnClick");
+		claim.SendMessage("OnClick");
+		Host.Run(0.5f);
+		Assert.False(daily.isShown);
 		Assert.Equal(6000, Reloaded().cash);
 		Assert.Equal(1, SaveData.instance.GetInt("DAYS_LOGGED_IN"));
 
@@ -105,10 +111,33 @@ public class MenuRewardsTests : MainMenuSceneTest {
 		Assert.True(daily.bonusStatIndicator.activeSelf);
 		Assert.Equal(1.1f, PlayerDataController.instance.statBonusMultipler, 3);
 
+		// A manager in another scene reads the same stored start.
+		DailyRewardManager elsewhere = null;
+		Host.RegisterScene("StageSelect", () => elsewhere = Fill(Child<DailyRewardManager>(new GameObject("UI Root"), "DailyRewardManager")));
+		Application.LoadLevel("StageSelect");
+		Host.Tick();
+		Assert.True(elsewhere.bonusStatIndicator.activeSelf);
+		Assert.Equal(1.1f, PlayerDataController.instance.statBonusMultipler, 3);
+
 		SaveDate("STAT_BONUS_START", DateTime.Now.AddHours(-25));
 		EnterMainMenu();
 		Assert.False(daily.bonusStatIndicator.activeSelf);
 		Assert.Equal(1f, Reloaded().statBonusMultipler);
+	}
+
+	[Fact]
+	public void TheEditorsTestKeysGiveNothingInTheGame() {
+		PlayerDataController.instance.isStage0 = false;
+		SaveDate("NEXT_LOGIN_DATE", DateTime.Now.Date.AddDays(1));
+		string nextLogin = SaveData.instance.GetString("NEXT_LOGIN_DATE");
+		EnterMainMenu();
+		foreach (var key in new[] { KeyCode.D, KeyCode.R, KeyCode.A, KeyCode.L, KeyCode.I })
+			Host.PressKey(key);
+		Host.Run(1.5f);
+		Assert.False(daily.isShown);
+		Assert.Equal(nextLogin, SaveData.instance.GetString("NEXT_LOGIN_DATE"));
+		Assert.Equal(1, PlayerDataController.instance.GetTeamMembersCount);
+		Assert.Equal(1, PlayerDataController.instance.userLevel);
 	}
 
 	[Fact]

@@ -156,14 +156,21 @@ public class RemainingScriptsTests : GameTest {
 		var dynamic = Child(player, "Dynamic", false).AddComponent<DynamicCamera>();
 		dynamic.cOffset = 5f;
 		dynamic.gameObject.SetActive(true);
-		var holder = new GameObject("Holder").AddComponent<CameraHolderController>();
-		foreach (var (phase, x) in new[] { (TouchPhase.Began, 600f), (TouchPhase.Moved, 700f), (TouchPhase.Stationary, 700f) }) {
-			Host.SetTouches(new Touch { phase = phase, position = new Vector2(x, 300) });
-			Host.Tick();
-			holder.GetInput();
+		CameraHolderController Drag(params (TouchPhase, float)[] steps) {
+			var holder = new GameObject("Holder").AddComponent<CameraHolderController>();
+			foreach (var (phase, x) in steps) {
+				Host.SetTouches(new Touch { phase = phase, position = new Vector2(x, 300) });
+				Host.Tick();
+				holder.GetInput();
+			}
+			return holder;
 		}
+		var right = Drag((TouchPhase.Began, 600f), (TouchPhase.Moved, 700f), (TouchPhase.Stationary, 700f));
 		Assert.Equal(2f, dynamic.cOffset);
-		Assert.Equal(4f, holder.transform.eulerAngles.y, 3);
+		Assert.Equal(2 * 100f / 60f, right.transform.eulerAngles.y, 3);
+		// A first drag to the left, with no rest yet, keeps turning left.
+		var left = Drag((TouchPhase.Began, 600f), (TouchPhase.Moved, 500f), (TouchPhase.Moved, 490f));
+		Assert.Equal(360f - (100f + 110f) / 60f, left.transform.eulerAngles.y, 3);
 	}
 
 	[Fact]

@@ -8,6 +8,7 @@ using Xunit;
 // enemies and a challenge point, the manager's arrows, popups and labels.
 public class StageSelectTests : GameTest {
 	StageSelectScreenManagerV2 map;
+	bool withDaily;
 	PlayerDataController pdc { get { return PlayerDataController.instance; } }
 
 	public StageSelectTests() {
@@ -54,6 +55,7 @@ public class StageSelectTests : GameTest {
 			page.targetPoints.Add(Child(page.gameObject, "TargetSpot").transform);
 			page.matches.Add(Point(page.gameObject, "Mission:Challenge", 1));
 			page.matchPoints.Add(Child(page.gameObject, "MatchSpot").transform);
+			if (withDaily) Point(page.gameObject, "Mission:Daily", 1);
 			map.pagePoints.Add(page);
 		}
 		root.SetActive(true);
@@ -137,7 +139,10 @@ public class StageSelectTests : GameTest {
 	[Fact]
 	public void BeforeTheFirstDistrictTheTargetIsTheRecruitment() {
 		pdc.isStage0 = true;
+		withDaily = true;
 		OpenMap(0);
+		// A daily point shows the player's own name.
+		Assert.Equal(pdc.GetMainMember.userName, Select("Mission:Daily").lblName.text);
 		Select("Mission:Target");
 		Tap("Proceed");
 		RunUntil(() => Application.loadedLevelName != "StageSelect");

@@ -226,6 +226,11 @@ public class TroopsTests : MainMenuScreenTest {
 		string sold = pdc.kTeamMembers[1];
 		pdc.cash = 0;
 		EditTeam();
+		// A second header, which never became the instance, goes away; the sale still shows its cash.
+		var header = Built<HeaderScript>("Header2");
+		header.gameObject.SetActive(true);
+		Host.Tick();
+		Object.Destroy(header.gameObject);
 
 		Drag(1, new Vector3(500, 100, 0));
 		Assert.True(popup.isShown);
