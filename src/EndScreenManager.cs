@@ -85,6 +85,9 @@ public class EndScreenManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+		// The keys below are the editor's shortcuts to the end screens; a device's keyboard reaches none.
+		if (!Application.isEditor) return;
+
 		if (Input.GetKeyDown(KeyCode.T)) {
 			ShowTroopsLevelUpPopup();
 		}

@@ -522,4 +522,18 @@ public class BattleEndingTests : EndingScene {
 		Assert.Equal(Lines(Expected(Conversation.ConversationType.ENDING_LOSE), pdc.GetMember(0).userName), TapThrough(() => dialog.didFinishEndingDialog));
 		RunUntil(() => Application.loadedLevelName == "StageSelect");
 	}
+
+	[Fact]
+	public void TheWKeyOnADeviceNeitherWinsTheFightNorPaysTheRewardAgain() {
+		Fight(2);
+		Host.PressKey(KeyCode.W);
+		Host.Run(1f);
+		Assert.False(end.isOnEndScreen);
+		Win();
+		RunUntil(() => end.nextButton.activeSelf, 30f);
+		int paid = pdc.cash;
+		Host.PressKey(KeyCode.W);
+		Host.Run(5f);
+		Assert.Equal(paid, pdc.cash);
+	}
 }
