@@ -220,12 +220,18 @@ public class LevelUpScript : MonoBehaviour
 		{
 			StatLabels[i].alpha = 0;
 			TweenAlpha.Begin(StatLabels[i].gameObject, 0.5f, 0);
+			TweenAlpha.Begin(Arrows[i].gameObject, 0.5f, 0);
+			TweenAlpha.Begin(FromLabels[i].gameObject, 0.5f, 0);
+			TweenAlpha.Begin(ToLabels[i].gameObject, 0.5f, 0);
 		}
 		yield return new WaitForSeconds(0.5f);
 		
 		for(int i =0; i<StatLabels.Count; i++)
 		{
 			StatLabels[i].gameObject.SetActive(false);
+			Arrows[i].gameObject.SetActive(false);
+			FromLabels[i].gameObject.SetActive(false);
+			ToLabels[i].gameObject.SetActive(false);
 		}
 		
 		// Returns both level labels to the intro size and position that ShowStatsCoroutine

@@ -505,6 +505,9 @@ public class BattleEndingTests : EndingScene {
 		Assert.Equal(Mathf.RoundToInt(attack.GetUpgradeStatValue(1)).ToString(), levelUp.FromLabels[0].text);
 		levelUp.OnClick();
 		RunUntil(() => troops.continueButton.activeSelf);
+		// Closed, the popup leaves no stat row showing.
+		RunUntil(() => !levelUp.MaxStatLabel.gameObject.activeSelf);
+		Assert.All(levelUp.Arrows.Concat<UIWidget>(levelUp.FromLabels).Concat(levelUp.ToLabels), w => Assert.False(w.gameObject.activeSelf));
 	}
 
 	[Fact]
