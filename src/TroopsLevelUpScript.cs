@@ -49,7 +49,7 @@ public class TroopsLevelUpScript : MonoBehaviour {
 		// Real-time wait, so the reveal still finishes if the game's time scale is zero.
 		yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.8f));
 		continueButton.SetActive(true);
-		yield return new WaitForSeconds(0.3f);
+		yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.3f));
 		continueButtonLabel.gameObject.SetActive(true);
 		iTween.PunchScale(continueButtonLabel.gameObject, Vector3.one * 0.5f, 0.5f);
 	}

@@ -539,4 +539,14 @@ public class BattleEndingTests : EndingScene {
 		Host.Run(5f);
 		Assert.Equal(paid, pdc.cash);
 	}
+
+	[Fact]
+	public void ThePausedGamesTroopsPopupStillShowsItsContinueLabel() {
+		Fight(2);
+		Win();
+		RunUntil(() => end.nextButton.activeSelf, 30f);
+		PauseManager.instance.SetPaused(true);
+		Tap(end.nextButton);
+		RunUntil(() => troops.continueButtonLabel.gameObject.activeSelf);
+	}
 }
