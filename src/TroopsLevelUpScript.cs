@@ -117,8 +117,12 @@ public class TroopsLevelUpScript : MonoBehaviour {
 
 	public void OnClickContinue() {
 		audioManager.play_sfx("Audio/SFX/Button1", false);
-		// The panel is hidden only when CheckUnlockedMove2 returns true; this script's own object
-		// is deactivated either way.
+		// A fifth and later member are shown first; then the panel is hidden only when
+		// CheckUnlockedMove2 returns true, and this script's own object is deactivated either way.
+		if (hasNextBatch) {
+			StartCoroutine(UpdateTroopsNextBatch());
+			return;
+		}
 		if (unlockedMovesController.CheckUnlockedMove2()) {
 			troopsLevelUpPanel.gameObject.SetActive(false);
 		}
