@@ -213,9 +213,9 @@ public class EndScreenStatsPopupManager : MonoBehaviour {
         }
         else {
             enemyCharacterController = enemies[Random.Range(0, enemies.Count)];
-            // Rerolls while the pick shares a model with the last active member, and this never
-            // ends if every enemy uses that model.
-            while (pdataController.GetActiveMember(pdataController.GetActiveMembersCount - 1).modelName == enemyCharacterController.cdata.modelName) {
+            // Rerolls while the pick shares a model with the last active member and some enemy uses
+            // another model; if every enemy uses that model, the first pick stays.
+            while (pdataController.GetActiveMember(pdataController.GetActiveMembersCount - 1).modelName == enemyCharacterController.cdata.modelName && enemies.Exists(e => e.cdata.modelName != enemyCharacterController.cdata.modelName)) {
                 enemyCharacterController = enemies[Random.Range(0, enemies.Count)];
             }
         }
