@@ -53,6 +53,9 @@ public class LevelUpScript : MonoBehaviour
 	
 	void Update()
 	{
+		// The bracket keys are the editor's shortcuts; a device's keyboard reaches neither.
+		if (!Application.isEditor) return;
+
 		if (Input.GetKeyDown(KeyCode.RightBracket))
 		{
 			// Bracket keys raise the stored user level and replay the popup, so the level shown is

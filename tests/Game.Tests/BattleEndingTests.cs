@@ -527,11 +527,14 @@ public class BattleEndingTests : EndingScene {
 	}
 
 	[Fact]
-	public void TheWKeyOnADeviceNeitherWinsTheFightNorPaysTheRewardAgain() {
+	public void ADevicesKeysNeitherWinTheFightNorPayTheRewardAgainNorRaiseTheLevel() {
 		Fight(2);
 		Host.PressKey(KeyCode.W);
 		Host.Run(1f);
 		Assert.False(end.isOnEndScreen);
+		Host.PressKey(KeyCode.RightBracket);
+		Host.Tick();
+		Assert.Equal(1, pdc.userLevel);
 		Win();
 		RunUntil(() => end.nextButton.activeSelf, 30f);
 		int paid = pdc.cash;
