@@ -49,7 +49,7 @@ public class TroopsLevelUpScript : MonoBehaviour {
 		// Real-time wait, so the reveal still finishes if the game's time scale is zero.
 		yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.8f));
 		continueButton.SetActive(true);
-		yield return new WaitForSeconds(0.3f);
+		yield return StartCoroutine(CoroutineUtil.WaitForRealSeconds(0.3f));
 		continueButtonLabel.gameObject.SetActive(true);
 		iTween.PunchScale(continueButtonLabel.gameObject, Vector3.one * 0.5f, 0.5f);
 	}
@@ -117,8 +117,12 @@ public class TroopsLevelUpScript : MonoBehaviour {
 
 	public void OnClickContinue() {
 		audioManager.play_sfx("Audio/SFX/Button1", false);
-		// The panel is hidden only when CheckUnlockedMove2 returns true; this script's own object
-		// is deactivated either way.
+		// A fifth and later member are shown first; then the panel is hidden only when
+		// CheckUnlockedMove2 returns true, and this script's own object is deactivated either way.
+		if (hasNextBatch) {
+			StartCoroutine(UpdateTroopsNextBatch());
+			return;
+		}
 		if (unlockedMovesController.CheckUnlockedMove2()) {
 			troopsLevelUpPanel.gameObject.SetActive(false);
 		}

@@ -505,6 +505,9 @@ public class BattleEndingTests : EndingScene {
 		Assert.Equal(Mathf.RoundToInt(attack.GetUpgradeStatValue(1)).ToString(), levelUp.FromLabels[0].text);
 		levelUp.OnClick();
 		RunUntil(() => troops.continueButton.activeSelf);
+		// Closed, the popup leaves no stat row showing.
+		RunUntil(() => !levelUp.MaxStatLabel.gameObject.activeSelf);
+		Assert.All(levelUp.Arrows.Concat<UIWidget>(levelUp.FromLabels).Concat(levelUp.ToLabels), w => Assert.False(w.gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -521,5 +524,32 @@ public class BattleEndingTests : EndingScene {
 		Tap(end.quitButton);
 		Assert.Equal(Lines(Expected(Conversation.ConversationType.ENDING_LOSE), pdc.GetMember(0).userName), TapThrough(() => dialog.didFinishEndingDialog));
 		RunUntil(() => Application.loadedLevelName == "StageSelect");
+	}
+
+	[Fact]
+	public void ADevicesKeysNeitherWinTheFightNorPayTheRewardAgainNorRaiseTheLevel() {
+		Fight(2);
+		Host.PressKey(KeyCode.W);
+		Host.Run(1f);
+		Assert.False(end.isOnEndScreen);
+		Host.PressKey(KeyCode.RightBracket);
+		Host.Tick();
+		Assert.Equal(1, pdc.userLevel);
+		Win();
+		RunUntil(() => end.nextButton.activeSelf, 30f);
+		int paid = pdc.cash;
+		Host.PressKey(KeyCode.W);
+		Host.Run(5f);
+		Assert.Equal(paid, pdc.cash);
+	}
+
+	[Fact]
+	public void ThePausedGamesTroopsPopupStillShowsItsContinueLabel() {
+		Fight(2);
+		Win();
+		RunUntil(() => end.nextButton.activeSelf, 30f);
+		PauseManager.instance.SetPaused(true);
+		Tap(end.nextButton);
+		RunUntil(() => troops.continueButtonLabel.gameObject.activeSelf);
 	}
 }
