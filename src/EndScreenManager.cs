@@ -85,9 +85,8 @@ public class EndScreenManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// The keys below are the editor's shortcuts to the end screens; a device's keyboard reaches none.
-		if (!Application.isEditor) return;
-
+#if UNITY_EDITOR
+		// Editor-only shortcuts to the end screens; a device's keyboard reaches none.
 		if (Input.GetKeyDown(KeyCode.T)) {
 			ShowTroopsLevelUpPopup();
 		}
@@ -111,6 +110,7 @@ public class EndScreenManager : MonoBehaviour {
 		if (Input.GetKeyDown(KeyCode.K)) {
 			troopsLevelUpScript.OnClickContinue();
 		}
+#endif
 		
 		if (Input.GetMouseButton(0)) {
 		}

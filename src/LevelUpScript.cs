@@ -53,9 +53,8 @@ public class LevelUpScript : MonoBehaviour
 	
 	void Update()
 	{
-		// The bracket keys are the editor's shortcuts; a device's keyboard reaches neither.
-		if (!Application.isEditor) return;
-
+#if UNITY_EDITOR
+		// Editor-only shortcuts; a device's keyboard reaches neither.
 		if (Input.GetKeyDown(KeyCode.RightBracket))
 		{
 			// Bracket keys raise the stored user level and replay the popup, so the level shown is
@@ -66,6 +65,7 @@ public class LevelUpScript : MonoBehaviour
 		{
 			HideLevelUp();
 		}
+#endif
 	}
 	
 	public void ShowLevelUp(int level)
