@@ -345,7 +345,7 @@ public class CPController : CBaseCharacterController
             ButtonDown();
         }
 
-		if(willBattleIdle && targetBattleRatio != 1f)
+		if(willBattleIdle)
 		{
 			targetBattleRatio=1f;
 			_noEnemyBattleIdleTime = 0f;
@@ -721,6 +721,8 @@ public class CPController : CBaseCharacterController
     public override void StopSpecialAttackPattern()
     {
         base.StopSpecialAttackPattern();
+		// The special hits run inside AttackPatternCoroutine, so the pattern is stopped and reset too.
+		StopAttackPattern();
 		StopCoroutine("SpecialAttackPatternCoroutine");
 		StopCoroutine("SpecialAttackCoroutine");
 		StopCoroutine("PreAttackGoToTargetCoroutine");
@@ -762,7 +764,7 @@ public class CPController : CBaseCharacterController
     {
     	this.position = position;
     	for(int a=0;a<companions.Count;a++)
-    		companions[a].position = position + UnityEngine.Random.insideUnitSphere*3f;
+    		companions[a].position = position + Vector3.Scale(UnityEngine.Random.insideUnitSphere, new Vector3(radius,0f,radius));
     }
 
     public void SetCompanionsActive(bool flag)
@@ -1131,7 +1133,7 @@ public class CPController : CBaseCharacterController
                 t+=Time.unscaledDeltaTime;
 			// Restarts and resimulates from zero each frame to a tenth of the elapsed time, so the
 			// whirl plays slowly, e.g. 0.08 s of particle time at t = 0.8.
-			whirlySystem.Simulate(t*0.1f,true,false);
+			whirlySystem.Simulate(t*0.1f,true,true);
 			if(radialBlurAlt != null)
 			{
 				// Over the pause the blur shrinks from 1.65 to 1 and fades from 0.5 to full alpha.

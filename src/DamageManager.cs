@@ -147,7 +147,8 @@ public class DamageManager : MonoBehaviour {
 	private TextMesh SetUpTextMesh(Vector3 p, Color cx, string s, bool special) {
 		TextMesh tm = textMeshes[0];
 		GameObject tmG = tm.gameObject;
-		StaticUtilities.Swap<TextMesh>(textMeshes,0,textMeshes.Count-1);
+		textMeshes.RemoveAt(0);
+		textMeshes.Add(tm);
 		tmG.transform.parent = null;
 		tm.text = s;
 		tm.color = cx;

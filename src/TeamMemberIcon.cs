@@ -118,9 +118,9 @@ public class TeamMemberIcon : MonoBehaviour {
 	void Update(){
 		if(!isFieldActive){
 
-			// 0.0025 is added every frame, so the recovery rate depends on the frame rate.
-			RecoverHealthUpdate(0.0025f);
-			RecoverStaminaUpdate(0.0025f);
+			// 0.0025 a frame at 60 fps, scaled by the frame time: 0.15 of the maximum a second.
+			RecoverHealthUpdate(0.15f * Time.deltaTime);
+			RecoverStaminaUpdate(0.15f * Time.deltaTime);
 
 			if(onCoolDown){
 				cooldownSlider.value = (1f - coolDownRatio);

@@ -287,6 +287,33 @@ public class BattleTests : BattleScene {
 		Assert.True(tyler.gameObject.activeSelf);
 		Assert.All(Spawned(battle), e => Assert.Equal(tyler.transform, e.targetCharacter));
 		Assert.Equal("Tyler", LifeDisplay.instance.playerNameLabel.text);
+
+		// On the bench Alex heals 0.15 of his health a second, whatever the frame rate.
+		Set(alex, "_currentHealth", alex.maxHealth * 0.2f);
+		Host.Run(1f, 1f / 30f);
+		Assert.Equal(0.35f, alex.currentHealthRatio, 2);
+	}
+
+	[Fact]
+	public void CompanionsGatherOnTheGroundWithinTheGivenRadius() {
+		var (player, _) = FaceOff(StartFight());
+		var allies = Enumerable.Range(0, 3).Select(i => new GameObject("Ally" + i).AddComponent<CAICompanion>()).ToList();
+		allies.ForEach(player.AddCompanion);
+		var spot = new Vector3(2f, 0f, 2f);
+		player.SetAllPositionAround(spot, 1f);
+		Assert.All(allies, a => Assert.True(Vector3.Distance(a.position, spot) <= 1f && a.position.y == 0f));
+	}
+
+	[Fact]
+	public void DamageNumbersShownTogetherEachKeepTheirOwnText() {
+		var damage = new GameObject("DamageManager").AddComponent<DamageManager>();
+		damage.template = Child<TextMesh>(damage.gameObject, "Text").gameObject;
+		Host.Tick(2);
+		foreach (int hit in new[] { 10, 20, 30 }) {
+			damage.ShowDamamge(hit, Vector3.zero, Color.white, false);
+			Host.Run(0.2f);
+		}
+		Assert.Equal(new[] { "10", "20", "30" }, damage.textMeshes.Where(t => t.gameObject.activeSelf).Select(t => t.text).OrderBy(t => t));
 	}
 
 	[Fact]
@@ -300,6 +327,15 @@ public class BattleTests : BattleScene {
 		RunUntil(() => !player.onSpecialAttackPattern);
 		Assert.Equal(1, Mathf.FloorToInt(battle.currentSpecialAttackGaugeValue));
 		Assert.True(hit > 0f);
+
+		// StopAttack during a special hit ends the whole pattern: no swing follows.
+		JoyStickController.instance.SpecialDown();
+		RunUntil(() => player.onSpecialAttackSlowMotion);
+		int swings = player.attackAnimationCount;
+		player.StopAttack();
+		Host.Run(2f);
+		Assert.Equal(swings, player.attackAnimationCount);
+		Assert.False(player.isAttacking || player.onSpecialAttackPattern);
 	}
 
 	[Fact]
