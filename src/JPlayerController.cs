@@ -100,9 +100,8 @@ public class JPlayerController : MonoBehaviour {
 		while(counter >0 )
 		{
 			counter -= Time.deltaTime;
-			// The rotation is set from the cached start each frame with factor deltaTime*10, e.g.
-			// about 0.17 at 60 fps.
-			transform.rotation  = Quaternion.Lerp(currentRot, targetRot, Time.deltaTime*10);
+			// Each frame closes deltaTime*10 of the remaining turn, e.g. about 0.17 at 60 fps.
+			transform.rotation  = Quaternion.Lerp(transform.rotation, targetRot, Time.deltaTime*10);
 			yield return new WaitForEndOfFrame();	
 		}
 	}

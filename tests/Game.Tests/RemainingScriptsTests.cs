@@ -310,6 +310,21 @@ public class RemainingScriptsTests : GameTest {
 		Assert.True(fps != null && CoroutineInstance.instance == null);
 	}
 
+	[Fact]
+	public void PrototypeHeroTurnsToAnEnemyInReachWhenItAttacks() {
+		var hero = new GameObject("Hero").AddComponent<Animator>();
+		var jp = hero.gameObject.AddComponent<JPlayerController>();
+		jp.hitCollision = new Collider[0];
+		var foe = new GameObject("Foe");
+		foe.layer = 8;
+		foe.AddComponent<BoxCollider>();
+		foe.transform.position = new Vector3(0.7f, 0f, 0.7f);
+		Host.Tick();
+		jp.Attack();
+		Host.Run(0.5f);
+		Assert.True(Mathf.Abs(Mathf.DeltaAngle(hero.transform.eulerAngles.y, 45f)) < 3f);
+	}
+
 	// The pad is driven from outside each frame, after the touch manager has read the fingers.
 	[Fact]
 	public void IKComponentsStartTheirSolversOnTheirObject() {
