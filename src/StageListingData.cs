@@ -328,7 +328,7 @@ public class Stage {
 		
 				// At area == MaxArea and areaIndex == MaxAreaIndex the terms sum to exactly 1:
 				// base + (0.8 - base) + 0.2.
-				_strafeChance = baseStrafeChance + ((1 - baseStrafeChance - contant) * (area/maxArea)) + (contant * areaIndex / maxAreaIndex);
+				_strafeChance = baseStrafeChance + ((1 - baseStrafeChance - contant) * ((float)area/maxArea)) + (contant * areaIndex / maxAreaIndex);
 			}
 			return _strafeChance;
 		}
@@ -346,7 +346,7 @@ public class Stage {
 
 				// At area == MaxArea and areaIndex == MaxAreaIndex the delay reaches 0: base - 0.7
 				// × base - 0.3 × base.
-				_delay = baseDelay - (baseDelay * (1-contant) * (area/maxArea)) - (baseDelay * contant * (areaIndex/maxAreaIndex));
+				_delay = baseDelay - (baseDelay * (1-contant) * ((float)area/maxArea)) - (baseDelay * contant * ((float)areaIndex/maxAreaIndex));
 			}
 			return _delay;
 		}
@@ -362,7 +362,7 @@ public class Stage {
 		
 				// At area == MaxArea and areaIndex == MaxAreaIndex this is 2 × base + 1, so base 3
 				// gives 7.
-				_maxCombo = baseCombo + Mathf.FloorToInt(baseCombo * (area/maxArea)) + Mathf.FloorToInt(areaIndex/maxAreaIndex);
+				_maxCombo = baseCombo + Mathf.FloorToInt(baseCombo * ((float)area/maxArea)) + Mathf.FloorToInt(areaIndex/maxAreaIndex);
 			}
 			
 			return _maxCombo;

@@ -20,8 +20,13 @@ public abstract class EndingScene : GameTest {
 	protected GenericPopupManager popups;
 	protected readonly List<string> scenesLoaded = new List<string>();
 
+	// The fights here end without the random recruit (a 10% roll in play), so each ends the same way.
+	static readonly FieldInfo recruitChance = typeof(EndScreenStatsPopupManager).GetField("RECRUIT_CHANCE", BindingFlags.NonPublic | BindingFlags.Static);
+	static readonly object recruitChanceInPlay = recruitChance.GetValue(null);
+
 	protected EndingScene() {
 		AdManager.ResetForTest();
+		recruitChance.SetValue(null, 0f);
 		AttackListingData.instance = null;
 		StageListingData.instance = null;
 		DialogListingData.instance = null;
@@ -250,6 +255,11 @@ public abstract class EndingScene : GameTest {
 		button.SendMessage("OnClick");
 		Host.Tick();
 	}
+
+	public override void Dispose() {
+		recruitChance.SetValue(null, recruitChanceInPlay);
+		base.Dispose();
+	}
 }
 
 public class BattleEndingTests : EndingScene {
@@ -397,6 +407,10 @@ public class BattleEndingTests : EndingScene {
 		string opponent = CharacterListingData.instance.GetCharacterByIndex(5).modelName;
 		Assert.Equal(pdc.GetActiveMembersCount + 2, battle.GetEnemies().Count);
 		Assert.All(battle.GetEnemies(), e => Assert.StartsWith(opponent + "Minion", e.cdata.modelName));
+		// The clock counts real seconds, also at 30 frames a second.
+		float clock = TimerScript.instance.time;
+		Host.Run(1f, 1f / 30f);
+		Assert.Equal(clock - 1f, TimerScript.instance.time, 2);
 		TimerScript.instance.time = 1f;
 		RunUntil(() => end.quitButton.activeSelf, 30f);
 		Assert.False(end.didWin || end.rematchButton.activeSelf);

@@ -237,6 +237,15 @@ public class StageSelectTests : GameTest {
 	}
 
 	[Fact]
+	public void EnemiesStrafeMoreWaitLessAndComboLongerFromAreaToArea() {
+		Stage stage = StageListingData.instance.GetStage(17);
+		Assert.Equal((4, 2), (stage.area, stage.areaIndex));
+		Assert.Equal(0.3f + 0.5f * 4 / 8 + 0.2f * 2 / 5, stage.strafeChance, 4);
+		Assert.Equal(2f - 1.4f * 4 / 8 - 0.6f * 2 / 5, stage.delay, 4);
+		Assert.Equal(3 + 1, stage.maxCombo);
+	}
+
+	[Fact]
 	public void AmbiencePlaysTheStageSoundsAndDialogsLowerIt() {
 		var ambience = new GameObject("GameAmbience").AddComponent<GameAmbience>();
 		Stage crowded = StageListingData.instance.GetStage(11);
