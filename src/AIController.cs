@@ -74,7 +74,7 @@ public class AIController : MonoBehaviour {
 		if (!willAttack && Random.value < 0.01)
 		{
 			willAttack = true;
-			StartCoroutine(Attack(Random.Range(1,2)));
+			StartCoroutine(Attack(Random.Range(1f,2f)));
 		}
 		Quaternion currentRot = transform.rotation;
 		Vector3 tr = target.position;
@@ -93,6 +93,9 @@ public class AIController : MonoBehaviour {
         	return;
 	    hitTimeStamp = Time.time;   
 		selfAnimator.SetTrigger("hit");
+		// A hit ends the walk, so the walk cannot clear the flag of an attack that starts next.
+		StopCoroutine("walkToward");
+		selfAnimator.SetBool("forward", false);
 		for( int x =0;x<cs.Length;x++)
 			cs[x].enabled = false;
 		willAttack = false;

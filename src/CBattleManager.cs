@@ -373,8 +373,8 @@ public class CBattleManager : MonoBehaviour {
                 _stage0Rewards.Add("recruitedCharacter", recruit);
 
                 // Grants exactly the experience the current level requires.
-                playerDataController.AddUserExp(playerDataController.currentLevelRequiredExp);
                 _stage0Rewards.Add("experience", playerDataController.currentLevelRequiredExp);
+                playerDataController.AddUserExp(playerDataController.currentLevelRequiredExp);
 
                 float stageCash = playerDataController.currentFightReward;
                 // Each critical bonus point is worth 100 cash. For example, a reward of 250 and a
@@ -448,7 +448,7 @@ public class CBattleManager : MonoBehaviour {
         StageListingData stageListing = StageListingData.instance;
         Stage stage = stageListing.GetCurrentStage();
         // 색다른 처리 (일단 임시)
-        int enemyCount = stage == null ? 3 : stage.enemyCount + (stage.isLeader ? 1 : 0);
+        int enemyCount = stage == null ? 3 : stage.enemyCount;
         SetEnemyIndicators( enemyCount );
 
         iTween.CameraFadeTo(iTween.Hash("amount", 0, "time", 2f));
@@ -552,7 +552,6 @@ public class CBattleManager : MonoBehaviour {
 
             List<CAIEnemy> enemies = new List<CAIEnemy>();
             // A leader stage counts the leader inside enemyCount, so it spawns one minion fewer.
-            // The indicator count above adds one instead, so the two differ by 2 on leader stages.
             // A Challenge fields as many as its map point shows: active members + 2.
             int minionCount = (playerDataController.matchType == PlayerDataController.MatchType.Challenge ? playerDataController.GetActiveMembersCount + 2 : stage.enemyCount) + (stage.isLeader ? -1 : 0);
             for (int i = 0; i < minionCount; i++)

@@ -532,6 +532,8 @@ public class DialogManager : MonoBehaviour
 
 		playerIcon.sprite2D = Resources.Load(ICON_PATH + name.ToLower()) as Sprite;
 		playerIcon.MakePixelPerfect();
+		// Reset before the flip, so a flipped portrait does not turn back on the next conversation.
+		playerIcon.transform.localScale = Vector3.one;
 
 		FlipBossSprite(playerIcon, name);
 	}

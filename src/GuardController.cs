@@ -39,10 +39,10 @@ public class GuardController : MonoBehaviour
         
         if(isPressed)
         {
-            joystickController.SetGuard(true);
+            bool didChange = joystickController.SetGuard(true);
             // SetGuard returns true only when the guard state actually changed, so the enlarged
             // scale is applied on the press transition.
-            if (joystickController.SetGuard(true))
+            if (didChange)
             {
                 transform.localScale = new Vector3(1.25f, 1.25f, 1.25f);
             }
