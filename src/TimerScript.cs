@@ -23,8 +23,8 @@ public class TimerScript : MonoBehaviour
 		{
 			return;
 		}
-		// Counts down by the frame time.
-		time-=Time.deltaTime;
+		// Counts down in real time; any nonzero time scale counts at full speed.
+		time-=Time.unscaledDeltaTime;
 		TimeSpan timeSpan = TimeSpan.FromSeconds (time);
 		// Shows minutes, seconds and hundredths, e.g. 75.5 s gives "01 : 15 : 50".
 		string timeText = string.Format ("{0:D2} : {1:D2} : {2:D2}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds/10);
