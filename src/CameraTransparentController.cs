@@ -11,6 +11,8 @@ public class CameraTransparentController : MonoBehaviour {
 	//	and just to be sure we dont miss some exit even, we keep track on all renderers within the camera view
 	//	so that we can reset objects that are currently transparent but should not be anymore
 	List<Renderer> stillWithin = new List<Renderer>();
+	//	the colour each tracked renderer had before it turned see-through, given back when it leaves
+	Dictionary<Renderer, Color> originalColours = new Dictionary<Renderer, Color>();
 	
 	void Start () {
 		
@@ -33,6 +35,7 @@ public class CameraTransparentController : MonoBehaviour {
 			if(cs[x].GetComponent <Renderer>() != null &&  !rendersWithin.Contains(cs[x].GetComponent <Renderer>()))
 			{
 				//	apply changes
+				originalColours[cs[x].GetComponent <Renderer>()] = cs[x].GetComponent <Renderer>().material.color;
 				rendersWithin.Add(cs[x].GetComponent <Renderer>());
 				foundNewObject = true;
 			}
@@ -42,6 +45,9 @@ public class CameraTransparentController : MonoBehaviour {
 		if(foundNewObject)
 			for( int x = 0;x<rendersWithin.Count;x++)
 			{
+				// A tracked renderer destroyed since the last step (a killed unit, a removed prop) leaves below.
+				if(rendersWithin[x] == null)
+					continue;
 				// Reading .material gives each renderer its own material instance.
 				rendersWithin[x].GetComponent <Renderer>().material.shader = transparentDiffuse;
 				rendersWithin[x].GetComponent <Renderer>().material.color = new Color(0.5f, 0.5f, 0.5f, 0.2f);
@@ -49,7 +55,12 @@ public class CameraTransparentController : MonoBehaviour {
 		for( int x = 0;x<rendersWithin.Count;x++)
 			if(!stillWithin.Contains(rendersWithin[x]))
 			{
-				rendersWithin[x].GetComponent <Renderer>().material.shader = defaultDiffuse;
+				if(rendersWithin[x] != null)
+				{
+					rendersWithin[x].GetComponent <Renderer>().material.shader = defaultDiffuse;
+					rendersWithin[x].GetComponent <Renderer>().material.color = originalColours[rendersWithin[x]];
+				}
+				originalColours.Remove(rendersWithin[x]);
 				// Stepping x back keeps the element that shifted into slot x from being skipped.
 				rendersWithin.RemoveAt(x);
 				x--;

@@ -131,7 +131,7 @@ public class RemainingScriptsTests : GameTest {
 		var wall = new GameObject("Wall");
 		wall.layer = 11;
 		wall.AddComponent<BoxCollider>();
-		wall.AddComponent<MeshRenderer>();
+		wall.AddComponent<MeshRenderer>().material.color = Color.red;
 		var see = follow.gameObject.AddComponent<CameraTransparentController>();
 		see.transparentDiffuse = Shader.Find("Transparent/Diffuse");
 
@@ -144,6 +144,14 @@ public class RemainingScriptsTests : GameTest {
 		follow.transform.position = wall.transform.position;
 		Host.Run(0.1f);
 		Assert.Equal(0.2f, wall.GetComponent<Renderer>().material.color.a, 3);
+		// Out of the sphere, the wall takes its own colour back; destroyed inside it, it leaves the list.
+		Host.Run(2f);
+		Assert.Equal(Color.red, wall.GetComponent<Renderer>().material.color);
+		follow.transform.position = wall.transform.position;
+		Host.Run(0.1f);
+		Object.Destroy(wall);
+		Host.Run(0.1f);
+		Assert.Empty(see.rendersWithin);
 
 		var lookAt = new[] { new GameObject("A").transform, new GameObject("B").transform };
 		CameraSequenceController.getInstance.SetTargetLookAt(player.transform, lookAt);
