@@ -26,6 +26,8 @@ public class DynamicCamera : MonoBehaviour {
 		if (Physics.Raycast(_trans.position, look, out hit, maxDistance, detectionMask.value)) {
 			dis = Vector3.Distance(hit.point, _trans.position) + cOffset;
 		}
+		// The camera draws up to the first obstacle ahead (and cOffset past it), else up to maxDistance.
+		_cam.farClipPlane = dis;
 		Debug.DrawRay(_trans.position, look * maxDistance, Color.red);
 	}
 }

@@ -162,8 +162,12 @@ public class RemainingScriptsTests : GameTest {
 		Assert.Equal(new Vector3(1.5f, 1.8f, -2f), jab.cameraSequence[1].targetPosition);
 
 		var dynamic = Child(player, "Dynamic", false).AddComponent<DynamicCamera>();
+		dynamic.gameObject.AddComponent<Camera>();
 		dynamic.cOffset = 5f;
+		dynamic.detectionMask = 1;
+		dynamic.maxDistance = 20f;
 		dynamic.gameObject.SetActive(true);
+		new GameObject("Obstacle").AddComponent<BoxCollider>().transform.position = dynamic.transform.position + Vector3.forward * 5;
 		var holder = new GameObject("Holder").AddComponent<CameraHolderController>();
 		foreach (var (phase, x) in new[] { (TouchPhase.Began, 600f), (TouchPhase.Moved, 700f), (TouchPhase.Stationary, 700f) }) {
 			Host.SetTouches(new Touch { phase = phase, position = new Vector2(x, 300) });
@@ -171,6 +175,7 @@ public class RemainingScriptsTests : GameTest {
 			holder.GetInput();
 		}
 		Assert.Equal(2f, dynamic.cOffset);
+		Assert.Equal(6.5f, dynamic.GetComponent<Camera>().farClipPlane, 3);
 		Assert.Equal(4f, holder.transform.eulerAngles.y, 3);
 	}
 
