@@ -587,6 +587,8 @@ public class ExerciseDummyController : MonoBehaviour
 		exerciseManager.CheckExerciseConditions(7);
 		yield return new WaitForSeconds(1);
 		GetComponent<RagdollHelper>().ragdolled = false;
+		// Full-body IK, off since LiftRagdoll, drives the flinches and effectors again.
+		FBBipedIK.enabled = true;
 
 		// The hips' forward pointing up means the dummy lies on its back.
 		if(IKAnimator.GetBoneTransform(HumanBodyBones.Hips).forward.y > 0)

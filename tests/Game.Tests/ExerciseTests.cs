@@ -206,9 +206,11 @@ public class ExerciseTests : GameTest {
 		Host.PressMouse();
 		Host.Run(1.5f);
 		Assert.True(Dummy.GetComponent<RagdollHelper>().ragdolled);
+		Assert.False(Dummy.FBBipedIK.enabled);
 		Host.ReleaseMouse();
 		Host.Run(1.5f);
 		Assert.False(Dummy.GetComponent<RagdollHelper>().ragdolled);
+		Assert.True(Dummy.FBBipedIK.enabled);
 		Assert.Equal("1/2", Reps(7));
 	}
 
