@@ -125,7 +125,7 @@ public class ExerciseController : MonoBehaviour
 
                 if (attachToCenterOfMass)
                 {
-                    Vector3 anchor = transform.TransformDirection(hit.rigidbody.centerOfMass) + hit.rigidbody.transform.position;
+                    Vector3 anchor = hit.rigidbody.transform.TransformDirection(hit.rigidbody.centerOfMass) + hit.rigidbody.transform.position;
                     // SpringJoint.anchor is in the dragger's local space.
                     anchor = springJoint.transform.InverseTransformPoint(anchor);
                     springJoint.anchor = anchor;

@@ -303,12 +303,12 @@ public class ExerciseManager : MonoBehaviour {
         if (exercisePoints[index] < 0 || exercisePoints[index] >= exerciseList[index].baseReps + (exerciseProgressList[exerciseList[index].index] * exerciseList[index].baseReps/2))
             return;
         
-        if (exercisePoints[index] < (exerciseList[index].baseReps + (exerciseProgressList[exerciseList[index].index]) * (exerciseList[index].baseReps/2)))
-            exercisePoints[index] = Mathf.Clamp(exercisePoints[index] + 1, 0, exerciseList[index].baseReps + (exerciseProgressList[exerciseList[index].index]) * (exerciseList[index].baseReps/2));
+        if (exercisePoints[index] < (exerciseList[index].baseReps + (exerciseProgressList[exerciseList[index].index]) * exerciseList[index].baseReps/2))
+            exercisePoints[index] = Mathf.Clamp(exercisePoints[index] + 1, 0, exerciseList[index].baseReps + (exerciseProgressList[exerciseList[index].index]) * exerciseList[index].baseReps/2);
         
         UpdateExerciseDetails();
         // Completion starts only once; the flag is cleared at the start of the coroutine.
-        if (exercisePoints[index] == exerciseList[index].baseReps + (exerciseProgressList[exerciseList[index].index]) * (exerciseList[index].baseReps/2) && updateTimerFlags[index]) {
+        if (exercisePoints[index] == exerciseList[index].baseReps + (exerciseProgressList[exerciseList[index].index]) * exerciseList[index].baseReps/2 && updateTimerFlags[index]) {
             StartCoroutine(CompleteExercise(index));
         }
     }
@@ -398,7 +398,7 @@ public class ExerciseManager : MonoBehaviour {
     public void UpdateDistance(int questIndex, float distance){
         for (int i = 0; i < exerciseList.Count; i++) {
             if (exerciseList[i].index == questIndex) {
-                if ((exerciseCooldownList[i] - DateTime.Now).TotalSeconds <= 0 && exercisePoints[i] < exerciseList[i].baseReps + exerciseProgressList[exerciseList[i].index] * exerciseList[i].baseReps/2) {
+                if ((exerciseCooldownList[i] - DateTime.Now).TotalSeconds <= 0 && exercisePoints[i] >= 0 && exercisePoints[i] < exerciseList[i].baseReps + exerciseProgressList[exerciseList[i].index] * exerciseList[i].baseReps/2) {
                     // Distance drives points directly and is truncated to whole units, then
                     // clamped to the target.
                     exercisePoints[i] = Mathf.Clamp((int)distance, 0, exerciseList[i].baseReps + exerciseProgressList[exerciseList[i].index] * exerciseList[i].baseReps/2);
