@@ -59,7 +59,7 @@ namespace ParticleMan
                 return;
             }
 
-            pool = GameObject.Instantiate(new GameObject());
+            pool = new GameObject();
             pool.name = PARTICLE_POOL_NAME;
             foreach(ParticleType pType in particleTypes)
             {
@@ -132,6 +132,12 @@ namespace ParticleMan
         /// </summary>
         public ParticleSystem LookForParticle(string name)
         {
+            // The pool goes with the scene that built it: the first lookup in a later scene builds
+            // a new one.
+            if(pool == null)
+            {
+                InitParticlePool();
+            }
             foreach (ParticleType aType in particleTypes)
             {
                 // Matching is by substring. The first type whose name contains the text is the
@@ -142,7 +148,8 @@ namespace ParticleMan
                 }
                 foreach(ParticleSystem p in aType.pList)
                 {
-                    if(p.isPlaying)
+                    // A copy destroyed with the parent it played on is passed over.
+                    if(p == null || p.isPlaying)
                     {
                         continue;
                     }

@@ -85,6 +85,13 @@ public class RemainingScriptsTests : GameTest {
 		ParticleManager.instance.Play(Vector3.up);
 		Assert.True(hit.particleCount > 0 && sweat.isPlaying);
 		Assert.Single(GameObject.Find("Particle Pool").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying && p.transform.position == Vector3.up);
+		// A copy played on a parent goes with it; the next play takes another copy.
+		var holder = new GameObject("Holder");
+		ParticleMan.ParticleMan.instance.PlayParticle("Spark", Vector3.zero, Quaternion.identity, holder.transform);
+		Object.Destroy(holder);
+		Host.Tick();
+		ParticleMan.ParticleMan.instance.PlayParticle("Spark", Vector3.right);
+		Assert.Single(GameObject.Find("Particle Pool").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying && p.transform.position == Vector3.right);
 		Assert.Equal(new Vector3(3, 0, 0), rocks.GetComponent<MeshFilter>().sharedMesh.vertices[4]);
 		Assert.Same(reflection, tile.reflection);
 		Assert.InRange(glowSprite.width, 101, 163);
@@ -115,6 +122,13 @@ public class RemainingScriptsTests : GameTest {
 		floor.lightmapIndex = -1;
 		link.BindInfo();
 		Assert.Equal(0, floor.lightmapIndex);
+
+		// The pool went with the old scene: the reloaded scene's first play builds a new one.
+		Host.RegisterScene("Reloaded", () => new GameObject("Pool").AddComponent<ParticleMan.ParticlePool>());
+		Application.LoadLevel("Reloaded");
+		Host.PressKey(KeyCode.A);
+		Host.Tick();
+		Assert.Single(GameObject.Find("Particle Pool").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying);
 	}
 
 	[Fact]
