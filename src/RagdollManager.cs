@@ -193,7 +193,7 @@ public class RagdollManager : MonoBehaviour {
     if (Input.GetMouseButtonDown(0)) {
       Ray r = Camera.main.ScreenPointToRay(Input.mousePosition);
       RaycastHit rh;
-      if (Physics.Raycast(r, out rh, float.PositiveInfinity, LayerMask.GetMask("Ragdoll"))) {
+      if (Physics.Raycast(r, out rh, float.PositiveInfinity, 1 << ragdollLayer)) {
         SetImpact(r, rh);
       }
     }

@@ -316,11 +316,12 @@ public class RemainingScriptsTests : GameTest {
 		Assert.False(ragdoll.ragdolled);
 		Assert.True(body.GetComponent<Animator>().enabled);
 
-		Host.Click(cam.WorldToScreenPoint(hips.transform.position));
+		Host.Click(cam.WorldToScreenPoint(spine.transform.position));
 		Host.Tick();
 		Assert.True(ragdoll.ragdolled);
 		Assert.False(body.GetComponent<Animator>().enabled);
 		Assert.False(spine.GetComponent<Rigidbody>().isKinematic);
+		Assert.NotEqual(Vector3.zero, spine.GetComponent<Rigidbody>().velocity);
 		Assert.True(body.GetComponent<Rigidbody>().isKinematic);
 		ragdoll.ragdolled = false;
 		Assert.True(body.GetComponent<Animator>().enabled);
