@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -77,7 +78,7 @@ public class CameraSequenceController{
 		for(int i = 0; i < csLoader.getDataList.Count; i++) {
 			string[] dataString = csLoader.getDataList[i];
 			// Columns are id, targetIndex, x/y/z position, timeScale, lerpSpeed, withLerp.
-			CameraSequenceData csd = new CameraSequenceData(int.Parse(dataString[0]), int.Parse(dataString[1]), null, null, StringToVector(dataString[2]), float.Parse(dataString[3]), float.Parse(dataString[4]), bool.Parse(dataString[5]));
+			CameraSequenceData csd = new CameraSequenceData(int.Parse(dataString[0]), int.Parse(dataString[1]), null, null, StringToVector(dataString[2]), float.Parse(dataString[3], CultureInfo.InvariantCulture), float.Parse(dataString[4], CultureInfo.InvariantCulture), bool.Parse(dataString[5]));
 			CSList.Add(csd);
 		}
 		for(int i = 0; i < acsLoader.getDataList.Count; i++) {
@@ -98,7 +99,7 @@ public class CameraSequenceController{
 		string[] data = t.Split('/');
 		float[] dataFloat = new float[data.Length];
 		for(int i = 0; i < data.Length; i++) {
-			dataFloat[i] = float.Parse(data[i]);
+			dataFloat[i] = float.Parse(data[i], CultureInfo.InvariantCulture);
 		}
 		return dataFloat;
 	}
@@ -151,7 +152,7 @@ public class CameraSequenceController{
 	/// </summary>
 	private Vector3 StringToVector(string s) {
 		string[] pos = s.Split('/');
-		return new Vector3(float.Parse(pos[0]), float.Parse(pos[1]) , float.Parse(pos[2]));
+		return new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture) , float.Parse(pos[2], CultureInfo.InvariantCulture));
 	}
 	
 }

@@ -17,9 +17,9 @@ public class DataLoader {
 
     void LoadTextData(TextAsset text)
     {
-        // No quoting is handled. With CRLF files the last field keeps its '\r', and a trailing
-        // newline gives a row holding one empty string.
-        rows = text.text.Split('\n');
+        // No quoting is handled. With CRLF files the last field keeps its '\r'; a trailing
+        // newline is dropped, so it gives no empty row.
+        rows = text.text.TrimEnd('\n').Split('\n');
         for (int i = 0; i < rows.Length; i++)
         {
             string[] row1 = rows[i].Split(',');

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Reflection;
 using RootMotion.FinalIK;
 using UnityEngine;
@@ -168,12 +169,18 @@ public class RemainingScriptsTests : GameTest {
 		Assert.Empty(see.rendersWithin);
 
 		var lookAt = new[] { new GameObject("A").transform, new GameObject("B").transform };
-		CameraSequenceController.getInstance.SetTargetLookAt(player.transform, lookAt);
+		// The tables load alike on a device whose locale writes decimals with a comma, and from a file that ends with a newline.
+		Host.RegisterResource("Data/animsequencedata", new TextAsset(Resources.Load<TextAsset>("Data/animsequencedata").text + "\n"));
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { CameraSequenceController.getInstance.SetTargetLookAt(player.transform, lookAt); } finally { CultureInfo.CurrentCulture = culture; }
 		var jab = CameraSequenceController.getInstance.GetSequenceAnimCamera("Jab");
 		Assert.Equal(new[] { 0.2f, 0.5f }, jab.timeInterval);
 		Assert.Equal(new[] { 1, 2 }, jab.cameraSequence.ConvertAll(c => c.id));
 		Assert.Same(lookAt[1], jab.cameraSequence[1].targetLookAt);
 		Assert.Equal(new Vector3(1.5f, 1.8f, -2f), jab.cameraSequence[1].targetPosition);
+		var rows = new DataLoader(new TextAsset("10,a\n20,b\n"));
+		Assert.Equal(1, rows.findIndexCount(2, rows.getDataList));
 
 		var dynamic = Child(player, "Dynamic", false).AddComponent<DynamicCamera>();
 		dynamic.gameObject.AddComponent<Camera>();
