@@ -15,7 +15,8 @@ public class CCopyColliders : MonoBehaviour {
             ApplyCopy = false;
 
             foreach( Collider c in parent.GetComponentsInChildren<Collider>() ) {
-                if( c.transform.parent != null ) {
+                // An object is copied once, at its first collider: the copy carries all of them.
+                if( c.transform.parent != null && c == c.GetComponent<Collider>() ) {
                     string name = c.transform.parent.name;
                     Transform t = findRecursiveTransform( name, transform );
                     if( t == null ) {

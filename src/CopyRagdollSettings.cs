@@ -113,9 +113,9 @@ public class CopyRagdollSettings : MonoBehaviour
 					compJoint.swing2Limit = myJoint.swing2Limit;
 			
 					// Walks up from the target's parent to the nearest ancestor with a Rigidbody;
-					// no rigidbody anywhere above throws, so copy rigidbodies first or together
-					// with joints.
-					compJoint.connectedBody = FindParentRigidbodyTransform(myTarget.parent).GetComponent<Rigidbody>();
+					// with no rigidbody anywhere above, the joint is left connected to nothing.
+					Transform parentBody = FindParentRigidbodyTransform(myTarget.parent);
+					compJoint.connectedBody = parentBody != null ? parentBody.GetComponent<Rigidbody>() : null;
 					// Every bone that receives a joint is moved to layer 22.
 					compJoint.gameObject.layer = 22;
 				}
@@ -146,11 +146,12 @@ public class CopyRagdollSettings : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Recursion reaches a null parent at the top of the hierarchy and then throws instead of
-	/// returning null.
+	/// Returns null once the recursion passes the top of the hierarchy without a Rigidbody.
 	/// </summary>
 	Transform FindParentRigidbodyTransform(Transform trans)
 	{
+		if (trans == null)
+			return null;
 		if (trans.GetComponent<Rigidbody>() != null)
 			return trans;
 		Transform t = FindParentRigidbodyTransform(trans.parent);

@@ -48,10 +48,10 @@ public class SnapshotEffect : MonoBehaviour {
         isPlaying = true;
         for (int i = 0; i < numberOfShots; i++)
         {
-            // Offsets are -1..1 sideways and -1..1/3 vertically.
+            // Offsets are -1..1 sideways, -1..1/3 vertically and -3..-2 in depth.
             float ranX = Random.Range(-1f, 1f);
             float ranY = Random.Range(-1f, 1f/3);
-            float ranZ = Random.Range(-2, -3);
+            float ranZ = Random.Range(-3f, -2f);
             ranPoint = new Vector3(ranX, ranY, ranZ);
 
             // Real time is used, so the timing ignores timeScale.
