@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Reflection;
 using RootMotion.FinalIK;
 using UnityEngine;
@@ -85,6 +86,13 @@ public class RemainingScriptsTests : GameTest {
 		ParticleManager.instance.Play(Vector3.up);
 		Assert.True(hit.particleCount > 0 && sweat.isPlaying);
 		Assert.Single(GameObject.Find("Particle Pool").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying && p.transform.position == Vector3.up);
+		// A copy played on a parent goes with it; the next play takes another copy.
+		var holder = new GameObject("Holder");
+		ParticleMan.ParticleMan.instance.PlayParticle("Spark", Vector3.zero, Quaternion.identity, holder.transform);
+		Object.Destroy(holder);
+		Host.Tick();
+		ParticleMan.ParticleMan.instance.PlayParticle("Spark", Vector3.right);
+		Assert.Single(GameObject.Find("Particle Pool").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying && p.transform.position == Vector3.right);
 		Assert.Equal(new Vector3(3, 0, 0), rocks.GetComponent<MeshFilter>().sharedMesh.vertices[4]);
 		Assert.Same(reflection, tile.reflection);
 		Assert.InRange(glowSprite.width, 101, 163);
@@ -115,6 +123,13 @@ public class RemainingScriptsTests : GameTest {
 		floor.lightmapIndex = -1;
 		link.BindInfo();
 		Assert.Equal(0, floor.lightmapIndex);
+
+		// The pool went with the old scene: the reloaded scene's first play builds a new one.
+		Host.RegisterScene("Reloaded", () => new GameObject("Pool").AddComponent<ParticleMan.ParticlePool>());
+		Application.LoadLevel("Reloaded");
+		Host.PressKey(KeyCode.A);
+		Host.Tick();
+		Assert.Single(GameObject.Find("Particle Pool").GetComponentsInChildren<ParticleSystem>(), p => p.isPlaying);
 	}
 
 	[Fact]
@@ -131,7 +146,7 @@ public class RemainingScriptsTests : GameTest {
 		var wall = new GameObject("Wall");
 		wall.layer = 11;
 		wall.AddComponent<BoxCollider>();
-		wall.AddComponent<MeshRenderer>();
+		wall.AddComponent<MeshRenderer>().material.color = Color.red;
 		var see = follow.gameObject.AddComponent<CameraTransparentController>();
 		see.transparentDiffuse = Shader.Find("Transparent/Diffuse");
 
@@ -144,18 +159,36 @@ public class RemainingScriptsTests : GameTest {
 		follow.transform.position = wall.transform.position;
 		Host.Run(0.1f);
 		Assert.Equal(0.2f, wall.GetComponent<Renderer>().material.color.a, 3);
+		// Out of the sphere, the wall takes its own colour back; destroyed inside it, it leaves the list.
+		Host.Run(2f);
+		Assert.Equal(Color.red, wall.GetComponent<Renderer>().material.color);
+		follow.transform.position = wall.transform.position;
+		Host.Run(0.1f);
+		Object.Destroy(wall);
+		Host.Run(0.1f);
+		Assert.Empty(see.rendersWithin);
 
 		var lookAt = new[] { new GameObject("A").transform, new GameObject("B").transform };
-		CameraSequenceController.getInstance.SetTargetLookAt(player.transform, lookAt);
+		// The tables load alike on a device whose locale writes decimals with a comma, and from a file that ends with a newline.
+		Host.RegisterResource("Data/animsequencedata", new TextAsset(Resources.Load<TextAsset>("Data/animsequencedata").text + "\n"));
+		var culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try { CameraSequenceController.getInstance.SetTargetLookAt(player.transform, lookAt); } finally { CultureInfo.CurrentCulture = culture; }
 		var jab = CameraSequenceController.getInstance.GetSequenceAnimCamera("Jab");
 		Assert.Equal(new[] { 0.2f, 0.5f }, jab.timeInterval);
 		Assert.Equal(new[] { 1, 2 }, jab.cameraSequence.ConvertAll(c => c.id));
 		Assert.Same(lookAt[1], jab.cameraSequence[1].targetLookAt);
 		Assert.Equal(new Vector3(1.5f, 1.8f, -2f), jab.cameraSequence[1].targetPosition);
+		var rows = new DataLoader(new TextAsset("10,a\n20,b\n"));
+		Assert.Equal(1, rows.findIndexCount(2, rows.getDataList));
 
 		var dynamic = Child(player, "Dynamic", false).AddComponent<DynamicCamera>();
+		dynamic.gameObject.AddComponent<Camera>();
 		dynamic.cOffset = 5f;
+		dynamic.detectionMask = 1;
+		dynamic.maxDistance = 20f;
 		dynamic.gameObject.SetActive(true);
+		new GameObject("Obstacle").AddComponent<BoxCollider>().transform.position = dynamic.transform.position + Vector3.forward * 5;
 		CameraHolderController Drag(params (TouchPhase, float)[] steps) {
 			var holder = new GameObject("Holder").AddComponent<CameraHolderController>();
 			foreach (var (phase, x) in steps) {
@@ -167,6 +200,7 @@ public class RemainingScriptsTests : GameTest {
 		}
 		var right = Drag((TouchPhase.Began, 600f), (TouchPhase.Moved, 700f), (TouchPhase.Stationary, 700f));
 		Assert.Equal(2f, dynamic.cOffset);
+		Assert.Equal(6.5f, dynamic.GetComponent<Camera>().farClipPlane, 3);
 		Assert.Equal(2 * 100f / 60f, right.transform.eulerAngles.y, 3);
 		// A first drag to the left, with no rest yet, keeps turning left.
 		var left = Drag((TouchPhase.Began, 600f), (TouchPhase.Moved, 500f), (TouchPhase.Moved, 490f));
@@ -296,11 +330,12 @@ public class RemainingScriptsTests : GameTest {
 		Assert.False(ragdoll.ragdolled);
 		Assert.True(body.GetComponent<Animator>().enabled);
 
-		Host.Click(cam.WorldToScreenPoint(hips.transform.position));
+		Host.Click(cam.WorldToScreenPoint(spine.transform.position));
 		Host.Tick();
 		Assert.True(ragdoll.ragdolled);
 		Assert.False(body.GetComponent<Animator>().enabled);
 		Assert.False(spine.GetComponent<Rigidbody>().isKinematic);
+		Assert.NotEqual(Vector3.zero, spine.GetComponent<Rigidbody>().velocity);
 		Assert.True(body.GetComponent<Rigidbody>().isKinematic);
 		ragdoll.ragdolled = false;
 		Assert.True(body.GetComponent<Animator>().enabled);
