@@ -20,7 +20,7 @@ public class AITest : MonoBehaviour {
 
 		if(Input.GetMouseButtonDown(0))
 		{
-			GameObject go = (GameObject)Instantiate(target.gameObject);
+			GameObject go = Instantiate(target.gameObject);
 			go.transform.position = new Vector3(10f,0,0);
 			surround.Add(go);
 		}

@@ -45,7 +45,7 @@ public class AgentSpawner : MonoBehaviour
 				if(spawnPoint)
 				{
 					Quaternion spawnRotation = Quaternion.AngleAxis(Random.Range(0f, 360f), Vector3.up);
-					GameObject newAgent = Instantiate(agentPrefab, spawnPoint.position, spawnRotation) as GameObject;
+					GameObject newAgent = Instantiate(agentPrefab, spawnPoint.position, spawnRotation);
 					newAgent.transform.parent = transform;	
 					timeAtLastSpawn = Time.time;
 				}

@@ -177,7 +177,7 @@ public class ExerciseController : MonoBehaviour
 
     void InstantiateExerciseDummy()
     {
-        GameObject dummy = Instantiate(Resources.Load<GameObject>("Prefabs/IKCharacters/IK_" + PlayerDataController.instance.GetMainMember.modelName)) as GameObject;
+        GameObject dummy = Instantiate(Resources.Load<GameObject>("Prefabs/IKCharacters/IK_" + PlayerDataController.instance.GetMainMember.modelName));
 
         dummy.GetComponentInChildren<SkinnedMeshRenderer>().gameObject.layer = (LayerMask.NameToLayer("IKCharacter"));
         dummy.transform.position = spawnPoint.position;
