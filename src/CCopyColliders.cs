@@ -24,12 +24,12 @@ public class CCopyColliders : MonoBehaviour {
                         continue;
                     }
 
-                    GameObject c0 = Instantiate( c.gameObject ) as GameObject;
-                    c0.name = c.name;
-                    c0.transform.parent = t;
-                    c0.transform.localPosition = c.transform.localPosition;
-                    c0.transform.localScale = c.transform.localScale;
-                    c0.transform.localRotation = c.transform.localRotation;
+                    GameObject copy = Instantiate( c.gameObject );
+                    copy.name = c.name;
+                    copy.transform.parent = t;
+                    copy.transform.localPosition = c.transform.localPosition;
+                    copy.transform.localScale = c.transform.localScale;
+                    copy.transform.localRotation = c.transform.localRotation;
                 }
             }
         }
