@@ -187,7 +187,7 @@ public class ExerciseDummyController : MonoBehaviour
 		IKAnimator.SetFloat("distanceFromTarget", Vector3.Distance(transform.position, targetPosition));
 
 		//keep the character grounded
-		RaycastHit hit = new RaycastHit();
+		RaycastHit hit;
 		
 		// Only colliders on layer 11 count as ground. The ray starts 1 unit above the feet so that
 		// a slightly sunken position still hits.

@@ -43,7 +43,7 @@ public class MA_PlayerController : MonoBehaviour
 
         _animator.SetFloat("distance", mag);
 
-        float dir = 0;
+        float dir;
         // The Animator "distance" gets the raw distance above 1.5 and a negative offset below 1.3
         // (1.0 gives -0.5); between them it keeps the raw value set above.
         if (mag > 1.5f)
@@ -120,7 +120,7 @@ public class MA_PlayerController : MonoBehaviour
             }
 
 
-            float dir = 0;
+            float dir;
             if (mag > 1.5f)
             {
                 dir = mag;
