@@ -77,15 +77,15 @@ public class ExerciseManager : MonoBehaviour {
         pool = Instantiate(new GameObject());
         pool.name = CASH_POOL_NAME;
         foreach (CashType ct in cashTypes) {
-            List<GameObject> dtList = new List<GameObject>();
+            List<GameObject> copies = new List<GameObject>();
             for (int i = 0; i < MAX_CASH_COUNT; i++) {
-                GameObject dt = Instantiate(ct.cashItem);
-                dt.transform.parent = pool.transform;
-                dt.name = ct.name;
-                dt.SetActive(false);
-                dtList.Add(dt);
+                GameObject copy = Instantiate(ct.cashItem);
+                copy.transform.parent = pool.transform;
+                copy.name = ct.name;
+                copy.SetActive(false);
+                copies.Add(copy);
             }
-            ct.pList = dtList;
+            ct.pList = copies;
         }
     }
 
@@ -119,9 +119,8 @@ public class ExerciseManager : MonoBehaviour {
     }
 
     public void UpdateCash() {
-        int temp = currentCash;
         // Zero and negative values skip the grouping format.
-        cashLabel.text = temp <= 0 ? temp.ToString() : temp.ToString("###,###,###");
+        cashLabel.text = currentCash <= 0 ? currentCash.ToString() : currentCash.ToString("###,###,###");
     }
 
     /// <summary>
@@ -328,7 +327,7 @@ public class ExerciseManager : MonoBehaviour {
         // while yielding each frame.
         while (t < 0.25f) {
             t += Time.fixedDeltaTime;
-            alpha = alpha += 25;
+            alpha += 25;
             alpha = Mathf.Clamp(alpha, 0, 255);
             exerciseLabels[index].effectColor = new Color32(255, 255, 255, (byte)alpha);
             repLabels[index].effectColor = new Color32(255, 255, 255, (byte)alpha);
@@ -336,7 +335,7 @@ public class ExerciseManager : MonoBehaviour {
         }
         while (t < 0.5f) {
             t += Time.fixedDeltaTime;
-            alpha = alpha -= 50;
+            alpha -= 50;
             alpha = Mathf.Clamp(alpha, 0, 255);
             exerciseLabels[index].effectColor = new Color32(255, 255, 255, (byte)alpha);
             repLabels[index].effectColor = new Color32(255, 255, 255, (byte)alpha);
