@@ -99,12 +99,12 @@ public class LightmapLink : MonoBehaviour
 
     private bool IsDataUnique(LightmapInfo info)
     {
-		string temp = info.lightmapNear2D_Path;
-		if (temp == string.Empty || temp == " " || temp == null)
+		string nearPath = info.lightmapNear2D_Path;
+		if (nearPath == string.Empty || nearPath == " " || nearPath == null)
 			return false;
 		
 		foreach (string path in dataPathList) {
-			if (path == temp)
+			if (path == nearPath)
 				return false;
 		}		
 		return true;
