@@ -115,24 +115,24 @@ public class RagdollManager : MonoBehaviour {
       _animator = GetComponentInChildren<Animator>();
       _rigids = new List<Rigidbody>();
 
-      Rigidbody[] ss = GetComponentsInChildren<Rigidbody>(true);
-      for (int i = 0; i < ss.Length; i++) {
-        if (ss[i].gameObject.layer == ragdollLayer) {
-          Rigidbody r = ss[i];
+      Rigidbody[] childBodies = GetComponentsInChildren<Rigidbody>(true);
+      for (int i = 0; i < childBodies.Length; i++) {
+        if (childBodies[i].gameObject.layer == ragdollLayer) {
+          Rigidbody r = childBodies[i];
           r.maxDepenetrationVelocity = maxDepenetrationVelocity;
           _rigids.Add(r);
         }
       }
       _colliders = new List<Collider>();
-      Collider[] ssc = GetComponentsInChildren<Collider>(true);
-      for (int j = 0; j < ssc.Length; j++) {
-        if (ssc[j].gameObject.layer == ragdollLayer) {
+      Collider[] childColliders = GetComponentsInChildren<Collider>(true);
+      for (int j = 0; j < childColliders.Length; j++) {
+        if (childColliders[j].gameObject.layer == ragdollLayer) {
           // Ragdoll colliders are forced on, because ragdolled only switches isTrigger and never
           // enabled.
-          if (!ssc[j].enabled) {
-            ssc[j].enabled = true;
+          if (!childColliders[j].enabled) {
+            childColliders[j].enabled = true;
           }
-          _colliders.Add(ssc[j]);
+          _colliders.Add(childColliders[j]);
         }
       }
 
