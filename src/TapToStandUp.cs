@@ -8,7 +8,7 @@ public class TapToStandUp : MonoBehaviour {
 
 	public float interval;
 	float _t;
-	bool _b;
+	bool _isLarge;
 
 	public void SetActive(bool flag)
 	{
@@ -19,25 +19,25 @@ public class TapToStandUp : MonoBehaviour {
 	{
 		// Each enable restarts the blink with the large font and the second finger shown.
 		_t = 0;
-		_b = true;
+		_isLarge = true;
 
 		tapLabel.fontSize = (int)tapLabelFontSizeRange.y;
-		fingerTap1.SetActive(!_b);
-		fingerTap2.SetActive(_b);
+		fingerTap1.SetActive(!_isLarge);
+		fingerTap2.SetActive(_isLarge);
 	}
 
 	void Update()
 	{
 
-		// Swaps font size and finger every interval seconds; _b = true means the next swap picks
+		// Swaps font size and finger every interval seconds; _isLarge = true means the next swap picks
 		// the small size.
 		if((_t+= Time.deltaTime) >= interval)
 		{
-			tapLabel.fontSize = (int)(_b ? tapLabelFontSizeRange.x : tapLabelFontSizeRange.y);
-			fingerTap1.SetActive(_b);
-			fingerTap2.SetActive(!_b);
+			tapLabel.fontSize = (int)(_isLarge ? tapLabelFontSizeRange.x : tapLabelFontSizeRange.y);
+			fingerTap1.SetActive(_isLarge);
+			fingerTap2.SetActive(!_isLarge);
 
-			_b = !_b;
+			_isLarge = !_isLarge;
 			_t = 0;
 		}
 	}
