@@ -132,7 +132,7 @@ public class GambleHighLowManager : MonoBehaviour
         SetRevealedCardValue();
 
         cardRevealed3D.Deal();
-        yield return new WaitForSeconds(LOWEST_CHANCE_OF_WINNING);
+        yield return new WaitForSeconds(0.2f);
 
         cardHidden3D.Deal();        
         yield return new WaitForSeconds(0.8f);
@@ -190,12 +190,12 @@ public class GambleHighLowManager : MonoBehaviour
         cardRevealed.Flip(null);
         cardHidden3D.Flip();
 
-        yield return new WaitForSeconds(LOWEST_CHANCE_OF_WINNING);
+        yield return new WaitForSeconds(0.2f);
         cardRevealed3D.Flip();
 
         yield return new WaitForSeconds(0.6f);
         cardHidden3D.Undeal();
-        yield return new WaitForSeconds(LOWEST_CHANCE_OF_WINNING);
+        yield return new WaitForSeconds(0.2f);
         cardRevealed3D.Undeal();
 
         yield return new WaitForSeconds(1f);
@@ -270,7 +270,7 @@ public class GambleHighLowManager : MonoBehaviour
         betIsHigh = true;
         highButtonCollider.enabled = false;
         lowButtonCollider.enabled = false;
-        TweenScale.Begin(highButtonCollider.gameObject, LOWEST_CHANCE_OF_WINNING, Vector3.one * 1.5f);
+        TweenScale.Begin(highButtonCollider.gameObject, 0.2f, Vector3.one * 1.5f);
         // The hidden value is fixed at the moment of the guess, and the flip that follows only
         // shows it.
         SetHiddenCardValue();
@@ -283,7 +283,7 @@ public class GambleHighLowManager : MonoBehaviour
         betIsHigh = false;
         highButtonCollider.enabled = false;
         lowButtonCollider.enabled = false;
-        TweenScale.Begin(lowButtonCollider.gameObject, LOWEST_CHANCE_OF_WINNING, Vector3.one * 1.5f);
+        TweenScale.Begin(lowButtonCollider.gameObject, 0.2f, Vector3.one * 1.5f);
         SetHiddenCardValue();
         yield return new WaitForSeconds(0.4f);
         RevealHiddenCard();
@@ -374,7 +374,7 @@ public class GambleHighLowManager : MonoBehaviour
         resultLabel.text = "WIN";
         resultLabel.gameObject.SetActive(true);
         resultLabel.transform.localScale = Vector3.zero;
-        TweenScale.Begin(resultLabel.gameObject, LOWEST_CHANCE_OF_WINNING, Vector3.one);
+        TweenScale.Begin(resultLabel.gameObject, 0.2f, Vector3.one);
 
         AudioManager.instance.play_sfx("Audio/SFX2.0/Cash-Gold Rare", Vector3.zero, 1.0f);
     }
@@ -392,7 +392,7 @@ public class GambleHighLowManager : MonoBehaviour
         resultLabel.text = "LOSE";
         resultLabel.gameObject.SetActive(true);
         resultLabel.transform.localScale = Vector3.zero;
-        TweenScale.Begin(resultLabel.gameObject, LOWEST_CHANCE_OF_WINNING, Vector3.one);
+        TweenScale.Begin(resultLabel.gameObject, 0.2f, Vector3.one);
 
         AudioManager.instance.play_sfx("Audio/SFX2.0/Bet_Lose", Vector3.zero, 1.0f);
     }
