@@ -217,34 +217,34 @@ public class GachaManager : MonoBehaviour
     /// </summary>
     void SetCardOrder()
     {
-        int[] cardIndexes = new int[4];
+        int[] cardIndexes = new int[TOTAL_CARDS_SHOWN];
         
         cardIndexes[0] = 0;
         cardIndexes[1] = 1;
         cardIndexes[2] = 4;
 
-        float temp = Random.value;
-        if (temp <= 0.25f)
+        float roll = Random.value;
+        if (roll <= 0.25f)
         {
             cardIndexes[3] = 2;
         }
-        else if (0.25f < temp && temp <= 0.35f)
+        else if (0.25f < roll && roll <= 0.35f)
         {
             cardIndexes[3] = 3;
         }
-        else if (0.35f < temp && temp <= 0.45f)
+        else if (0.35f < roll && roll <= 0.45f)
         {
             cardIndexes[3] = 5;
         }
-        else if (0.45f < temp && temp <= 0.7f)
+        else if (0.45f < roll && roll <= 0.7f)
         {
             cardIndexes[3] = 6;
         }
-        else if (0.7f < temp && temp <= 0.85f)
+        else if (0.7f < roll && roll <= 0.85f)
         {
             cardIndexes[3] = 7;
         }
-        else if (0.85f < temp)
+        else if (0.85f < roll)
         {
             cardIndexes[3] = 8;
         }
