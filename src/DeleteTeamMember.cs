@@ -33,7 +33,7 @@ public class DeleteTeamMember : MonoBehaviour
 				{
 					AudioManager.instance.play_sfx("Audio/SFX2.0/Delete Character", Vector3.zero, 1f);
 					// The sale price is 1000 per level, shown as currency with no decimals.
-					GenericPopupManager.instance.ShowConfirmDeleteTroopPopup("Are you sure you want to sell\n" + TeamManager.instance.lastSelectedMember.cdata.userName + " for " + ((int)(1000 * TeamManager.instance.lastSelectedMember.cdata.level)).ToString("c0") + "?", OnClickMoveToTrashCanYes, OnClickMoveToTrashCanNo, OnDeletePopupClosed, 0.1f);
+					GenericPopupManager.instance.ShowConfirmDeleteTroopPopup("Are you sure you want to sell\n" + TeamManager.instance.lastSelectedMember.cdata.userName + " for " + (1000 * TeamManager.instance.lastSelectedMember.cdata.level).ToString("c0") + "?", OnClickMoveToTrashCanYes, OnClickMoveToTrashCanNo, OnDeletePopupClosed, 0.1f);
 				}
 
 			}

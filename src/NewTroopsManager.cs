@@ -37,9 +37,8 @@ public class NewTroopsManager : MonoBehaviour
 			// The index is clamped to 1..12 and picks the minion icon, for example index 4 loads
 			// minion_small_04.
 			int index = Mathf.Clamp(cdata.index + 1, 1, 12);
-			bool isLeftAligned = index % 2 == 0;
 
-			GameObject go = (GameObject)Instantiate(newTroopPrefab);
+			GameObject go = Instantiate(newTroopPrefab);
 			NewTroop newTroop = go.GetComponent<NewTroop>();
 			newTroop.cdata = cdata;
 			go.name = CharacterListingData.instance.GetCharacterModelName(cdata.modelName);

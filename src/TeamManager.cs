@@ -136,7 +136,7 @@ public class TeamManager : MonoBehaviour {
 	/// <param name="cData">CData.</param>
 	GameObject InitializeCharacterValues(CharacterData cData)
 	{
-		GameObject instGO = Instantiate(templateCharacter) as GameObject;
+		GameObject instGO = Instantiate(templateCharacter);
 		EditTeamButton etb = instGO.GetComponentInChildren<EditTeamButton>();
 
 		if(pdataController.IsActiveMember(cData))
@@ -154,12 +154,12 @@ public class TeamManager : MonoBehaviour {
 		Transform lbl_largeIcon = instGO.transform.FindChild("LargeIcon/Level Label");
 		Transform lbl_disabled =  instGO.transform.FindChild("SmallIcon_Disabled/Level Label");
 
-		UILabel deli = lbl_SmallIcon.GetComponent<UILabel>();
+		UILabel smallIconLevelLabel = lbl_SmallIcon.GetComponent<UILabel>();
 
-		string levelClass ="LEVEL " + cData.level.ToString();
-		lbl_largeIcon.GetComponent<UILabel>().text = levelClass;
-		lbl_disabled.GetComponent<UILabel>().text = levelClass;
-		deli.text = levelClass;
+		string levelText ="LEVEL " + cData.level.ToString();
+		lbl_largeIcon.GetComponent<UILabel>().text = levelText;
+		lbl_disabled.GetComponent<UILabel>().text = levelText;
+		smallIconLevelLabel.text = levelText;
 
 		if(!modelName.Contains("Minion"))
 		{
@@ -175,25 +175,25 @@ public class TeamManager : MonoBehaviour {
 			// Even image numbers mirror the icons. Each label's own -1 scale cancels its parent's
 			// mirror so the text reads normally, and negating x keeps it on the same side on
 			// screen.
-			bool setBasedOnSign = index % 2 == 0;
-			smallIcon.localScale = new Vector3(setBasedOnSign ? -1 : 1, 1, 1);
-			lbl_SmallIcon.localScale = new Vector3(setBasedOnSign ? -1 : 1, 1, 1);
-			Vector3 temp = lbl_SmallIcon.localPosition;
-			temp.x *= setBasedOnSign ? -1 : 1;
-			lbl_SmallIcon.localPosition = temp;
+			bool isMirrored = index % 2 == 0;
+			smallIcon.localScale = new Vector3(isMirrored ? -1 : 1, 1, 1);
+			lbl_SmallIcon.localScale = new Vector3(isMirrored ? -1 : 1, 1, 1);
+			Vector3 labelPosition = lbl_SmallIcon.localPosition;
+			labelPosition.x *= isMirrored ? -1 : 1;
+			lbl_SmallIcon.localPosition = labelPosition;
 
-			disabled.localScale = new Vector3(setBasedOnSign ? -1 : 1, 1, 1);
-			lbl_disabled.localScale = new Vector3(setBasedOnSign ? -1 : 1, 1, 1);
-			temp = lbl_disabled.localPosition;
-			temp.x *= setBasedOnSign ? -1 : 1;
-			lbl_disabled.localPosition = temp;
+			disabled.localScale = new Vector3(isMirrored ? -1 : 1, 1, 1);
+			lbl_disabled.localScale = new Vector3(isMirrored ? -1 : 1, 1, 1);
+			labelPosition = lbl_disabled.localPosition;
+			labelPosition.x *= isMirrored ? -1 : 1;
+			lbl_disabled.localPosition = labelPosition;
 
 
-			largeIcon.localScale = new Vector3(setBasedOnSign ? -1 : 1, 1, 1);
-			lbl_largeIcon.localScale = new Vector3(setBasedOnSign ? -1 : 1, 1, 1);
-			temp = lbl_largeIcon.localPosition;
-			temp.x *= setBasedOnSign ? -1 : 1;
-			lbl_largeIcon.localPosition = temp;
+			largeIcon.localScale = new Vector3(isMirrored ? -1 : 1, 1, 1);
+			lbl_largeIcon.localScale = new Vector3(isMirrored ? -1 : 1, 1, 1);
+			labelPosition = lbl_largeIcon.localPosition;
+			labelPosition.x *= isMirrored ? -1 : 1;
+			lbl_largeIcon.localPosition = labelPosition;
 
 
 
