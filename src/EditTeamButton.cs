@@ -107,18 +107,18 @@ public class EditTeamButton : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// slot2 is passed in because the slot field is cleared here.
+	/// vacatedSlot is passed in because the slot field is cleared here.
 	/// </summary>
-	public void RemoveFromLineUp (EditTeamSlot slot2)
+	public void RemoveFromLineUp (EditTeamSlot vacatedSlot)
 	{
 		avatarL.transform.position = defaultPos;
 		transform.position = defaultPos;
 		avatar.depth = 9;
 		avatarL.alpha = 0;
 		avatarLLevelLabel.alpha = 0;
-		slot2.charButton = null;
-		slot2.occupiedIndicator.SetActive(false);
-		slot2.vacantIndicator.SetActive(true);
+		vacatedSlot.charButton = null;
+		vacatedSlot.occupiedIndicator.SetActive(false);
+		vacatedSlot.vacantIndicator.SetActive(true);
 		slot = null;
 		
 		boxCollider.size = avatar.localSize;
