@@ -98,8 +98,7 @@ public class MapPoint : MonoBehaviour {
     void Awake() {
         var sprite = ui2dSprite;
 
-        var audioManager = AudioManager.instance;
-        audioManager.play_bgm("Audio/BGM/StageMap");
+        AudioManager.instance.play_bgm("Audio/BGM/StageMap");
         // A point with no lineup counts as cleared and is hidden. OnClick indexes enemyLineup, so
         // an active point needs at least one entry.
         if (enemyLineup.Count == 0) {
@@ -151,8 +150,7 @@ public class MapPoint : MonoBehaviour {
     }
 
     void OnClick() {
-        var audioManager = AudioManager.instance;
-        audioManager.play_sfx("Audio/SFX/Button1", Vector3.zero, 1f);
+        AudioManager.instance.play_sfx("Audio/SFX/Button1", Vector3.zero, 1f);
         // Ignore clicks on the point already selected, and clicks while a pan is running.
         // isAnimating is cleared at the end of ToggleItemsCoroutine.
         if (
@@ -178,11 +176,9 @@ public class MapPoint : MonoBehaviour {
         var behavior = enemyLineup[lineupIndex].GetComponent<StageSelectCharacter>();
         behavior.lineupIndex = lineupIndex;
 
-        string name = gameObject.name;
-
         // The object name picks the match type. An unmatched name transitions straight to the
         // character's target stage, and the code below still runs.
-        switch(name)
+        switch(gameObject.name)
         {
             case "Mission:Target":
                 pdataController.matchType = PlayerDataController.MatchType.MainTarget;

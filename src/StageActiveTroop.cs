@@ -24,11 +24,11 @@ public class StageActiveTroop : MonoBehaviour{
 		// mirrored, and position 12 wraps to sprite 01.
 		int index = Mathf.Clamp(cdata.index + 1, 1, 12);
 		bool flip = index % 2 == 0;
-		int minNameindex = index % 12;
+		int wrappedIndex = index % 12;
 
 		if(cdata.modelName.Contains("Minion")) {
 			icon.transform.localScale = new Vector3(flip ? -1 : 1, 1, 1);
-			icon.sprite2D = Resources.Load<Sprite>("Sprites/UI3.0/EditTeam/Minion/minion_small_" + (minNameindex + 1).ToString("00"));
+			icon.sprite2D = Resources.Load<Sprite>("Sprites/UI3.0/EditTeam/Minion/minion_small_" + (wrappedIndex + 1).ToString("00"));
 		} else {
 			icon.sprite2D = Resources.Load<Sprite>("Sprites/UI3.0/EditTeam/avatar_" + CharacterListingData.instance.GetCharacterModelName(cdata.modelName));
 		}

@@ -89,10 +89,10 @@ public class StageEntrance : MonoBehaviour {
 		fightLabel.gradientBottom = gradientBottomOriginalColor;
 
 		// Resets the pulse timer so the colour cycle in Update starts together with the slide-in.
-		_tvet = 0.0f;
+		_tvEffectTime = 0.0f;
 		float offset = 5f;
 		float offsetTime = 0.25f;
-		float t = 0;
+		float t;
 		// Starting at twice the UI width keeps both labels fully off-screen whatever their own
 		// width is.
 		float doubleScreenWidth = StaticUtilities.ScreenSupport.fixedUIManualWidth*2;
@@ -125,7 +125,7 @@ public class StageEntrance : MonoBehaviour {
 	IEnumerator StartTransitionOutCoroutine(){
 		float offset = 5f;
 		float offsetTime = 0.25f;
-		float t = 0;
+		float t;
 		float doubleScreenWidth = StaticUtilities.ScreenSupport.fixedUIManualWidth*2;
 		fightLabel.transform.localPosition = new Vector3(-offset, offset,0);
 		shadowLabel.transform.localPosition = new Vector3(offset, -offset,0);
@@ -147,12 +147,12 @@ public class StageEntrance : MonoBehaviour {
 	}
 
 	public float tvEffectCycle;
-	private float _tvet;
+	private float _tvEffectTime;
 	/// <summary>
 	/// Runs in, holds for waitTime, then runs out, waiting for each step to finish.
 	/// </summary>
 	IEnumerator StartAnimationCoroutine(){
-		float t = 0.0f;
+		float t;
 		yield return StartCoroutine("StartTransitionInCoroutine");
 		for(t = 0; (t+=Time.deltaTime) < waitTime;){
 			yield return new WaitForEndOfFrame();
@@ -165,14 +165,14 @@ public class StageEntrance : MonoBehaviour {
 		// Moves the gradient out and back once per tvEffectCycle. With a cycle of 1 s, at 0.25 s
 		// the value is 0.5, at 0.5 s it is 1 (colours fully swapped), and at 0.75 s it is back to
 		// 0.5.
-		if((_tvet += Time.deltaTime) < tvEffectCycle) {
-			float percentage = (_tvet / tvEffectCycle) * 2;
+		if((_tvEffectTime += Time.deltaTime) < tvEffectCycle) {
+			float percentage = (_tvEffectTime / tvEffectCycle) * 2;
 			if(percentage > 1)
 				percentage = 2 - percentage;
 			fightLabel.gradientTop = Color.Lerp(_gradientBottomOriginalColor, _gradientTopOriginalColor, percentage);
 			fightLabel.gradientBottom = Color.Lerp(_gradientTopOriginalColor, _gradientBottomOriginalColor, percentage);
 		} else {
-			_tvet = 0.0f;
+			_tvEffectTime = 0.0f;
 		}
 
 	}

@@ -66,7 +66,7 @@ public class StageSelectCharacter : MonoBehaviour {
 				this.transform.parent.parent.GetComponent<MapPoint>().lblName.text = PlayerDataController.instance.GetMainMember.userName;
 				// Daily points show the player's own name with the sprite picked in
 				// InitializePointDetails.
-				enemySprite = StageSelectScreenManagerV2.instance.tempGlitchSprites[temp];
+				enemySprite = StageSelectScreenManagerV2.instance.tempGlitchSprites[opponentIndex];
 			}else{
 				// Area 8 always shows the name "Kingpin", whoever the character is.
 				if(this.transform.parent.parent.GetComponent<MapPoint>().trueSStage.area == 8){
@@ -88,31 +88,31 @@ public class StageSelectCharacter : MonoBehaviour {
 		}
 	}
 
-	int temp = -1;
+	int opponentIndex = -1;
 	/// <summary>
-	/// Runs once per instance. During stage 0 it exits early with temp at the point's own character.
+	/// Runs once per instance. During stage 0 it exits early with opponentIndex at the point's own character.
 	/// </summary>
 	void InitializePointDetails(){
 		isInitialized = true;
 		if (pdataController.isStage0) {
-			temp = characterIndex;
+			opponentIndex = characterIndex;
 			return;
 		}
 		// Match and Challenge points pick a random opponent other than the player's gang index.
 		// This loop never ends when the sprite list holds only that one index.
 		if (this.transform.parent.parent.gameObject.name.Contains ("Match") || this.transform.parent.parent.gameObject.name.Contains ("Daily") || this.transform.parent.parent.gameObject.name.Contains ("Challenge")) {
-			temp = Random.Range(0, StageSelectScreenManagerV2.instance.tempGlitchSprites.Count);
-			while (temp == pdataController.gangIndex){
-				temp = Random.Range(0,StageSelectScreenManagerV2.instance.tempGlitchSprites.Count);
+			opponentIndex = Random.Range(0, StageSelectScreenManagerV2.instance.tempGlitchSprites.Count);
+			while (opponentIndex == pdataController.gangIndex){
+				opponentIndex = Random.Range(0,StageSelectScreenManagerV2.instance.tempGlitchSprites.Count);
 			}
 			// Daily points then replace the random pick with the player's own gang index.
 			if(this.transform.parent.parent.gameObject.name.Contains ("Daily")){
-				temp = pdataController.gangIndex;
+				opponentIndex = pdataController.gangIndex;
 			}
-			pdataController.enemyBossIndex = temp;
-			characterIndex = temp;
+			pdataController.enemyBossIndex = opponentIndex;
+			characterIndex = opponentIndex;
 		}else{
-			temp = characterIndex;
+			opponentIndex = characterIndex;
 		}
 	}
 }
