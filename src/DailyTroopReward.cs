@@ -31,11 +31,11 @@ public class DailyTroopReward : DailyReward
 		}
 		else
 		{
-			string resrsProfileName = (randomPresets == 13)? "MotherRussia" : "Catwoman";
+			string profileName = (randomPresets == 13)? "MotherRussia" : "Catwoman";
 
 			// Random.Range with ints excludes its upper bound, so the +1 lets defaultMinionCount
 			// itself be picked.
-			newMember = CharacterListingData.instance.CreateRandomEnemyCharacter(resrsProfileName, 1, Random.Range(1, characterListingData.defaultMinionCount + 1), DBGender.Female);
+			newMember = CharacterListingData.instance.CreateRandomEnemyCharacter(profileName, 1, Random.Range(1, characterListingData.defaultMinionCount + 1), DBGender.Female);
 
 		}
 		

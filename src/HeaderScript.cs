@@ -81,11 +81,11 @@ public class HeaderScript : MonoBehaviour
         float xpBarViewSize = xpBarForeground.GetViewSize().x;
         // Offset that leaves currentExpRatio of the bar visible; 0 hides it fully. E.g. ratio
         // 0.25, width 200 gives 50 - 200 = -150, animated from -200 (empty).
-        float xpRatio = (playerDataController.currentExpRatio * xpBarViewSize) - xpBarViewSize;
+        float xpBarOffset = (playerDataController.currentExpRatio * xpBarViewSize) - xpBarViewSize;
         
         iTween.ValueTo(gameObject, iTween.Hash(
             "from", -xpBarViewSize,
-            "to", xpRatio,
+            "to", xpBarOffset,
             "time", 0.5f,
             "easetype", iTween.EaseType.spring,
             "onupdate", "FillXPBar"));
