@@ -12,8 +12,8 @@ public class DailyStatReward : DailyReward
 	public override void ApplyReward()
 	{
 		// statBonus is a fraction, so 0.1 gives a multiplier of 1.1 and the text reads "10%".
-		float percentage = 1 + statBonus;
-		PlayerDataController.instance.statBonusMultipler = percentage;
+		float multiplier = 1 + statBonus;
+		PlayerDataController.instance.statBonusMultipler = multiplier;
 
 		// The start time is saved so the bonus survives restarts and expires 24 hours from now.
 		drm.SaveStatBonusStart();
