@@ -250,9 +250,8 @@ public class CUISlider : UISlider
 		else
 		{
 			// Without animation both layers jump together and no pending animation is cancelled.
-			float tempVal = val;
-			this.value = tempVal;
-			this.value2 = tempVal;
+			this.value = val;
+			this.value2 = val;
 		}
 		_trueValue = val;
 	}

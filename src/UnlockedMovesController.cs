@@ -488,7 +488,6 @@ public class UnlockedMovesController : MonoBehaviour {
 	protected IEnumerator StartTypeWriterEffectCoroutine(UILabel lbl){
 		
 		float t = 0;
-		float cps = 70.0f; // char / sec
 		float dur = 0.5f; // t
 		
 		string txt = lbl.text;

@@ -90,7 +90,7 @@ public class VersusIntro : MonoBehaviour
     {
         GameObject foregroundCameraUIGO = GameObject.Find("Main Camera");
         foregroundCameraUI = foregroundCameraUIGO.GetComponent<Camera>();
-        vsParticle = (Instantiate(vsParticlePrefab) as GameObject).GetComponent<ParticleSystem>();
+        vsParticle = Instantiate(vsParticlePrefab).GetComponent<ParticleSystem>();
     }
 
     // Update is called once per frame
