@@ -84,16 +84,16 @@ public class CinematicBackground : MonoBehaviour
 
 		fixCameraFollow.target = target;
 
-		float t = 0.0f;
+		float t;
 
 		float dur = 1.0f;
 		
-		Vector3 fixCameraFollowNextPos = new Vector3(12.5f, -180.0f, 0.0f);
+		Vector3 fixCameraFollowNextEulerAngles = new Vector3(12.5f, -180.0f, 0.0f);
 		
 		
 		// Euler angles (12.5, -180, 0) turn the camera round to face the target from the front,
 		// pivoting at height 1.9.
-		fixCameraFollow.TargetEulerAnglesTo(fixCameraFollowNextPos, dur);
+		fixCameraFollow.TargetEulerAnglesTo(fixCameraFollowNextEulerAngles, dur);
 		fixCameraFollow.TargetPivotTo(new Vector3(0.0f, 1.9f, 1.0f), dur);
 		
 		t = 0.0f;
@@ -155,14 +155,12 @@ public class CinematicBackground : MonoBehaviour
 
 		fixCameraFollow.target = target;
 		
-		t = 0.0f;
-		
 		dur = 1.0f;
 		
-		Vector3 fixCameraFollowNextPos = new Vector3(12.5f, -180.0f, 0.0f);
+		Vector3 fixCameraFollowNextEulerAngles = new Vector3(12.5f, -180.0f, 0.0f);
 		
 		
-		fixCameraFollow.TargetEulerAnglesTo(fixCameraFollowNextPos, dur);
+		fixCameraFollow.TargetEulerAnglesTo(fixCameraFollowNextEulerAngles, dur);
 		fixCameraFollow.TargetPivotTo(new Vector3(0.0f, 1.9f, 1.0f), dur);
 
 		// Shades fade in over the same second as the turn, so both finish together.
@@ -189,7 +187,7 @@ public class CinematicBackground : MonoBehaviour
 		
 		fixCameraFollow.target = target;
 		
-		float t = 0.0f;
+		float t;
 		
 		float dur = 0.35f;
 		
@@ -225,7 +223,7 @@ public class CinematicBackground : MonoBehaviour
 	{
 		_isTransitioning = true;
 
-		float t = 0.0f;
+		float t;
 		float dur = 0.35f;
 
 		// Rotation and pivot reset over 0.35 s while the shades fade over 0.25 s, running at the
