@@ -12,7 +12,7 @@ public class BossWarning : MonoBehaviour
 
 	//Color fading cycle
 	public float colorFadeCycle = 0.0f;
-	private float _cft = 0.0f;
+	private float _colorFadeTime = 0.0f;
 
 	//Time allocation
 	public float warningBossBattleShowDuration = 0.0f, waitDuration = 0.0f, warningBossBattleHideDuration = 0.0f;
@@ -91,7 +91,7 @@ public class BossWarning : MonoBehaviour
 	void OnEnable()
 	{
 		//Reset color animation
-		_cft = 0.0f;
+		_colorFadeTime = 0.0f;
 		// The getter on the left runs first and captures the original color before it is
 		// reassigned.
 		moistSprite.color = _originalMoistColor;
@@ -175,17 +175,17 @@ public class BossWarning : MonoBehaviour
 	void Update ()
 	{
 		//===========Darker shade from the sides to accentuate the warningSprite, and the warningSprite = yellow fluctuations===========
-		if((_cft += Time.deltaTime) < colorFadeCycle)
+		if((_colorFadeTime += Time.deltaTime) < colorFadeCycle)
 		{
-			// Triangle wave from 0 up to 1 and back to 0 over one cycle; with a 2 s cycle, _cft
+			// Triangle wave from 0 up to 1 and back to 0 over one cycle; with a 2 s cycle, _colorFadeTime
 			// 1.5 gives 0.5. With a cycle of 0 nothing fades.
-			float fraction = _cft / colorFadeCycle * 2;
+			float fraction = _colorFadeTime / colorFadeCycle * 2;
 			if(fraction > 1) fraction = 2 - fraction;
 
 			moistSprite.color = Color.Lerp(Color.clear, _originalMoistColor, fraction);
 			warningSprite.color = Color.Lerp(Color.black, _originalWarningColor, fraction);
 			bossBattleSprite.color = Color.Lerp(Color.black, _originalBossBattleColor, fraction);
 		}
-		else _cft = 0.0f;
+		else _colorFadeTime = 0.0f;
 	}
 }

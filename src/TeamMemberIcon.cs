@@ -85,17 +85,17 @@ public class TeamMemberIcon : MonoBehaviour {
 	}
 
 	public void RecoverHealthUpdate(float val){
-		float switchMinerRatio = 0.75f;
+		float restingCapRatio = 0.75f;
 		// Resting recovery stops once the fighter reaches 75%, so being benched never refills a
 		// fighter completely.
-		if(playerController.currentHealthRatio < switchMinerRatio){
+		if(playerController.currentHealthRatio < restingCapRatio){
 			playerController.AddHealthRestingUpdate(val);
 			SetHealthSlider(playerController.currentHealthRatio, false);
 		}
 	}
 	public void RecoverStaminaUpdate(float val){
-		float switchMinerRatio = 0.75f;
-		if(playerController.currentStaminaRatio < switchMinerRatio){
+		float restingCapRatio = 0.75f;
+		if(playerController.currentStaminaRatio < restingCapRatio){
 			playerController.AddStaminaRestingUpdate(val);
 			SetStaminaSlider(playerController.currentStaminaRatio, false);
 			return;
