@@ -93,20 +93,20 @@ public class TeamMemberSwitchController : MonoBehaviour {
 		}
 		return false;
 	}
-	public bool SwitchMember(TeamMemberIcon activeTeamMemberIcon){
+	public bool SwitchMember(TeamMemberIcon incomingTeamMemberIcon){
 		// A normal switch is refused while grounded, during the entrance or versus intro, while
 		// the target is cooling down, during another switch, or during a special attack.
 		if(
 			activePlayer.isLegitlyGrounded ||
 			SpawnManager.isEntranceTime ||
 			VersusIntro.onVSIntro ||
-			activeTeamMemberIcon.onCoolDown ||
+			incomingTeamMemberIcon.onCoolDown ||
 			isSwitching ||
 			activePlayer.onSpecialAttackPattern
 		)
 			return false;
 		
-		return SwitchMemberPersistent(activeTeamMemberIcon);
+		return SwitchMemberPersistent(incomingTeamMemberIcon);
 	}
 
 	/// <summary>
@@ -136,18 +136,18 @@ public class TeamMemberSwitchController : MonoBehaviour {
 			return SwitchMemberPersistent(teamMembers[index]);
 		return false;
 	}
-	public bool SwitchMemberPersistent(TeamMemberIcon activeTeamMemberIcon){
+	public bool SwitchMemberPersistent(TeamMemberIcon incomingTeamMemberIcon){
 		// Restarting stops any running switch, but _isSwitching is set again at the start.
 		StopCoroutine("SwitchCharacterCoroutine");
-		StartCoroutine("SwitchCharacterCoroutine", activeTeamMemberIcon);
+		StartCoroutine("SwitchCharacterCoroutine", incomingTeamMemberIcon);
 		return true;
 	}
 
-	private IEnumerator SwitchCharacterCoroutine(TeamMemberIcon activeTeamMemberIcon){
+	private IEnumerator SwitchCharacterCoroutine(TeamMemberIcon incomingTeamMemberIcon){
 		_isSwitching = true;
 
 		CPController fromPlayer = battleManager.activePlayer;
-		CPController toPlayer = activeTeamMemberIcon.playerController;
+		CPController toPlayer = incomingTeamMemberIcon.playerController;
 		Vector3 fromPlayerOrigPos = fromPlayer.position;
 		
 		//trigger incoming switch from current player
@@ -167,11 +167,11 @@ public class TeamMemberSwitchController : MonoBehaviour {
 		// Here this.activeTeamMemberIcon is still the outgoing icon and the parameter is the
 		// incoming one; the outgoing icon also takes the incoming icon's slot position.
 		this.activeTeamMemberIcon.SetHealthSlider(fromPlayer.currentHealthRatio, false);
-		activeTeamMemberIcon.SetHealthSlider(toPlayer.currentHealthRatio, false);
-		activeTeamMemberIcon.SetMemberAsActivePlayer(true);
-		this.activeTeamMemberIcon.transform.localPosition = activeTeamMemberIcon.transform.localPosition;
+		incomingTeamMemberIcon.SetHealthSlider(toPlayer.currentHealthRatio, false);
+		incomingTeamMemberIcon.SetMemberAsActivePlayer(true);
+		this.activeTeamMemberIcon.transform.localPosition = incomingTeamMemberIcon.transform.localPosition;
 
-		this.activeTeamMemberIcon = activeTeamMemberIcon;
+		this.activeTeamMemberIcon = incomingTeamMemberIcon;
 		
 		// Deactivate fromPlayer
 		fromPlayer.gameObject.SetActive(false);
@@ -179,7 +179,7 @@ public class TeamMemberSwitchController : MonoBehaviour {
 		//Modify battle manager and other objects to work with new player
 		battleManager.activePlayer = toPlayer;
 		battleManager.ChangeSpawnManagerActivePlayer();
-		lifeDisplay.SetActivePlayer(battleManager.activePlayer, activeTeamMemberIcon.GetIcon());
+		lifeDisplay.SetActivePlayer(battleManager.activePlayer, incomingTeamMemberIcon.GetIcon());
 		
 		
 		//modify how game controller connects its events to work with new active player
