@@ -286,17 +286,17 @@ public class UnlockedMovesController : MonoBehaviour {
 	IEnumerator UnlockedPlayersMovesCoroutine(Dictionary<CPController, AttackData> unlockedMovesMap){
 		
 		// A Dictionary enumerates Keys and Values in matching order, so ads[i] belongs to
-		// tplayers[i].
+		// unlockedPlayers[i].
 		List<AttackData> ads = new List<AttackData>(unlockedMovesMap.Values);
-		List<CPController> tplayers = _unlockedPlayers = new List<CPController>(unlockedMovesMap.Keys);
+		List<CPController> unlockedPlayers = _unlockedPlayers = new List<CPController>(unlockedMovesMap.Keys);
 
-		tplayers[0].SetSpecialAttackElementsLayer(25);
+		unlockedPlayers[0].SetSpecialAttackElementsLayer(25);
 		cbattleManager.activePlayer.SetSpecialAttackElementsLayer(25);
 
 		yield return StartCoroutine("PreUnlockedCoroutine");
 
-		if(tplayers[0] != cbattleManager.activePlayer){
-			cbattleManager.SwitchCharacterPersistent(tplayers[0]);
+		if(unlockedPlayers[0] != cbattleManager.activePlayer){
+			cbattleManager.SwitchCharacterPersistent(unlockedPlayers[0]);
 			while (cbattleManager.isSwitching){
 				yield return null;
 			}
@@ -310,7 +310,7 @@ public class UnlockedMovesController : MonoBehaviour {
 				
 				_onUnlockedCheckpoint = true;
 				yield return StartCoroutine("UnlockedMoveCoroutine", 
-				                            new KeyValuePair<CPController, AttackData>(tplayers[i], ads[i]));
+				                            new KeyValuePair<CPController, AttackData>(unlockedPlayers[i], ads[i]));
 				// Held here until OnClickOk clears the flag.
 				while(_onUnlockedCheckpoint){
 					yield return null;
@@ -318,7 +318,7 @@ public class UnlockedMovesController : MonoBehaviour {
 
 				if(i < ads.Count-1){
 					
-					tplayers[i].StopUnlockedAnimation();
+					unlockedPlayers[i].StopUnlockedAnimation();
 
 					// Includes inactive colliders; all are off so no button fires while the next
 					// character switches in.
@@ -328,7 +328,7 @@ public class UnlockedMovesController : MonoBehaviour {
 						btnColliders[j].enabled = false;
 					}
 
-					cbattleManager.SwitchCharacterPersistent(tplayers[i+1]);
+					cbattleManager.SwitchCharacterPersistent(unlockedPlayers[i+1]);
 					while (cbattleManager.isSwitching){
 						yield return null;
 					}
