@@ -82,8 +82,8 @@ public sealed class StageListingData {
 			stage.sceneName = dataSplit[1];
 			stage.areaIndex = int.Parse(dataSplit[2]);
 	
-			CharacterData charData = null;
-			int charIndex = -1;
+			CharacterData charData;
+			int charIndex;
 
 				// Area 0 draws a random opponent. It excludes everyone in stageArrangements, 11,
 				// 12 and the player's own gang, and the stage then counts as area 1 for scaling
@@ -175,8 +175,8 @@ public sealed class StageListingData {
 		_currentStage.hasCrowd = false;
 		_currentStage.placeType = GameAmbience.PlaceType.Underground;
 			
-		CharacterData charData = null;
-		int charIndex = -1;
+		CharacterData charData;
+		int charIndex;
 
 			if ( _currentStage.area == 0 ) {
 				var toExclude = new System.Collections.Generic.List<int>(stageArrangements);
