@@ -22,8 +22,8 @@ public class DataLoader {
         rows = text.text.TrimEnd('\n').Split('\n');
         for (int i = 0; i < rows.Length; i++)
         {
-            string[] row1 = rows[i].Split(',');
-            datalist.Add(row1);
+            string[] row = rows[i].Split(',');
+            datalist.Add(row);
         }
     }
 
