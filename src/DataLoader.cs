@@ -7,11 +7,11 @@ public class DataLoader {
     string[] rows;
     private List<string[]> filterDataList;
 
-    public DataLoader(TextAsset dataPath)
+    public DataLoader(TextAsset textAsset)
     {
         datalist = new List<string[]>();
         filterDataList = new List<string[]>();
-        LoadTextData(dataPath);
+        LoadTextData(textAsset);
     }
 
 
