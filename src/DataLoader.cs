@@ -7,11 +7,11 @@ public class DataLoader {
     string[] rows;
     private List<string[]> filterDataList;
 
-    public DataLoader(TextAsset dataPath)
+    public DataLoader(TextAsset textAsset)
     {
         datalist = new List<string[]>();
         filterDataList = new List<string[]>();
-        LoadTextData(dataPath);
+        LoadTextData(textAsset);
     }
 
 
@@ -22,8 +22,8 @@ public class DataLoader {
         rows = text.text.TrimEnd('\n').Split('\n');
         for (int i = 0; i < rows.Length; i++)
         {
-            string[] row1 = rows[i].Split(',');
-            datalist.Add(row1);
+            string[] row = rows[i].Split(',');
+            datalist.Add(row);
         }
     }
 
