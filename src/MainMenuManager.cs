@@ -289,25 +289,25 @@ public class MainMenuManager : MonoBehaviour
 				this._unlockableCharacterDataMap = new Dictionary<string, MainMenuManager.UnlockableCharacterData>();
 				// The first line of the listing is the header: name, prefab path, price, then one
 				// column per scene key. Each following line is one unlockable.
-				string[] array = (Resources.Load("TextAssets/UnlockableCharactersListing") as TextAsset).text.Split(new char[]
+				string[] lines = (Resources.Load("TextAssets/UnlockableCharactersListing") as TextAsset).text.Split(new char[]
 				{
 					'\n'
 				});
-				string[] array2 = array[0].Split(new char[]
+				string[] header = lines[0].Split(new char[]
 				{
 					','
 				});
 				// Every line after the header is parsed, so a trailing newline gives an empty last
 				// line, and int.Parse throws on it.
-				for (int i = 1; i < array.Length; i++)
+				for (int i = 1; i < lines.Length; i++)
 				{
-					string[] array3 = array[i].Split(new char[]
+					string[] columns = lines[i].Split(new char[]
 					{
 						','
 					});
-					MainMenuManager.UnlockableCharacterData value = new MainMenuManager.UnlockableCharacterData(array2, array3);
+					MainMenuManager.UnlockableCharacterData value = new MainMenuManager.UnlockableCharacterData(header, columns);
 					// Keyed by the first column; two rows with the same name make Add throw.
-					this._unlockableCharacterDataMap.Add(array3[0], value);
+					this._unlockableCharacterDataMap.Add(columns[0], value);
 				}
 			}
 			return this._unlockableCharacterDataMap;
@@ -325,18 +325,18 @@ public class MainMenuManager : MonoBehaviour
 				// One slot per unlockable, filled in dictionary order. GetPoint returns -1 for a
 				// scene key missing from the listing, and that -1 ends up in the exceptions too.
 				this._pointExceptions = new int[this.unlockableCharacterDataMap.Count];
-				int num = 0;
+				int slot = 0;
 				foreach (MainMenuManager.UnlockableCharacterData current in this.unlockableCharacterDataMap.Values)
 				{
 					if (!this.isNinjaScene)
 					{
 						// The scene key is the default gang leader's model name, which has to
 						// match a column header in the unlockables listing.
-						this._pointExceptions[num++] = current.GetPoint(this.playerDataController.GetDefaultGangLeader().modelName);
+						this._pointExceptions[slot++] = current.GetPoint(this.playerDataController.GetDefaultGangLeader().modelName);
 					}
 					else
 					{
-						this._pointExceptions[num++] = current.GetPoint(this.ninjaSceneKey);
+						this._pointExceptions[slot++] = current.GetPoint(this.ninjaSceneKey);
 					}
 				}
 			}
@@ -382,33 +382,32 @@ public class MainMenuManager : MonoBehaviour
 		// light is spawned below, so the scene has just one sun. Lights that are already off stay
 		// off.
 		Light[] componentsInChildren = this.scenePrefab.GetComponentsInChildren<Light>();
-		Light[] array = componentsInChildren;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
-			Light light = array[i];
+			Light light = componentsInChildren[i];
 			if (light.enabled)
 			{
 				light.enabled = (light.type != LightType.Directional);
 			}
 		}
-		Light component = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainMenuElements/SceneDirectionalLight"))).GetComponent<Light>();
-		Transform transform = this.scenePrefab.transform.FindChild("Points");
-		LightmapLink component2 = this.scenePrefab.GetComponent<LightmapLink>();
-		if (component2 != null)
+		Light sceneLight = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/MainMenuElements/SceneDirectionalLight"))).GetComponent<Light>();
+		Transform points = this.scenePrefab.transform.FindChild("Points");
+		LightmapLink lightmapLink = this.scenePrefab.GetComponent<LightmapLink>();
+		if (lightmapLink != null)
 		{
-			component2.BindInfo();
+			lightmapLink.BindInfo();
 		}
-		Transform[] componentsInChildren2 = transform.GetComponentsInChildren<Transform>(true);
+		Transform[] pointTransforms = points.GetComponentsInChildren<Transform>(true);
 		// Sized one less than the child list because GetComponentsInChildren includes the "Points"
 		// transform itself; only its direct children are stored.
-		this.playerPositions = new Transform[componentsInChildren2.Length - 1];
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		this.playerPositions = new Transform[pointTransforms.Length - 1];
+		for (int j = 0; j < pointTransforms.Length; j++)
 		{
-			if (!(componentsInChildren2[j].parent != transform))
+			if (!(pointTransforms[j].parent != points))
 			{
 				// Point children must be named "1", "2", ... with no gaps: a name that does not
 				// parse throws, and a number past the child count goes out of range.
-				this.playerPositions[int.Parse(componentsInChildren2[j].name) - 1] = componentsInChildren2[j];
+				this.playerPositions[int.Parse(pointTransforms[j].name) - 1] = pointTransforms[j];
 			}
 		}
 		this.ReloadModels();
@@ -508,14 +507,14 @@ public class MainMenuManager : MonoBehaviour
 		}
 		this.mainMenuCharacters.Clear();
 		int getActiveMembersCount = this.playerDataController.GetActiveMembersCount;
-		string text;
+		string sceneKey;
 		if (!this.isNinjaScene)
 		{
-			text = this.playerDataController.GetDefaultGangLeader().characterFirstName;
+			sceneKey = this.playerDataController.GetDefaultGangLeader().characterFirstName;
 		}
 		else
 		{
-			text = this.ninjaSceneKey;
+			sceneKey = this.ninjaSceneKey;
 		}
 		this.mainMenuCharacters = new List<MainMenuManager.MainMenuCharacter>();
 		for (int j = 0; j < getActiveMembersCount; j++)
@@ -526,12 +525,12 @@ public class MainMenuManager : MonoBehaviour
 			{
 				// The j-th active member takes the j-th shuffled point, so there must be at least
 				// as many free points as active members or this goes out of range.
-				int num = this.availablePositionIndeces[j];
-				gameObject.transform.position = this.playerPositions[num].position;
-				gameObject.transform.rotation = this.playerPositions[num].rotation;
+				int pointIndex = this.availablePositionIndeces[j];
+				gameObject.transform.position = this.playerPositions[pointIndex].position;
+				gameObject.transform.rotation = this.playerPositions[pointIndex].rotation;
 				// The animation comes from the (scene key, point) pair, so a character's pose
 				// depends on where it stands, not who it is.
-				AnimationClip clip = this.actionClips[(int)MainMenuCharacterAnimationListingData.instance.GetCharacterAnimationType(text, num)];
+				AnimationClip clip = this.actionClips[(int)MainMenuCharacterAnimationListingData.instance.GetCharacterAnimationType(sceneKey, pointIndex)];
 				this.mainMenuCharacters.Add(new MainMenuManager.MainMenuCharacter(cdata.characterName, gameObject, clip, cdata));
 				// The entry just added, which lags j after a member skipped for a null model.
 				this.mainMenuCharacters[this.mainMenuCharacters.Count - 1].animation.Play();
@@ -1139,19 +1138,19 @@ public class MainMenuManager : MonoBehaviour
 		CharacterData currentCharacter = this.statsUpgradeController.currentCharacter;
 		// The price is rounded before comparing, so the amount checked is exactly the amount
 		// charged.
-		int num = Mathf.RoundToInt(currentCharacter.GetStatUpgradePricePartition(type));
+		int price = Mathf.RoundToInt(currentCharacter.GetStatUpgradePricePartition(type));
 		// Cash is checked before the max-upgrade check, so a player without enough cash sees the
 		// cash popup even for a stat that is already maxed.
-		if (this.playerDataController.cash < num)
+		if (this.playerDataController.cash < price)
 		{
 			this.didClickStore = false;
-			GenericPopupManager.instance.ShowInsufficientCashPopup("You need " + (num - this.playerDataController.cash).ToString("C0") + " more to upgrade", new Action(this.OnClickInsufficientCashOK), new Action(this.OnClickInsufficientCashStore), new Action(this.OnCloseInSufficientCashPopup), 0.1f);
+			GenericPopupManager.instance.ShowInsufficientCashPopup("You need " + (price - this.playerDataController.cash).ToString("C0") + " more to upgrade", new Action(this.OnClickInsufficientCashOK), new Action(this.OnClickInsufficientCashStore), new Action(this.OnCloseInSufficientCashPopup), 0.1f);
 			return;
 		}
 		if (currentCharacter.IsStatUpgradeAvailable(type))
 		{
 			UnityEngine.Debug.LogWarning(currentCharacter.GetStatUpgrade(type));
-			this.playerDataController.cash -= num;
+			this.playerDataController.cash -= price;
 			currentCharacter.AddStatUpgrade(type, 1f);
 			this.statsUpgradeController.UpdateElement(type);
 			HeaderScript.instance.UpdateCash();
