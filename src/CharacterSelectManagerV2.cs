@@ -78,7 +78,7 @@ public class CharacterSelectManagerV2 : MonoBehaviour
         block.SetActive(true);
         yield return new WaitForSeconds(0.5f);
         string defaultStr = "Choose Your Team";
-        float t = 0.0f;
+        float t;
         float dur = 0.075f;
         // Uses i up to Length inclusive so the last step shows the whole string; each step moves
         // the cursor block blockOffset units right.

@@ -49,7 +49,7 @@ public class SettingsController : MonoBehaviour
 
 		sensitivityValue = pdataController.sensitivity;
 		// Sensitivity 3 maps to slider value 0.5.
-		sensitivitySlider.value = (float)(sensitivityValue - 1) / 4.0f;
+		sensitivitySlider.value = (sensitivityValue - 1) / 4.0f;
 	}
 	
 	public void SaveSettings()
@@ -126,7 +126,7 @@ public class SettingsController : MonoBehaviour
 	{
 		// Converts back with ceil(value * 5), so 0.5 gives 3 but 0.25 gives 2; a slider at 0 would
 		// give 0 and is raised to 1.
-		sensitivityValue = Mathf.CeilToInt(sensitivitySlider.value * 5f);
+		sensitivityValue = Mathf.CeilToInt(sensitivitySlider.value * SLIDER_STEPS);
 		sensitivityValue = sensitivityValue == 0 ? 1 : sensitivityValue;
 		
 		sensitivityLabel.text = sensitivityValue.ToString();
