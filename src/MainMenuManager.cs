@@ -326,17 +326,17 @@ public class MainMenuManager : MonoBehaviour
 				// scene key missing from the listing, and that -1 ends up in the exceptions too.
 				this._pointExceptions = new int[this.unlockableCharacterDataMap.Count];
 				int slot = 0;
-				foreach (MainMenuManager.UnlockableCharacterData current in this.unlockableCharacterDataMap.Values)
+				foreach (MainMenuManager.UnlockableCharacterData unlockableData in this.unlockableCharacterDataMap.Values)
 				{
 					if (!this.isNinjaScene)
 					{
 						// The scene key is the default gang leader's model name, which has to
 						// match a column header in the unlockables listing.
-						this._pointExceptions[slot++] = current.GetPoint(this.playerDataController.GetDefaultGangLeader().modelName);
+						this._pointExceptions[slot++] = unlockableData.GetPoint(this.playerDataController.GetDefaultGangLeader().modelName);
 					}
 					else
 					{
-						this._pointExceptions[slot++] = current.GetPoint(this.ninjaSceneKey);
+						this._pointExceptions[slot++] = unlockableData.GetPoint(this.ninjaSceneKey);
 					}
 				}
 			}
@@ -472,21 +472,21 @@ public class MainMenuManager : MonoBehaviour
 	public void LoadUnlockables()
 	{
 		string modelName = this.playerDataController.GetDefaultGangLeader().modelName;
-		foreach (MainMenuManager.UnlockableCharacterData current in this.unlockableCharacterDataMap.Values)
+		foreach (MainMenuManager.UnlockableCharacterData unlockableData in this.unlockableCharacterDataMap.Values)
 		{
-			GameObject gameObject = current.Create();
-			MainMenuUnlockable component = gameObject.GetComponent<MainMenuUnlockable>();
+			GameObject unlockableObject = unlockableData.Create();
+			MainMenuUnlockable unlockable = unlockableObject.GetComponent<MainMenuUnlockable>();
 			// The saved map needs an entry for every unlockable name, or the indexer throws.
-			component.isUnlocked = this.playerDataController.mainmenuUnlockableCharacterMap[current.name];
+			unlockable.isUnlocked = this.playerDataController.mainmenuUnlockableCharacterMap[unlockableData.name];
 			if (!this.isNinjaScene)
 			{
 				// Places the unlockable on its scene point; a -1 from GetPoint would go out of
 				// range here.
-				StaticUtilities.CopyTransformValues(gameObject.transform, this.playerPositions[current.GetPoint(modelName)]);
+				StaticUtilities.CopyTransformValues(unlockableObject.transform, this.playerPositions[unlockableData.GetPoint(modelName)]);
 			}
 			else
 			{
-				StaticUtilities.CopyTransformValues(gameObject.transform, this.playerPositions[current.GetPoint(this.ninjaSceneKey)]);
+				StaticUtilities.CopyTransformValues(unlockableObject.transform, this.playerPositions[unlockableData.GetPoint(this.ninjaSceneKey)]);
 			}
 		}
 	}
@@ -506,7 +506,7 @@ public class MainMenuManager : MonoBehaviour
 			UnityEngine.Object.Destroy(this.mainMenuCharacters[i].gameObject);
 		}
 		this.mainMenuCharacters.Clear();
-		int getActiveMembersCount = this.playerDataController.GetActiveMembersCount;
+		int activeMembersCount = this.playerDataController.GetActiveMembersCount;
 		string sceneKey;
 		if (!this.isNinjaScene)
 		{
@@ -517,21 +517,21 @@ public class MainMenuManager : MonoBehaviour
 			sceneKey = this.ninjaSceneKey;
 		}
 		this.mainMenuCharacters = new List<MainMenuManager.MainMenuCharacter>();
-		for (int j = 0; j < getActiveMembersCount; j++)
+		for (int j = 0; j < activeMembersCount; j++)
 		{
 			CharacterData cdata = this.playerDataController.GetActiveMember(j);
-			GameObject gameObject = CharacterListingData.instance.InstantiateMainMenuSceneCharacter(cdata);
-			if (!(gameObject == null))
+			GameObject model = CharacterListingData.instance.InstantiateMainMenuSceneCharacter(cdata);
+			if (!(model == null))
 			{
 				// The j-th active member takes the j-th shuffled point, so there must be at least
 				// as many free points as active members or this goes out of range.
 				int pointIndex = this.availablePositionIndeces[j];
-				gameObject.transform.position = this.playerPositions[pointIndex].position;
-				gameObject.transform.rotation = this.playerPositions[pointIndex].rotation;
+				model.transform.position = this.playerPositions[pointIndex].position;
+				model.transform.rotation = this.playerPositions[pointIndex].rotation;
 				// The animation comes from the (scene key, point) pair, so a character's pose
 				// depends on where it stands, not who it is.
 				AnimationClip clip = this.actionClips[(int)MainMenuCharacterAnimationListingData.instance.GetCharacterAnimationType(sceneKey, pointIndex)];
-				this.mainMenuCharacters.Add(new MainMenuManager.MainMenuCharacter(cdata.characterName, gameObject, clip, cdata));
+				this.mainMenuCharacters.Add(new MainMenuManager.MainMenuCharacter(cdata.characterName, model, clip, cdata));
 				// The entry just added, which lags j after a member skipped for a null model.
 				this.mainMenuCharacters[this.mainMenuCharacters.Count - 1].animation.Play();
 			}
@@ -539,7 +539,7 @@ public class MainMenuManager : MonoBehaviour
 		// Removes the points just used from the cached list, so anything that reads
 		// availablePositionIndeces afterwards gets only the free ones. This throws if fewer points
 		// remain than active members.
-		this.availablePositionIndeces.RemoveRange(0, getActiveMembersCount);
+		this.availablePositionIndeces.RemoveRange(0, activeMembersCount);
 	}
 
 	private void PinchZoom()
