@@ -65,7 +65,7 @@ public class PromotionManager : MonoBehaviour
 			ShowPromotion();
 		}
 	}
-	float SetRandomTriggerTime()
+	float GetRandomTriggerTime()
 	{
 		return UnityEngine.Random.Range(MIN_TIME_IN_SEC, MAX_TIME_IN_SEC);
 	}
@@ -73,7 +73,7 @@ public class PromotionManager : MonoBehaviour
 	public void ResetTimer()
 	{
 		elapsedTime = 0;
-		triggerTime = SetRandomTriggerTime();
+		triggerTime = GetRandomTriggerTime();
 	}
 	
 	public bool CheckPromoIfAvailable()
