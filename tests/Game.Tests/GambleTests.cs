@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the card gamble and the High/Low table (Random is seeded by Host.Reset).
+// The card gamble and the High/Low table (Random is seeded by Host.Reset).
 public class GambleTests : MainMenuScreenTest {
 	GachaManager gacha;
 

@@ -4,7 +4,7 @@ using RootMotion.FinalIK;
 using UnityEngine;
 using Xunit;
 
-// The small scripts of issue 15, a group a test: each runs on a built object for some frames.
+// The small scripts, a group a test: each runs on a built object for some frames.
 public class RemainingScriptsTests : GameTest {
 
 	[Fact]

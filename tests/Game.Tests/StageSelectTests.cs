@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The stage map (issue 9): a scene of two district pages, each with a main-target point of five
+// The stage map: a scene of two district pages, each with a main-target point of five
 // enemies and a challenge point, the manager's arrows, popups and labels.
 public class StageSelectTests : GameTest {
 	StageSelectScreenManagerV2 map;

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 3: choosing a gang on the new and the old team select screens, and signing in.
+// Choosing a gang on the new and the old team select screens, and signing in.
 public class TeamSelectTests : GameTest {
 	const int PANELS = 3;
 

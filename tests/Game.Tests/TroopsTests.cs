@@ -66,7 +66,7 @@ public abstract class MainMenuScreenTest : GameTest {
 
 }
 
-// Issue 7: stat upgrades, edit team, reserve troops.
+// Stat upgrades, edit team, reserve troops.
 public class TroopsTests : MainMenuScreenTest {
 	// The upgrade popup: six rows, each with the children StatsUpgradeElement looks up.
 	StatsUpgradeController Upgrades() {
