@@ -125,7 +125,7 @@ public abstract class EndingScene : GameTest {
 		Set(versus, "enemyContainer", Child(root, "EnemyContainer").transform);
 		Set(versus, "vsLabelSingle", Child<UILabel>(root, "VS"));
 		Set(versus, "vsParticlePrefab", Host.Prefab("VSParticle"));
-		((GameObject)Get<GameObject>(versus, "vsParticlePrefab")).AddComponent<ParticleSystem>();
+		Get<GameObject>(versus, "vsParticlePrefab").AddComponent<ParticleSystem>();
 		for (int i = 0; i < 3; i++) {
 			Get<List<UI2DSprite>>(versus, "team").Add(Child<UI2DSprite>(root, "Team" + i));
 			Get<List<UI2DSprite>>(versus, "enemyTeam").Add(Child<UI2DSprite>(root, "Enemy" + i));

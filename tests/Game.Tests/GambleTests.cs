@@ -13,7 +13,7 @@ public class GambleTests : MainMenuScreenTest {
 		for (int i = 0; i < 9; i++) {
 			Card card = i == 0 ? Child<CardRewardGold>(gacha.cardContainer.gameObject, "Card0")
 				: i == 1 ? Child<CardRewardCash>(gacha.cardContainer.gameObject, "Card1")
-				: i == 4 ? (Card)Child<CardRewardCharacter>(gacha.cardContainer.gameObject, "Card4")
+				: i == 4 ? Child<CardRewardCharacter>(gacha.cardContainer.gameObject, "Card4")
 				: Child<CardRewardStat>(gacha.cardContainer.gameObject, "Card" + i);
 			Fill(card);
 			card.gachaManager = gacha;
