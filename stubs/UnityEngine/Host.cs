@@ -334,7 +334,7 @@ namespace UnityEngine {
 					if (p.Length < 3) continue;
 					var v = Uri.UnescapeDataString(p[2]);
 					var k = Uri.UnescapeDataString(p[1]);
-					prefs[k] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? (object)float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : v;
+					prefs[k] = p[0] == "i" ? int.Parse(v) : p[0] == "f" ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : v;
 				}
 			return prefs;
 		}

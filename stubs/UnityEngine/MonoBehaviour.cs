@@ -44,7 +44,7 @@ namespace UnityEngine {
 			lastFrame = Host.frame;
 			while (!done) {
 				var top = stack.Peek();
-				bool more = false;
+				bool more;
 				try { more = top.MoveNext(); }
 				catch (Exception e) { Debug.LogException(e); Finish(); return; }
 				if (!more) {

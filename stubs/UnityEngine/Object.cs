@@ -38,8 +38,7 @@ namespace UnityEngine {
 			return (T)Instantiate((Object)original, position, rotation);
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			var copy = Clone(original, null, t => { t.position = position; t.rotation = rotation; });
-			return copy;
+			return Clone(original, null, t => { t.position = position; t.rotation = rotation; });
 		}
 		public static Object Instantiate(Object original, Transform parent) {
 			return Clone(original, null, t => { if (parent != null) t.SetParent(parent, false); });
@@ -70,7 +69,6 @@ namespace UnityEngine {
 		static void RemapFields(object target, Dictionary<Object, Object> map) {
 			for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType) {
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly && !(t.Assembly == typeof(Object).Assembly)) { }
 					var v = f.GetValue(target);
 					if (v == null) continue;
 					if (v is Object o) {
