@@ -68,6 +68,7 @@ public class UIWidget : UIRect
 		}
 	}
 
+	// Sets the size without the aspect rule, also for the size a widget takes from its content.
 	public void SetDimensions(int w, int h)
 	{
 		mWidth = w;
@@ -76,14 +77,6 @@ public class UIWidget : UIRect
 	}
 
 	public virtual void MakePixelPerfect() { }
-
-	// Sets the size without the aspect rule, for the size a widget takes from its content.
-	protected void SetSizeRaw(int w, int h)
-	{
-		mWidth = w;
-		mHeight = h;
-		if (mKeep != AspectRatioSource.Free && h != 0) aspectRatio = (float)w / h;
-	}
 }
 
 public abstract class UIBasicSprite : UIWidget
@@ -123,7 +116,7 @@ public class UI2DSprite : UIBasicSprite
 		if (mSprite == null) return;
 		Rect r = mSprite.rect;
 		int w = Mathf.RoundToInt(r.width), h = Mathf.RoundToInt(r.height);
-		if (w > 0 && h > 0) SetSizeRaw(w, h);
+		if (w > 0 && h > 0) SetDimensions(w, h);
 	}
 }
 
@@ -162,14 +155,14 @@ public class UILabel : UIWidget
 		{
 			int longest = 0;
 			foreach (string l in lines) longest = Mathf.Max(longest, l.Length);
-			SetSizeRaw(Mathf.Max(2, Mathf.CeilToInt(longest * glyph)), Mathf.Max(2, lines.Length * mFontSize));
+			SetDimensions(Mathf.Max(2, Mathf.CeilToInt(longest * glyph)), Mathf.Max(2, lines.Length * mFontSize));
 		}
 		else
 		{
 			int perLine = Mathf.Max(1, Mathf.FloorToInt(mWidth / Mathf.Max(1f, glyph)));
 			int count = 0;
 			foreach (string l in lines) count += Mathf.Max(1, Mathf.CeilToInt((float)l.Length / perLine));
-			SetSizeRaw(mWidth, Mathf.Max(2, count * mFontSize));
+			SetDimensions(mWidth, Mathf.Max(2, count * mFontSize));
 		}
 	}
 
