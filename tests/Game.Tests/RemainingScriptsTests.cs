@@ -367,7 +367,6 @@ public class RemainingScriptsTests : GameTest {
 		Assert.True(Mathf.Abs(Mathf.DeltaAngle(hero.transform.eulerAngles.y, 45f)) < 3f);
 	}
 
-	// The pad is driven from outside each frame, after the touch manager has read the fingers.
 	[Fact]
 	public void IKComponentsStartTheirSolversOnTheirObject() {
 		var body = new GameObject("Body");

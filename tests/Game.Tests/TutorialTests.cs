@@ -58,7 +58,7 @@ public class TutorialTests : EndingScene {
 		Assert.False(popup.controlsTutorial.activeSelf);
 		ClickAfterASecond(popup.OnClickComboTutorial);
 		ClickAfterASecond(popup.OnClickComboTutorial);
-		Assert.Empty(battle.GetEnemies().Where(e => e.gameObject.activeSelf));
+		Assert.DoesNotContain(battle.GetEnemies(), e => e.gameObject.activeSelf);
 		RunUntil(() => {
 			JoyStickController.instance.AttackPress();
 			return !TutorialManager.instance.isComboTutorialOngoing;
