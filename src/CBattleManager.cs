@@ -238,7 +238,7 @@ public class CBattleManager : MonoBehaviour {
         // 최대 4명의 적을 표시.
         enemyCount = Mathf.Clamp(enemyCount, 0, 4);
 
-        GameObject _enemyIndicator = null;
+        GameObject _enemyIndicator;
         
         // An existing indicator is cloned as the template, so the prefab is loaded only when the
         // list is empty or its first entry has been destroyed.
@@ -298,7 +298,7 @@ public class CBattleManager : MonoBehaviour {
         get{
             
             if( _tMarker == null) {
-                _tMarker = Instantiate( GameObject.Find("TargetMarker") ) as GameObject;
+                _tMarker = Instantiate( GameObject.Find("TargetMarker") );
                 _tMarker.layer = 11;
                 _tMarker.transform.parent = playerTransformLink;
                 _tMarker.transform.localPosition = Vector3.up*0.05f;
@@ -317,7 +317,7 @@ public class CBattleManager : MonoBehaviour {
         get{
 
             if( _pMarker == null) {
-                _pMarker = Instantiate( GameObject.Find("TargetMarker") ) as GameObject;
+                _pMarker = Instantiate( GameObject.Find("TargetMarker") );
                 _pMarker.layer = 11;
                 _pMarker.transform.parent = playerTransformLink;
                 _pMarker.transform.localPosition = Vector3.up*0.05f;
@@ -494,7 +494,7 @@ public class CBattleManager : MonoBehaviour {
         // Read only to create the player marker now, before the team members are spawned.
         GameObject pM = pMarker;
 
-        _members.Add( (CBaseCharacterController)activePlayer );
+        _members.Add( activePlayer );
 
         yield return new WaitForEndOfFrame();
         if( playerDataController.matchType != PlayerDataController.MatchType.Challenge || playerDataController.isTutorial ) {

@@ -32,7 +32,7 @@ public class CJoystickController : MonoBehaviour
 
 	void Update()
 	{
-		Vector2 delta = Vector2.zero;
+		Vector2 delta;
 		TouchTracker navi;
 		if(TouchManager.instance != null && TouchManager.instance.touchBindingDictionary.TryGetValue(BIND_TOUCH.NAVI, out navi) && navi.touchBinding == BIND_TOUCH.NAVI)
 			delta = (navi.touch.position - navi.firstTouch.position) / joystickRadius;

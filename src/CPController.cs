@@ -658,7 +658,7 @@ public class CPController : CBaseCharacterController
     public bool Move(Vector3 delta,float ratio)
 	{
 		_isAttemptingToMove = true;
-		float minMovement = 0.05f , maxMovement = 2.5f;
+		float minMovement = 0.05f;
 		if(isLegitlyGrounded || onSpecialAttackPattern)
 			ratio = 0f;
 		else if(onPreAttackFollow)
@@ -677,11 +677,7 @@ public class CPController : CBaseCharacterController
 				if(currentAnimatorStateInfoNameHash == moveHash)
 				{
 					float rotationSpeed = 12f;
-					Vector2 hold = delta;
-					float angle = Mathf.Atan2(hold.y , -hold.x);
-					angle*=57.29578f;
-					angle=360f+angle;
-					angle = Mathf.Atan2(hold.y , -hold.x);
+					float angle = Mathf.Atan2(delta.y , -delta.x);
 					
 					Quaternion cur = transform.rotation;
 					// 57.29578 converts radians to degrees. Adding the camera yaw makes the stick
@@ -698,7 +694,7 @@ public class CPController : CBaseCharacterController
 				// fraction of a full circle (0 to 1). The cross product sign picks the side so the
 				// range covers 360 degrees, and speed is halved.
 				float angle = Vector2.Angle(new Vector2(forward.x,forward.z), (Vector2)(-delta.normalized));
-				if(Vector3.Cross((Vector2)(new Vector2(forward.x,forward.z)),-delta.normalized).z < 0f)
+				if(Vector3.Cross(new Vector2(forward.x,forward.z),-delta.normalized).z < 0f)
 					angle = 360-angle;
 				direction = angle / 360f;
 				targetWalkSpeed=ratio*0.5f;
@@ -900,7 +896,6 @@ public class CPController : CBaseCharacterController
         ClearPursuers();
 
         _isSwitchingOut = true;
-        Vector3 switchPoint = position; // current player's position
         
         Vector3 cameraPos = fixCameraFollow.cameraTransform.position;
         // Flattened so the outgoing character walks level toward the camera.
@@ -909,8 +904,6 @@ public class CPController : CBaseCharacterController
         
         
         
-        bool dArrive=false;
-
         // Camera follow stays off until the incoming character arrives and turns it back on.
         fixCameraFollow.enabled = false;
         ghostMode = true;
@@ -943,7 +936,6 @@ public class CPController : CBaseCharacterController
 
         _isSwitchingIn = true;
 
-        bool dArrive=false;
         DisableNavMesh();
         ghostMode = true;
         NonNavMeshMoveTo(switchPoint , 1f , 0.65f);
@@ -1120,7 +1112,7 @@ public class CPController : CBaseCharacterController
 		
         onSpecialAttackSlowMotion = true;
 		ParticleSystem whirlySystem = damageManager.GetParticle("Special");
-		damageManager.PlayParticle("Special",attackColliderMap[(String)lastAttackData.colliderKey].transform);
+		damageManager.PlayParticle("Special",attackColliderMap[lastAttackData.colliderKey].transform);
 		// Count was already incremented by NextSpecialAttackData, so the first special hit runs
 		// 0.5 + 1 * 0.3 = 0.8 s and the second 1.1 s.
 		float t = 0f , dur = 0.5f + currentSpecialComboCount * 0.3f;
@@ -1192,7 +1184,7 @@ public class CPController : CBaseCharacterController
 			ResetAttackTypeMapQueue("Final","IdleFinal");
 
 		bool isTargetGrounded = (targetCharacterBase != null && targetCharacterBase.isGrounded);
-		String s = "Final";
+		String s;
 		if(!isTargetGrounded)
 			s = (UnityEngine.Random.value < 0.5f) ? "Final" : "IdleFinal";
 		else
@@ -1201,7 +1193,7 @@ public class CPController : CBaseCharacterController
 			s = "Ground";
 		}
 
-		AttackData ad = null;
+		AttackData ad;
 		ad = attackTypeMapC[s].GetRandomAttack();
 		if(lastAttackData != null)
 		{

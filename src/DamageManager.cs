@@ -38,7 +38,7 @@ public class DamageManager : MonoBehaviour {
 		_textMeshes.Add(template.GetComponent<TextMesh>());
 		// Template plus 49 clones gives a pool of 50 meshes.
 		for(int i = 0; i < 49; i++){
-			GameObject g = GameObject.Instantiate(template) as GameObject;
+			GameObject g = GameObject.Instantiate(template);
 			g.transform.parent = transform;
 			g.transform.position = template.transform.position;
 			g.transform.localRotation = Quaternion.identity;
@@ -56,7 +56,7 @@ public class DamageManager : MonoBehaviour {
 
 	public void ShowDamamge(float f, Vector3 p, Quaternion q, Color cx, bool isCrit,bool special = false) {
 		int dmg = Mathf.RoundToInt(f);
-		string s = "AS";
+		string s;
 		string particleName = "Normal";
 		// Rounded damage at or below zero, e.g. 0.4 rounding to 0, shows as blocked; the hit
 		// particle at the end still plays as well.
@@ -100,7 +100,7 @@ public class DamageManager : MonoBehaviour {
 
 	public void ShowCashAmount(float f, Vector3 p, Color cx, bool isCrit, bool special) {
 		int dmg = Mathf.RoundToInt(f);
-		string s = "AS";
+		string s;
 		s = "+ $" + dmg.ToString();
 		// Below 50 gives "Normal1", 50 to 99 gives "Normal2", 100 and up gives "Critical".
 		if(dmg < 50)
@@ -116,7 +116,7 @@ public class DamageManager : MonoBehaviour {
 
 	public void ShowExerciseDamage(float f, Vector3 p, Color cx, bool isCrit = false, bool special = false) {
 		int dmg = Mathf.RoundToInt(f);
-		string s = "AS";
+		string s;
 		if(dmg <= 0){
 			s = "MISS!";
 		}

@@ -44,7 +44,7 @@ public class SpecialController : MonoBehaviour {
 		get{return _gaugeValue;}
 		// Clamped to 0..gaugeCount; with three colours, setting 3.7 stores 3 and setting -0.2
 		// stores 0.
-		set{_gaugeValue = Mathf.Clamp(value, 0f, (float)_gaugeColors.Count);}
+		set{_gaugeValue = Mathf.Clamp(value, 0f, _gaugeColors.Count);}
 	}
 	/// <summary>
 	/// Floor of the true value: 2.99 gives index 2, and 3.0 gives 3, which is the full gauge.
@@ -106,7 +106,7 @@ public class SpecialController : MonoBehaviour {
 				_gauges = new List<UISprite>();
 				_gauges.Add(_gauge);
 				for(int i = 1; i < _gaugeColors.Count; i++){
-					UISprite gauge = Instantiate(_gauge) as UISprite;
+					UISprite gauge = Instantiate(_gauge);
 					gauge.cachedTransform.parent = transform;
 					StaticUtilities.CopyTransformValues(gauge.cachedTransform, _gauge.transform);
 					gauge.depth += 1;
@@ -169,8 +169,6 @@ public class SpecialController : MonoBehaviour {
 	private IEnumerator AutoFillAmountCoroutine(System.Collections.Generic.List<UISprite> sps){
 		UISprite sp1 = sps[0];
 		while(true){
-			int preAddIndex = gaugeIndex;
-			
 			if(_unaddedGaugeValue != 0f){
 				// Drains at 3.5 units per second and fills at 1.5, using unscaled time so the
 				// gauge still moves while the game is paused or slowed.
@@ -185,10 +183,10 @@ public class SpecialController : MonoBehaviour {
 				// Keeps float error from flipping the pending amount's sign.
 				_unaddedGaugeValue = r < 0f ? Mathf.Min(_unaddedGaugeValue, 0f) : Mathf.Max(_unaddedGaugeValue, 0f);
 
-				gaugeValue = Mathf.Clamp(gaugeValue + delta, 0f, (float)gaugeCount);
+				gaugeValue = Mathf.Clamp(gaugeValue + delta, 0f, gaugeCount);
 				// A single sprite shows the whole gauge: with three segments and value 1.5 the
 				// fill is 0.5.
-				sp1.fillAmount = gaugeValue / (float)gauges.Count;
+				sp1.fillAmount = gaugeValue / gauges.Count;
 			}
 			yield return null;
 		}
