@@ -715,9 +715,9 @@ public class CBaseCharacterController : MonoBehaviour
 	/// <summary>
 	/// Walks up to the target before the swing, for at most a second.
 	/// </summary>
-	protected IEnumerator PreAttackGoToTargetCoroutine(bool flag)
+	protected IEnumerator PreAttackGoToTargetCoroutine(bool follow)
 	{
-		_onPreAttackFollow = flag;
+		_onPreAttackFollow = follow;
 		float t = 0f;
 		while(_onPreAttackFollow && targetCharacter != null && t < 1f && Vector3.Distance(position, targetCharacter.position) > ATTACK_REACH * 0.8f)
 		{
@@ -761,16 +761,16 @@ public class CBaseCharacterController : MonoBehaviour
 	// Block
 
 	/// <summary>Blocking needs stamina; lowering the guard is always allowed.</summary>
-	public virtual bool isBlockAvailable(bool flag)
+	public virtual bool isBlockAvailable(bool block)
 	{
-		return !flag || (isAlive && !isGrounded && _currentStamina > 0f);
+		return !block || (isAlive && !isGrounded && _currentStamina > 0f);
 	}
 
 	/// <summary>Sets or drops a block held whatever the stamina.</summary>
-	public void SetPersistentBlockImmediately(bool flag)
+	public void SetPersistentBlockImmediately(bool block)
 	{
-		_persistentBlock = flag;
-		_onBlock = flag;
+		_persistentBlock = block;
+		_onBlock = block;
 		if(isAlive && !isGrounded && !_isAttacking)
 			PlayLocomotion();
 	}

@@ -158,10 +158,10 @@ public class CPController : CBaseCharacterController
 		tapToStandUp.SetActive(false);
 	}
 
-    public override bool isBlockAvailable(bool flag)
+    public override bool isBlockAvailable(bool block)
     {
         // Blocking is refused while the joystick is disabled, as during a member switch.
-        return cjoystickController.enabled && base.isBlockAvailable(flag);
+        return cjoystickController.enabled && base.isBlockAvailable(block);
     }
 
 	public override bool onBlock
@@ -216,7 +216,7 @@ public class CPController : CBaseCharacterController
 	{
 		base.Awake();
 		// Read only to make the lazy getter cache the marker.
-		Transform a = targetMarker;
+		Transform marker = targetMarker;
 		tapToStandUp.SetActive(false);
 	}
 
@@ -227,7 +227,7 @@ public class CPController : CBaseCharacterController
         UpdateAura();
 		TouchManager.instance.playerController = this;
 		JoyStickController.instance.SetPlayerController(this);
-		AIBaseSensor a=flinchAISensor;
+		AIBaseSensor sensor=flinchAISensor;
 		sweepRadius=10f;
 
         StaticUtilities.SetGameObjectActive(specialAttackBackground , false);
@@ -410,7 +410,7 @@ public class CPController : CBaseCharacterController
 		StopAttackPattern(true);
 	}
 
-	public void StopAttackPattern(bool onBattleRatio)
+	public void StopAttackPattern(bool keepTarget)
 	{
 		StopCoroutine("AttackPatternCoroutine");
 		StopCoroutine("AttackCoroutine");
@@ -431,7 +431,7 @@ public class CPController : CBaseCharacterController
 		expectedAnimationHash=_lastAnimationHash=-1;
         // Only the overload called with false clears the target, as on reset or when movement
         // cancels a pre-attack approach.
-        if(!onBattleRatio)
+        if(!keepTarget)
 			targetCharacter = null;
 	}
 
@@ -587,16 +587,16 @@ public class CPController : CBaseCharacterController
 	protected AttackData NextAttackData()
 	{
 		bool isTargetGrounded = (targetCharacterAI != null && targetCharacterAI.isLegitlyGrounded);
-		string s = "Final";
+		string attackType = "Final";
         if(!isTargetGrounded)
         {
-            float ja = 0.8f;
+            float normalChance = 0.8f;
             // Post-increment: the first call sees 0, resets the queues and rolls the finishers'
             // nature (80% Normal, 20% Ground).
             if(currentComboCount++ == 0)
             {
                 ResetAttackTypeMapQueue("Jab","IdleJab");
-                ResetAttackTypeMapQueue((UnityEngine.Random.value < ja ? AttackListingData.AttackNature.Normal : AttackListingData.AttackNature.Ground),"Final","IdleFinal");
+                ResetAttackTypeMapQueue((UnityEngine.Random.value < normalChance ? AttackListingData.AttackNature.Normal : AttackListingData.AttackNature.Ground),"Final","IdleFinal");
             }
             // With a max of 4 and willFinalAttack set, calls 1 to 3 jab and call 4 is a finisher.
             // Without a final attack every hit jabs.
@@ -618,27 +618,27 @@ public class CPController : CBaseCharacterController
             }
 
             if(willJabAttack && willIdleAttack)
-                s = "IdleJab";
+                attackType = "IdleJab";
             else if(willJabAttack && !willIdleAttack)
-                s = "Jab";
+                attackType = "Jab";
             else if(!willJabAttack && willIdleAttack)
             {
                 // Falls back to "Final" when the idle finisher queue is null.
                 if(attackTypeMapC["IdleFinal"].queueAttackNatures != null)
-                    s = "IdleFinal";
+                    attackType = "IdleFinal";
             }
         }
 		else
 		{
 			// A grounded target gets a single ground attack that also ends the combo.
 			currentComboCount = currentMaxCombo;
-            s="Ground";
+            attackType="Ground";
 		}
-        AttackDataHandler handler = attackTypeMapC[s];
+        AttackDataHandler handler = attackTypeMapC[attackType];
         AttackData ad = handler.GetRandomAttack();
         // Writes the handler back so the map keeps whatever GetRandomAttack changed; this matters
         // if AttackDataHandler is a value type.
-        attackTypeMapC[s] = handler;
+        attackTypeMapC[attackType] = handler;
 		return ad;
 	}
 
@@ -763,21 +763,21 @@ public class CPController : CBaseCharacterController
     		companions[a].position = position + Vector3.Scale(UnityEngine.Random.insideUnitSphere, new Vector3(radius,0f,radius));
     }
 
-    public void SetCompanionsActive(bool flag)
+    public void SetCompanionsActive(bool active)
     {
     	for(int a=0;a<companions.Count;a++)
-			StaticUtilities.SetGameObjectActive( companions[a] , flag);
+			StaticUtilities.SetGameObjectActive( companions[a] , active);
     }
 
-    public void EnableCompanions(bool flag)
+    public void EnableCompanions(bool enable)
     {
     	for(int a=0;a<companions.Count;a++)
-			companions[a].enabled = flag;
+			companions[a].enabled = enable;
     }
 
-    public void SetControllersEnabled(bool flag)
+    public void SetControllersEnabled(bool enable)
     {
-		cjoystickController.enabled = flag;
+		cjoystickController.enabled = enable;
     }
 
     public void SetCompanionsDelayedKinematic()
@@ -1001,10 +1001,10 @@ public class CPController : CBaseCharacterController
                 if(!enemyIndicators[a].gameObject.activeSelf)
                     StaticUtilities.SetGameObjectActive(enemyIndicators[a] , true);
 
-				Vector3 hold = characters[a].position;
+				Vector3 enemyPosition = characters[a].position;
                 // Flattened so the indicator only turns horizontally.
-                hold.y = position.y;
-				enemyIndicators[a].LookAt(hold);
+                enemyPosition.y = position.y;
+				enemyIndicators[a].LookAt(enemyPosition);
             }
             else
             {
@@ -1184,17 +1184,17 @@ public class CPController : CBaseCharacterController
 			ResetAttackTypeMapQueue("Final","IdleFinal");
 
 		bool isTargetGrounded = (targetCharacterBase != null && targetCharacterBase.isGrounded);
-		String s;
+		String attackType;
 		if(!isTargetGrounded)
-			s = (UnityEngine.Random.value < 0.5f) ? "Final" : "IdleFinal";
+			attackType = (UnityEngine.Random.value < 0.5f) ? "Final" : "IdleFinal";
 		else
 		{
 			currentSpecialComboCount=currentSpecialMaxCombo;
-			s = "Ground";
+			attackType = "Ground";
 		}
 
 		AttackData ad;
-		ad = attackTypeMapC[s].GetRandomAttack();
+		ad = attackTypeMapC[attackType].GetRandomAttack();
 		if(lastAttackData != null)
 		{
 			// Up to 5 redraws avoid repeating the last attack's name. After that a repeat is
@@ -1202,7 +1202,7 @@ public class CPController : CBaseCharacterController
 			int amount = 5;
 			while(lastAttackData.name == ad.name)
 			{
-				ad = attackTypeMapC[s].GetRandomAttack();
+				ad = attackTypeMapC[attackType].GetRandomAttack();
 				if(--amount < 1) //avoid infinite loop
 					break;
            	}
