@@ -45,30 +45,30 @@ public class CBattleManager : MonoBehaviour {
 
     public SpecialController specialController { get { return _specialController ?? ( _specialController = (SpecialController) FindObjectOfType( typeof(SpecialController) ) ); } }
 
-    private float _currentSpecialAttackRatio = 0f;
+    private float _currentSpecialAttackGaugeValue = 0f;
 
     /// <summary>
     /// The gauge is stored in gauge units, from 0 up to specialController.gaugeCount, not as a 0 to
     /// 1 ratio.
     /// </summary>
     public float currentSpecialAttackGaugeValue {
-        get { return _currentSpecialAttackRatio; }
+        get { return _currentSpecialAttackGaugeValue; }
 
         set {
-            float oldVal = _currentSpecialAttackRatio;
-            _currentSpecialAttackRatio = Mathf.Clamp (value, 0f, specialController.gaugeCount);
+            float oldVal = _currentSpecialAttackGaugeValue;
+            _currentSpecialAttackGaugeValue = Mathf.Clamp (value, 0f, specialController.gaugeCount);
             
             // A value within 0.01 below the next whole gauge snaps up to it. For example, with
             // gaugeIndex 1 and a value of 1.995, the remainder is 0.995, so the value becomes 2.
-            float remainder = _currentSpecialAttackRatio-specialController.gaugeIndex;
+            float remainder = _currentSpecialAttackGaugeValue-specialController.gaugeIndex;
             if( remainder >= 0.99f && remainder < 1f ) {
                 // The snapped value is capped at 3 whatever gaugeCount is.
-                _currentSpecialAttackRatio = Mathf.Clamp( Mathf.Ceil(_currentSpecialAttackRatio), 0f, 3f );
+                _currentSpecialAttackGaugeValue = Mathf.Clamp( Mathf.Ceil(_currentSpecialAttackGaugeValue), 0f, 3f );
             }
 
             // Only the difference is passed on, so the controller receives a negative amount when
             // the gauge drops, and zero when the clamp absorbs the whole change.
-            specialController.AddGauge2( _currentSpecialAttackRatio - oldVal );
+            specialController.AddGauge2( _currentSpecialAttackGaugeValue - oldVal );
         }
     }
 
@@ -238,17 +238,17 @@ public class CBattleManager : MonoBehaviour {
         // 최대 4명의 적을 표시.
         enemyCount = Mathf.Clamp(enemyCount, 0, 4);
 
-        GameObject _enemyIndicator;
+        GameObject indicatorTemplate;
         
         // An existing indicator is cloned as the template, so the prefab is loaded only when the
         // list is empty or its first entry has been destroyed.
         if (enemyIndicators.Count > 0 && enemyIndicators[0] != null)
         {
-            _enemyIndicator = enemyIndicators[0].gameObject;
+            indicatorTemplate = enemyIndicators[0].gameObject;
         }
         else
         {
-            _enemyIndicator = Resources.Load("Prefabs/StagePrefabs/EnemyIndicator") as GameObject;
+            indicatorTemplate = Resources.Load("Prefabs/StagePrefabs/EnemyIndicator") as GameObject;
         }
 
         // 기존 인디케이터가 많을 경우.
@@ -272,7 +272,7 @@ public class CBattleManager : MonoBehaviour {
             // 기존 인디케이터가 적을 경우.
             for (int i = enemyIndicators.Count; i < enemyCount; i++)
             {
-                Transform newIndicator = Instantiate<GameObject>(_enemyIndicator).transform;
+                Transform newIndicator = Instantiate<GameObject>(indicatorTemplate).transform;
                 newIndicator.parent = _enemyIndicatorContainer;
                 newIndicator.transform.localPosition = Vector3.up * 0.05f;
                 newIndicator.transform.localRotation = Quaternion.identity;
@@ -474,8 +474,7 @@ public class CBattleManager : MonoBehaviour {
         UI.SetActive(true);
         yield return new WaitForEndOfFrame();
 
-        UI2DSprite _radialBlur = radialBlurAlt;
-        StaticUtilities.SetGameObjectActive(_radialBlur, false);
+        StaticUtilities.SetGameObjectActive(radialBlurAlt, false);
 
         StaticUtilities.SetGameObjectActive( spawnManager.bossWarning, false );
         StaticUtilities.SetGameObjectActive( spawnManager.stageEntrance, false );
@@ -487,12 +486,12 @@ public class CBattleManager : MonoBehaviour {
         // 라이프 디스플레이 켜기.
         lifeDisplay.InitializePlayerHP( cdata.userName );
 
-        GameObject g = characterListingData.InstantiateGameSceneCharacter(cdata, true);
-        activePlayer = g.GetComponent<CPController>();
+        GameObject playerObject = characterListingData.InstantiateGameSceneCharacter(cdata, true);
+        activePlayer = playerObject.GetComponent<CPController>();
         StaticUtilities.CopyTransformValues(activePlayer.transform, start);
 
         // Read only to create the player marker now, before the team members are spawned.
-        GameObject pM = pMarker;
+        GameObject playerMarker = pMarker;
 
         _members.Add( activePlayer );
 
@@ -561,12 +560,11 @@ public class CBattleManager : MonoBehaviour {
                 // itself is never picked.
                 int enemyLevel = Mathf.Max(UnityEngine.Random.Range(stageNum - 3, stageNum), 1);
 
-                string tmodelName = modelName;
                 // Alternates the minion variants 1, 2, 1, 2 and so on.
                 int minionIndex = i % 2 + 1;
 
-                CharacterData cdataMinion = characterListingData.CreateRandomEnemyCharacter(tmodelName, enemyLevel, minionIndex, DBGender.Male);
-                CAIEnemy enemy = characterListingData.InstantiateGameSceneEnemy(tmodelName, minionIndex);
+                CharacterData cdataMinion = characterListingData.CreateRandomEnemyCharacter(modelName, enemyLevel, minionIndex, DBGender.Male);
+                CAIEnemy enemy = characterListingData.InstantiateGameSceneEnemy(modelName, minionIndex);
 
                 if (enemy.GetComponent<StairDismount>() != null)
                 {
@@ -594,7 +592,7 @@ public class CBattleManager : MonoBehaviour {
             }
 
             yield return new WaitForEndOfFrame();
-            spawnManager.target = g.transform;
+            spawnManager.target = playerObject.transform;
             spawnManager.Initialize(enemies);
 
             //지금 만들어져 있는 캐릭터 컨트롤당장 비활성화.
@@ -679,7 +677,7 @@ public class CBattleManager : MonoBehaviour {
 
         activePlayer.ResetAll();
 
-        Dictionary<string, object> ss = stage0Rewards;
+        Dictionary<string, object> rewards = stage0Rewards;
 
         return true;
     }
