@@ -146,9 +146,9 @@ public class SpecialController : MonoBehaviour {
 
 		// Fraction of the current segment after the add; values from 0.99 up to just under 1 are
 		// pushed to exactly 1 so float drift cannot leave a segment looking full but not counting.
-		float ceil = _unaddedGaugeValue + gaugeValue - gaugeIndex;
-		if(ceil >= 0.99f && ceil < 1f)
-			_unaddedGaugeValue += 1f - ceil;
+		float fraction = _unaddedGaugeValue + gaugeValue - gaugeIndex;
+		if(fraction >= 0.99f && fraction < 1f)
+			_unaddedGaugeValue += 1f - fraction;
 
 		// The collider, button and glow follow the true value, so the button enables before the
 		// fill animation finishes.
@@ -172,16 +172,16 @@ public class SpecialController : MonoBehaviour {
 			if(_unaddedGaugeValue != 0f){
 				// Drains at 3.5 units per second and fills at 1.5, using unscaled time so the
 				// gauge still moves while the game is paused or slowed.
-				float r = _unaddedGaugeValue < 0f ? -3.5f : 1.5f;
-				float delta = r * Time.unscaledDeltaTime;
+				float rate = _unaddedGaugeValue < 0f ? -3.5f : 1.5f;
+				float delta = rate * Time.unscaledDeltaTime;
 				// The step is capped at the pending amount, so a 0.01 remainder is not overshot by
 				// a 0.025 step.
-				if(r > 0f && delta > _unaddedGaugeValue || r < 1f && delta < _unaddedGaugeValue)
+				if(rate > 0f && delta > _unaddedGaugeValue || rate < 1f && delta < _unaddedGaugeValue)
 					delta = _unaddedGaugeValue;
 				_unaddedGaugeValue -= delta;
 
 				// Keeps float error from flipping the pending amount's sign.
-				_unaddedGaugeValue = r < 0f ? Mathf.Min(_unaddedGaugeValue, 0f) : Mathf.Max(_unaddedGaugeValue, 0f);
+				_unaddedGaugeValue = rate < 0f ? Mathf.Min(_unaddedGaugeValue, 0f) : Mathf.Max(_unaddedGaugeValue, 0f);
 
 				gaugeValue = Mathf.Clamp(gaugeValue + delta, 0f, gaugeCount);
 				// A single sprite shows the whole gauge: with three segments and value 1.5 the
@@ -211,10 +211,10 @@ public class SpecialController : MonoBehaviour {
 		}
 	}
 
-	public void SetGaugeAnimation(bool flag, int index){
+	public void SetGaugeAnimation(bool full, int index){
 		StopCoroutine("FullGaugeAnimation2Coroutine");
 		StopCoroutine("ResetGaugeAnimation2Coroutine");
-		StartCoroutine(flag ? "FullGaugeAnimation2Coroutine" : "ResetGaugeAnimation2Coroutine", index);
+		StartCoroutine(full ? "FullGaugeAnimation2Coroutine" : "ResetGaugeAnimation2Coroutine", index);
 	}
 	private IEnumerator FullGaugeAnimation2Coroutine(int index){
 		// The caller's index counts from 1, while gaugeColors starts at 0.
@@ -228,21 +228,19 @@ public class SpecialController : MonoBehaviour {
 		float t = 0f;
 		float dur = 0.4f;
 
-		UI2DSprite cml = _circle;
-		UISprite gml = _line;
 		Color fromColorTween = isFirstIndex ? disabledColor : gaugeColors[index - 1];
 		if(index - 1 == 0)
-			fromColorTween = new Color(120f/255f, 255f/255f, 255f/255f, 255f/255f);
+			fromColorTween = _alternativeFirstGaugeColor;
 		Color toColorTween = gaugeColors[index];
 		if(index == 0)
-			toColorTween = new Color(120f/255f, 255f/255f, 255f/255f, 255f/255f);
+			toColorTween = _alternativeFirstGaugeColor;
 
 		_button.hover = _button.pressed = _button.defaultColor = gaugeColors[index];
 
 		while((t += Time.unscaledDeltaTime) < dur){
 			Color gradientColor = Color.Lerp(fromColorTween, toColorTween, t/dur);
-			cml.color = gradientColor;
-			gml.color = gradientColor;
+			_circle.color = gradientColor;
+			_line.color = gradientColor;
 			_icon.color = gradientColor;
 			yield return null;
 		}
@@ -261,25 +259,23 @@ public class SpecialController : MonoBehaviour {
 		if(isFirstIndex)
 			collider.enabled = false;
 
-		UI2DSprite cml = _circle;
-		UISprite gml = _line;
 
 		float t = 0f;
 		float dur = 0.125f;
 
 		Color fromColorTween = gaugeColors[index];
 		if(index == 0)
-			fromColorTween = new Color(120f/255f, 255f/255f, 255f/255f, 255f/255f);
+			fromColorTween = _alternativeFirstGaugeColor;
 		Color toColorTween = isFirstIndex ? disabledColor : gaugeColors[index-1];
 		if(index - 1 == 0)
-			toColorTween = new Color(120f/255f, 255f/255f, 255f/255f, 255f/255f);
+			toColorTween = _alternativeFirstGaugeColor;
 
 		_button.hover = _button.pressed = _button.defaultColor = toColorTween;
 
 		while((t += Time.unscaledDeltaTime) < dur){
 			Color gradientColor = Color.Lerp(fromColorTween, toColorTween, t/dur);
-			cml.color = gradientColor;
-			gml.color = gradientColor;
+			_circle.color = gradientColor;
+			_line.color = gradientColor;
 			_icon.color = gradientColor;
 			yield return null;
 		}
