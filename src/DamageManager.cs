@@ -38,11 +38,11 @@ public class DamageManager : MonoBehaviour {
 		_textMeshes.Add(template.GetComponent<TextMesh>());
 		// Template plus 49 clones gives a pool of 50 meshes.
 		for(int i = 0; i < 49; i++){
-			GameObject g = GameObject.Instantiate(template);
-			g.transform.parent = transform;
-			g.transform.position = template.transform.position;
-			g.transform.localRotation = Quaternion.identity;
-			_textMeshes.Add(g.GetComponent<TextMesh>());
+			GameObject clone = GameObject.Instantiate(template);
+			clone.transform.parent = transform;
+			clone.transform.position = template.transform.position;
+			clone.transform.localRotation = Quaternion.identity;
+			_textMeshes.Add(clone.GetComponent<TextMesh>());
 		}
 		yield return new WaitForEndOfFrame();
 		for(int i = 0; i < _textMeshes.Count; i++) {
@@ -50,25 +50,25 @@ public class DamageManager : MonoBehaviour {
 		}
 	}
 
-	public void ShowDamamge(float f, Vector3 p, Color cx, bool isCrit,bool shake = false) {
-		ShowDamamge(f, p, Quaternion.identity, cx, isCrit, shake);
+	public void ShowDamamge(float damage, Vector3 position, Color color, bool isCrit,bool shake = false) {
+		ShowDamamge(damage, position, Quaternion.identity, color, isCrit, shake);
 	}
 
-	public void ShowDamamge(float f, Vector3 p, Quaternion q, Color cx, bool isCrit,bool special = false) {
-		int dmg = Mathf.RoundToInt(f);
+	public void ShowDamamge(float damage, Vector3 position, Quaternion rotation, Color color, bool isCrit,bool special = false) {
+		int dmg = Mathf.RoundToInt(damage);
 		string s;
 		string particleName = "Normal";
 		// Rounded damage at or below zero, e.g. 0.4 rounding to 0, shows as blocked; the hit
 		// particle at the end still plays as well.
 		if(dmg <= 0){
 			s = "Blocked!";
-			particleMan.PlayParticle("Blocked", p, q);
+			particleMan.PlayParticle("Blocked", position, rotation);
 		}
 		else {
 			if(isCrit){
 				s = "CRITICAL!\n"+dmg;
 				// Only yellow critical numbers add to the battle's critical bonus.
-				if(cx == Color.yellow) {
+				if(color == Color.yellow) {
 					CBattleManager.GetInstance().criticalBonus += 1;
 				}
 				particleName = "Crit";
@@ -83,8 +83,8 @@ public class DamageManager : MonoBehaviour {
 		}
 		// A special hit replaces whichever particle was picked above, blocked hits included.
 		particleName = special ? "SpecialHit" : particleName;
-		particleMan.PlayParticle(particleName, p, q);
-		TextMesh tm = SetUpTextMesh(p, cx, s,special);
+		particleMan.PlayParticle(particleName, position, rotation);
+		TextMesh tm = SetUpTextMesh(position, color, s,special);
 		StartCoroutine("FadeDynamicTextCoroutine",tm);
 	}
 	
@@ -98,45 +98,45 @@ public class DamageManager : MonoBehaviour {
 
 	
 
-	public void ShowCashAmount(float f, Vector3 p, Color cx, bool isCrit, bool special) {
-		int dmg = Mathf.RoundToInt(f);
+	public void ShowCashAmount(float amount, Vector3 position, Color color, bool isCrit, bool special) {
+		int dmg = Mathf.RoundToInt(amount);
 		string s;
 		s = "+ $" + dmg.ToString();
 		// Below 50 gives "Normal1", 50 to 99 gives "Normal2", 100 and up gives "Critical".
 		if(dmg < 50)
-			particleMan.PlayParticle("Normal1", p);
+			particleMan.PlayParticle("Normal1", position);
 		else if(dmg < 100)
-			particleMan.PlayParticle("Normal2", p);
+			particleMan.PlayParticle("Normal2", position);
 		else
-			particleMan.PlayParticle("Critical", p);
-		TextMesh tm = SetUpTextMesh(p, cx, s, special);
+			particleMan.PlayParticle("Critical", position);
+		TextMesh tm = SetUpTextMesh(position, color, s, special);
 
 		StartCoroutine("FadeDynamicTextCoroutine",tm);
 	}
 
-	public void ShowExerciseDamage(float f, Vector3 p, Color cx, bool isCrit = false, bool special = false) {
-		int dmg = Mathf.RoundToInt(f);
+	public void ShowExerciseDamage(float damage, Vector3 position, Color color, bool isCrit = false, bool special = false) {
+		int dmg = Mathf.RoundToInt(damage);
 		string s;
 		if(dmg <= 0){
 			s = "MISS!";
 		}
 		else if(dmg == 1) {
             s = string.Empty;
-            particleMan.PlayParticle("Block", p);
+            particleMan.PlayParticle("Block", position);
         }
 		else {
 			if(isCrit){
 				s = "CRITICAL!";
-				particleMan.PlayParticle("Critical", p);
+				particleMan.PlayParticle("Critical", position);
 			}
 			else {
 
 				s = string.Empty;
 				string particleName = Random.value > 0.3f ? "Normal" + Random.Range(1, 3) : "Blood";
-				particleMan.PlayParticle(particleName, p);
+				particleMan.PlayParticle(particleName, position);
 			}
 		}
-		TextMesh tm = SetUpTextMesh(p, cx, s, special);
+		TextMesh tm = SetUpTextMesh(position, color, s, special);
 		StartCoroutine("FadeDynamicTextCoroutine",tm);
 	}
 	
@@ -144,15 +144,15 @@ public class DamageManager : MonoBehaviour {
 	/// Takes the front mesh of the pool and moves it to the end; it is unparented so it stays where
 	/// the hit was until the fade puts it back.
 	/// </summary>
-	private TextMesh SetUpTextMesh(Vector3 p, Color cx, string s, bool special) {
+	private TextMesh SetUpTextMesh(Vector3 position, Color color, string s, bool special) {
 		TextMesh tm = textMeshes[0];
 		GameObject tmG = tm.gameObject;
 		textMeshes.RemoveAt(0);
 		textMeshes.Add(tm);
 		tmG.transform.parent = null;
 		tm.text = s;
-		tm.color = cx;
-		tm.transform.position = p + (Vector3.up * 0.2f);
+		tm.color = color;
+		tm.transform.position = position + (Vector3.up * 0.2f);
 		// A reused mesh may still have a punch or move running from its last use.
 		iTween.Stop(tmG);
 		iTween.PunchScale(tmG, Vector3.one, special ? 0.8f : 0.3f);
@@ -172,9 +172,9 @@ public class DamageManager : MonoBehaviour {
 		}
 		iTween.MoveTo(tmG, tm.transform.position + (Vector3.up * 0.2f), 0.4f);
 		for(float t = 0f, dur = 0.4f; t < dur; t += Time.deltaTime) {
-			float tF = (1f - (t/dur)) ;
+			float alpha = (1f - (t/dur)) ;
 			Color tmc = tm.color;
-			tmc.a = tF;
+			tmc.a = alpha;
 			tm.color = tmc;
 			yield return new WaitForEndOfFrame();
 		}
