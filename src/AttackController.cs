@@ -65,9 +65,9 @@ public class AttackController : MonoBehaviour {
     /// collider's bounds.
     /// </summary>
     bool CheckIfTouchInsideCollider(Vector3 touchPoint) {
-        Vector3 firstPoint = nguiCam.ScreenToWorldPoint(touchPoint);
+        Vector3 worldPoint = nguiCam.ScreenToWorldPoint(touchPoint);
 
-        return boxCollider.bounds.Contains(firstPoint);
+        return boxCollider.bounds.Contains(worldPoint);
     }
 
     public Transform iconTrans;
