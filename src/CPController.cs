@@ -158,10 +158,10 @@ public class CPController : CBaseCharacterController
 		tapToStandUp.SetActive(false);
 	}
 
-    public override bool isBlockAvailable(bool flag)
+    public override bool isBlockAvailable(bool block)
     {
         // Blocking is refused while the joystick is disabled, as during a member switch.
-        return cjoystickController.enabled && base.isBlockAvailable(flag);
+        return cjoystickController.enabled && base.isBlockAvailable(block);
     }
 
 	public override bool onBlock
@@ -216,7 +216,7 @@ public class CPController : CBaseCharacterController
 	{
 		base.Awake();
 		// Read only to make the lazy getter cache the marker.
-		Transform a = targetMarker;
+		Transform marker = targetMarker;
 		tapToStandUp.SetActive(false);
 	}
 
@@ -227,7 +227,7 @@ public class CPController : CBaseCharacterController
         UpdateAura();
 		TouchManager.instance.playerController = this;
 		JoyStickController.instance.SetPlayerController(this);
-		AIBaseSensor a=flinchAISensor;
+		AIBaseSensor sensor=flinchAISensor;
 		sweepRadius=10f;
 
         StaticUtilities.SetGameObjectActive(specialAttackBackground , false);
@@ -410,7 +410,7 @@ public class CPController : CBaseCharacterController
 		StopAttackPattern(true);
 	}
 
-	public void StopAttackPattern(bool onBattleRatio)
+	public void StopAttackPattern(bool keepTarget)
 	{
 		StopCoroutine("AttackPatternCoroutine");
 		StopCoroutine("AttackCoroutine");
@@ -431,7 +431,7 @@ public class CPController : CBaseCharacterController
 		expectedAnimationHash=_lastAnimationHash=-1;
         // Only the overload called with false clears the target, as on reset or when movement
         // cancels a pre-attack approach.
-        if(!onBattleRatio)
+        if(!keepTarget)
 			targetCharacter = null;
 	}
 
@@ -587,16 +587,16 @@ public class CPController : CBaseCharacterController
 	protected AttackData NextAttackData()
 	{
 		bool isTargetGrounded = (targetCharacterAI != null && targetCharacterAI.isLegitlyGrounded);
-		string s = "Final";
+		string attackType = "Final";
         if(!isTargetGrounded)
         {
-            float ja = 0.8f;
+            float normalChance = 0.8f;
             // Post-increment: the first call sees 0, resets the queues and rolls the finishers'
             // nature (80% Normal, 20% Ground).
             if(currentComboCount++ == 0)
             {
                 ResetAttackTypeMapQueue("Jab","IdleJab");
-                ResetAttackTypeMapQueue((UnityEngine.Random.value < ja ? AttackListingData.AttackNature.Normal : AttackListingData.AttackNature.Ground),"Final","IdleFinal");
+                ResetAttackTypeMapQueue((UnityEngine.Random.value < normalChance ? AttackListingData.AttackNature.Normal : AttackListingData.AttackNature.Ground),"Final","IdleFinal");
             }
             // With a max of 4 and willFinalAttack set, calls 1 to 3 jab and call 4 is a finisher.
             // Without a final attack every hit jabs.
@@ -618,27 +618,27 @@ public class CPController : CBaseCharacterController
             }
 
             if(willJabAttack && willIdleAttack)
-                s = "IdleJab";
+                attackType = "IdleJab";
             else if(willJabAttack && !willIdleAttack)
-                s = "Jab";
+                attackType = "Jab";
             else if(!willJabAttack && willIdleAttack)
             {
                 // Falls back to "Final" when the idle finisher queue is null.
                 if(attackTypeMapC["IdleFinal"].queueAttackNatures != null)
-                    s = "IdleFinal";
+                    attackType = "IdleFinal";
             }
         }
 		else
 		{
 			// A grounded target gets a single ground attack that also ends the combo.
 			currentComboCount = currentMaxCombo;
-            s="Ground";
+            attackType="Ground";
 		}
-        AttackDataHandler handler = attackTypeMapC[s];
+        AttackDataHandler handler = attackTypeMapC[attackType];
         AttackData ad = handler.GetRandomAttack();
         // Writes the handler back so the map keeps whatever GetRandomAttack changed; this matters
         // if AttackDataHandler is a value type.
-        attackTypeMapC[s] = handler;
+        attackTypeMapC[attackType] = handler;
 		return ad;
 	}
 
@@ -658,7 +658,7 @@ public class CPController : CBaseCharacterController
     public bool Move(Vector3 delta,float ratio)
 	{
 		_isAttemptingToMove = true;
-		float minMovement = 0.05f , maxMovement = 2.5f;
+		float minMovement = 0.05f;
 		if(isLegitlyGrounded || onSpecialAttackPattern)
 			ratio = 0f;
 		else if(onPreAttackFollow)
@@ -677,11 +677,7 @@ public class CPController : CBaseCharacterController
 				if(currentAnimatorStateInfoNameHash == moveHash)
 				{
 					float rotationSpeed = 12f;
-					Vector2 hold = delta;
-					float angle = Mathf.Atan2(hold.y , -hold.x);
-					angle*=57.29578f;
-					angle=360f+angle;
-					angle = Mathf.Atan2(hold.y , -hold.x);
+					float angle = Mathf.Atan2(delta.y , -delta.x);
 					
 					Quaternion cur = transform.rotation;
 					// 57.29578 converts radians to degrees. Adding the camera yaw makes the stick
@@ -698,7 +694,7 @@ public class CPController : CBaseCharacterController
 				// fraction of a full circle (0 to 1). The cross product sign picks the side so the
 				// range covers 360 degrees, and speed is halved.
 				float angle = Vector2.Angle(new Vector2(forward.x,forward.z), (Vector2)(-delta.normalized));
-				if(Vector3.Cross((Vector2)(new Vector2(forward.x,forward.z)),-delta.normalized).z < 0f)
+				if(Vector3.Cross(new Vector2(forward.x,forward.z),-delta.normalized).z < 0f)
 					angle = 360-angle;
 				direction = angle / 360f;
 				targetWalkSpeed=ratio*0.5f;
@@ -767,21 +763,21 @@ public class CPController : CBaseCharacterController
     		companions[a].position = position + Vector3.Scale(UnityEngine.Random.insideUnitSphere, new Vector3(radius,0f,radius));
     }
 
-    public void SetCompanionsActive(bool flag)
+    public void SetCompanionsActive(bool active)
     {
     	for(int a=0;a<companions.Count;a++)
-			StaticUtilities.SetGameObjectActive( companions[a] , flag);
+			StaticUtilities.SetGameObjectActive( companions[a] , active);
     }
 
-    public void EnableCompanions(bool flag)
+    public void EnableCompanions(bool enable)
     {
     	for(int a=0;a<companions.Count;a++)
-			companions[a].enabled = flag;
+			companions[a].enabled = enable;
     }
 
-    public void SetControllersEnabled(bool flag)
+    public void SetControllersEnabled(bool enable)
     {
-		cjoystickController.enabled = flag;
+		cjoystickController.enabled = enable;
     }
 
     public void SetCompanionsDelayedKinematic()
@@ -900,7 +896,6 @@ public class CPController : CBaseCharacterController
         ClearPursuers();
 
         _isSwitchingOut = true;
-        Vector3 switchPoint = position; // current player's position
         
         Vector3 cameraPos = fixCameraFollow.cameraTransform.position;
         // Flattened so the outgoing character walks level toward the camera.
@@ -909,8 +904,6 @@ public class CPController : CBaseCharacterController
         
         
         
-        bool dArrive=false;
-
         // Camera follow stays off until the incoming character arrives and turns it back on.
         fixCameraFollow.enabled = false;
         ghostMode = true;
@@ -943,7 +936,6 @@ public class CPController : CBaseCharacterController
 
         _isSwitchingIn = true;
 
-        bool dArrive=false;
         DisableNavMesh();
         ghostMode = true;
         NonNavMeshMoveTo(switchPoint , 1f , 0.65f);
@@ -1009,10 +1001,10 @@ public class CPController : CBaseCharacterController
                 if(!enemyIndicators[a].gameObject.activeSelf)
                     StaticUtilities.SetGameObjectActive(enemyIndicators[a] , true);
 
-				Vector3 hold = characters[a].position;
+				Vector3 enemyPosition = characters[a].position;
                 // Flattened so the indicator only turns horizontally.
-                hold.y = position.y;
-				enemyIndicators[a].LookAt(hold);
+                enemyPosition.y = position.y;
+				enemyIndicators[a].LookAt(enemyPosition);
             }
             else
             {
@@ -1120,7 +1112,7 @@ public class CPController : CBaseCharacterController
 		
         onSpecialAttackSlowMotion = true;
 		ParticleSystem whirlySystem = damageManager.GetParticle("Special");
-		damageManager.PlayParticle("Special",attackColliderMap[(String)lastAttackData.colliderKey].transform);
+		damageManager.PlayParticle("Special",attackColliderMap[lastAttackData.colliderKey].transform);
 		// Count was already incremented by NextSpecialAttackData, so the first special hit runs
 		// 0.5 + 1 * 0.3 = 0.8 s and the second 1.1 s.
 		float t = 0f , dur = 0.5f + currentSpecialComboCount * 0.3f;
@@ -1192,17 +1184,17 @@ public class CPController : CBaseCharacterController
 			ResetAttackTypeMapQueue("Final","IdleFinal");
 
 		bool isTargetGrounded = (targetCharacterBase != null && targetCharacterBase.isGrounded);
-		String s = "Final";
+		String attackType;
 		if(!isTargetGrounded)
-			s = (UnityEngine.Random.value < 0.5f) ? "Final" : "IdleFinal";
+			attackType = (UnityEngine.Random.value < 0.5f) ? "Final" : "IdleFinal";
 		else
 		{
 			currentSpecialComboCount=currentSpecialMaxCombo;
-			s = "Ground";
+			attackType = "Ground";
 		}
 
-		AttackData ad = null;
-		ad = attackTypeMapC[s].GetRandomAttack();
+		AttackData ad;
+		ad = attackTypeMapC[attackType].GetRandomAttack();
 		if(lastAttackData != null)
 		{
 			// Up to 5 redraws avoid repeating the last attack's name. After that a repeat is
@@ -1210,7 +1202,7 @@ public class CPController : CBaseCharacterController
 			int amount = 5;
 			while(lastAttackData.name == ad.name)
 			{
-				ad = attackTypeMapC[s].GetRandomAttack();
+				ad = attackTypeMapC[attackType].GetRandomAttack();
 				if(--amount < 1) //avoid infinite loop
 					break;
            	}
