@@ -436,7 +436,7 @@ public class CBaseCharacterController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The animator stand-in has no controller, so the states follow the fighter's flags here:
+	/// The animator has no transitions of its own, so the states follow the fighter's flags here:
 	/// attack, hit reaction, falling, standing up, block, walk and idle.
 	/// </summary>
 	private void UpdateAnimationState()

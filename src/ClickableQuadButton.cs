@@ -40,9 +40,9 @@ public class ClickableQuadButton : MonoBehaviour {
 		
 		RaycastHit hit;
 		if(Physics.Raycast(ray,out hit)){
-			ClickableQuadButton collider = hit.collider.GetComponent<ClickableQuadButton>();
+			ClickableQuadButton hitButton = hit.collider.GetComponent<ClickableQuadButton>();
 			// Reacts only when the nearest hit is this component, not another button.
-			if(collider && collider == this){
+			if(hitButton && hitButton == this){
 				GetComponent<Renderer>().material = hiliteMaterial;
 				if(isTapped){
 					// target must be assigned and have a method named messageName.

@@ -46,12 +46,12 @@ public class ClickableURL : MonoBehaviour {
 		
 		RaycastHit hit;
 		if(Physics.Raycast(ray,out hit)){
-			ClickableURL collider = hit.collider.GetComponent<ClickableURL>();
+			ClickableURL hitLink = hit.collider.GetComponent<ClickableURL>();
 			// Opens the link only when the first object the ray hits is this text's own collider.
-			if(collider && collider == this){
+			if(hitLink && hitLink == this){
 				dynText.color = hiliteColor;
 				if(isTapped){
-					Application.OpenURL(collider.url);
+					Application.OpenURL(hitLink.url);
 				}
 			}
 		}
